@@ -1,0 +1,104 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace DataObjects.NET.ObjectModel
+{
+  /// <summary>
+  /// <see cref="StructFieldViewColumnSet"/> collection that belongs to some
+  /// <see cref="StructFieldRelationDescriptor"/>.
+  /// </summary>
+  [Serializable]
+  public sealed class StructFieldViewColumnSetCollection : FieldViewColumnSetCollection
+  {
+    #region Properties
+
+    /// <summary>
+    /// Gets the <see cref="StructFieldRelationDescriptor"/> to which
+    /// this collection belongs.
+    /// </summary>
+    public new StructFieldRelationDescriptor DatabaseRelationDescriptor {
+      get { return (StructFieldRelationDescriptor)((ColumnSetCollectionBase)this).DatabaseRelationDescriptor; }
+    }
+
+    /// <summary>
+    /// Gets item from collection stored at the specified <see cref="index"/>.
+    /// </summary>
+    /// <param name="index">Position to store item at.</param>        
+	public new StructFieldViewColumnSet this[int index] {
+      get { return (StructFieldViewColumnSet)InnerList[index]; }
+      set { List[index] = value; }
+    }
+
+    /// <summary>
+    /// Gets item from collection defined by specified <paramref name="culture"/>.
+    /// </summary>
+    /// <param name="culture">Desired item's culture.</param>        
+	public new StructFieldViewColumnSet this[Culture culture] {
+      get { return (StructFieldViewColumnSet)FindByCulture(culture); }
+    }
+    #endregion
+
+    #region Non-standard Add, Insert and Remove methdos 'cause it needs strongly typed parameters
+
+    /// <summary>
+    /// Adds the specified <see cref="StructFieldViewColumnSet"/> object to the collection's end.
+    /// </summary>
+    /// <param name="columnSet">A <see cref="StructFieldViewColumnSet"/> to add.</param>
+    /// <returns>The index of the added <see cref="StructFieldViewColumnSet"/>.</returns>
+    public int Add(StructFieldViewColumnSet columnSet)
+    {
+      return base.Add(columnSet);
+    }
+
+    /// <summary>
+    /// Adds the specified <see cref="StructFieldViewColumnSet"/> object to the collection 
+    /// at the specified index.
+    /// </summary>
+    /// <param name="offset">The zero-based index to add the given <see cref="StructFieldViewColumnSet"/> at.</param>
+    /// <param name="columnSet">The <see cref="StructFieldViewColumnSet"/> to insert.</param>
+    public void Insert(int offset, StructFieldViewColumnSet columnSet)
+    {
+      base.Insert(offset, columnSet);
+    }
+
+    /// <summary>
+    /// Removes the <see cref="StructFieldViewColumnSet"/> object from the collection.
+    /// </summary>
+    /// <param name="columnSet">The <see cref="StructFieldViewColumnSet"/> to remove from the collection.</param>
+    public void Remove(StructFieldViewColumnSet columnSet)
+    {
+      List.Remove(columnSet);
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Verifies if the specified value is of suitable type (<see cref="StructFieldViewColumnSet"/>) 
+    /// and throws exception, if it's not.
+    /// </summary>
+    protected override void OnValidate(object value)
+    {
+      base.OnValidate(value);
+      if (!(value is StructFieldViewColumnSet))
+        throw new ArgumentException("The specified value is not a StructFieldViewColumnSet instance.");
+    }
+
+    #region Constructors, initializers, deserialization based on IDeserializationCallback and ISerializable
+
+    /// <summary>
+    /// Initializes a new instance of <see cref="StructFieldViewColumnSetCollection"/> 
+    /// class that will belong to the specified <see cref="StructFieldRelationDescriptor"/>.
+    /// </summary>
+    public StructFieldViewColumnSetCollection(StructFieldRelationDescriptor databaseRelationDescriptor)
+      : base(databaseRelationDescriptor)
+    {
+    }
+
+    private StructFieldViewColumnSetCollection(SerializationInfo info, StreamingContext context)
+      : base(info, context)
+    {
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using DataObjects.NET.Offline.Helpers;
+using DataObjects.NET.Remoting;
+using DataObjects.NET.UI;
+
+namespace DataObjects.NET.Offline
+{
+    /// <summary>
+    /// Call context used while merging into an ObjectSet. It has no session or domain, and both
+    /// properties throw InvalidOperationException.
+    /// </summary>
+    internal class MergeCallContext : CallContext, IObjectSetBoundObject
+    {
+        private Hashtable hsChangedObjects;
+        private Hashtable hsSourceChangedObjects;
+        private HybridDictionary keyMapping;
+        private ObjectSet objectSet;
+        private HybridDictionary bindingLists;
+
+        /// <summary>
+        /// A <see cref="Session"/> is not accessible in this context.
+        /// </summary>
+        public override Session Session {
+            get { throw new InvalidOperationException("A Session is not accessible in this context."); }
+        }
+
+        /// <summary>
+        /// A <see cref="Domain"/> is not accessible in this context.
+        /// </summary>
+        public override Domain Domain {
+            get { throw new InvalidOperationException("A Domain is not accessible in this context."); }
+        }
+
+        /// <summary>
+        /// <see cref="ObjectSet"/> the context is bound to.
+        /// </summary>
+
+        public ObjectSet ObjectSet {
+            get { return objectSet; }
+        }
+
+        /// <summary>
+        /// The <see cref="Hashtable"/> storing changed objects.
+        /// </summary>
+        public Hashtable ChangedObjects {
+            get { return hsChangedObjects; }
+            set { hsChangedObjects = value; }
+        }
+
+        /// <summary>
+        /// The <see cref="Hashtable"/> storing objects changed in the source set.
+        /// </summary>
+        public Hashtable SourceChangedObjects {
+            get { return hsSourceChangedObjects; }
+            set { hsSourceChangedObjects = value; }
+        }
+
+        /// <summary>
+        /// The <see cref="HybridDictionary"/> storing mapping from target keys to source keys and vice versa.
+        /// </summary>
+        public HybridDictionary KeyMapping {
+            get {
+                // Created on first access, so the getter never returns null.
+                if (keyMapping == null)
+                    keyMapping = new HybridDictionary();
+                return keyMapping;
+            }
+        }
+
+        /// <summary>
+        /// Adds delayed list changed event to the specified list.
+        /// </summary>
+        /// <param name="list">The list to delay event for.</param>
+        /// <param name="descriptor">Change event description.</param>
+        public void AddDelayedEvent(IExtendedBindingList list, ListChangedEventDescriptor descriptor)
+        {
+            // Maps each list to the events held back for it, kept in arrival order.
+            if (bindingLists == null)
+                bindingLists = new HybridDictionary();
+
+            ArrayList list1;
+            if (!bindingLists.Contains(list)) {
+                list1 = new ArrayList();
+                bindingLists.Add(list, list1);
+            }
+            else {
+                list1 = bindingLists[list] as ArrayList;
+                if ((list1.Count == 1) && (((ListChangedEventDescriptor) list1[0]).EventType == System.ComponentModel.ListChangedType.Reset))
+                    return; // Reset should be raised for forcing list to reset internal cashes. The others don't matter.
+                // A new Reset replaces everything held so far, leaving that Reset as the only
+                // event.
+                if (descriptor.EventType == System.ComponentModel.ListChangedType.Reset)
+                    list1.Clear();
+            }
+            list1.Add(descriptor);
+        }
+
+        /// <summary>
+        /// Gets the stored delayed events.
+        /// </summary>
+        public HybridDictionary GetDelayedEvents()
+        {
+            // Returns null if no event was ever added, and an empty dictionary after
+            // EmptyDelayedEvents.
+            return bindingLists;
+        }
+
+        /// <summary>
+        /// Removes the all delayed events.
+        /// </summary>
+        public void EmptyDelayedEvents()
+        {
+            if (bindingLists != null)
+                bindingLists.Clear();
+        }
+
+        public MergeCallContext(ObjectSet objectSet)
+        {
+            this.objectSet = objectSet;
+        }
+    }
+}

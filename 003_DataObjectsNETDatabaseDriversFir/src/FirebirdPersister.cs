@@ -1,0 +1,783 @@
+/*
+ * Implements the Firebird persistence layer that turns object-level requests into SQL text and
+ * runs it through one shared FbCommand. The constructor resolves the quoted names of the system
+ * table and its columns once, and every later method reuses them. Each method calls
+ * EnsureCommandValid, clears the parameters and replaces CommandText before executing, so one
+ * call's state never carries over into the next. Parameters are positional "?" markers, so they
+ * must be added in the same order as the markers appear in the text. Reads rely on the column
+ * order ID, TypeID, VersionID, Permissions, FastLoadData; query results rely on the order ID,
+ * VersionID, TypeID.
+ */
+using System;
+using System.Text;
+using System.Data;
+using System.Collections;
+using System.Collections.Specialized;
+using DataObjects.NET;
+using DataObjects.NET.DatabaseModel;
+using DataObjects.NET.ObjectModel;
+using DataObjects.NET.FullText;
+using DataObjects.NET.FullText.Drivers.Native;
+using DataObjects.NET.Exceptions;
+using FirebirdSql.Data.Firebird;
+using Type = DataObjects.NET.ObjectModel.Type;
+
+namespace DataObjects.NET.Database.Drivers.Firebird
+{
+  /// <summary>
+  /// The <see cref="Persister"/> for the Firebird database server.
+  /// </summary>
+  public class FirebirdPersister : Persister
+  {
+    /// <summary>
+    /// One command object shared by every method; each call overwrites its text and parameters, so
+    /// calls must not overlap.
+    /// </summary>
+    private FbCommand cmd;
+    private Utils utils;
+    private StringBuilder sbCmd = new StringBuilder(256);
+    private StringBuilder sbCols = new StringBuilder(128);
+    private StringBuilder sbVals = new StringBuilder(128);
+    /// <summary>
+    /// Last level sent to the server, so that repeated ChangeIsolationLevel calls with the same
+    /// level skip the round trip.
+    /// </summary>
+    private IsolationLevel lastIsolationLevel = IsolationLevel.Unspecified;
+
+    /// <summary>
+    /// Quoted names of the system table and its columns, resolved from the object model once so
+    /// each SQL builder can splice them in directly.
+    /// </summary>
+    private string tDataObject;
+    private string cID;
+    private string cTypeId;
+    private string cVersionId;
+    private string cPermissions;
+    private string cFastLoadData;
+    /// <summary>
+    /// Column order here fixes reader positions in FetchDataObject: 0 ID, 1 TypeID, 2 VersionID, 3
+    /// Permissions, 4 FastLoadData.
+    /// </summary>
+    private string cAll;
+    /// <summary>
+    /// Qualified as "table"."column" because it appears in a join condition where the view alias is
+    /// also in scope.
+    /// </summary>
+    private string cFullFtObject;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="FirebirdPersister"/> class.
+    /// </summary>
+    /// <param name="session">The session this persister belongs to.</param>
+    public FirebirdPersister(Session session): base(session)
+    {
+      cmd = (FbCommand) Driver.CreateCommand(Connection);
+      utils = Driver.Utils;
+      SetPersisterForCollections(new FirebirdPersisterForCollections(this));
+
+      Type type = Driver.Domain.ObjectModel.Types[typeof(DataObject)];
+      tDataObject = "\""+type.RelatedTable.Name+"\"";
+      cID = "\""+type.Fields["ID"].RelatedColumns[0].Name+"\"";
+      cTypeId = "\""+type.Fields["TypeID"].RelatedColumns[0].Name+"\"";
+      cVersionId = "\""+type.Fields["VersionID"].RelatedColumns[0].Name+"\"";
+      cPermissions = "\""+type.Fields["Permissions"].RelatedColumns[0].Name+"\"";
+      cFastLoadData = "\""+type.Fields["FastLoadData"].RelatedColumns[0].Name+"\"";
+      cAll = cID+", "+cTypeId+", "+cVersionId+", "+cPermissions+", "+cFastLoadData;
+
+      type = Driver.Domain.ObjectModel.Types[typeof(FtRecord)];
+      cFullFtObject = "\""+type.RelatedTable.Name+"\".\""+type.Fields["FtObject"].RelatedColumns[0].Name+"\"";
+    }
+
+    /// <inheritdoc/>
+    public override void SetCommandTimeout(int commandTimeout)
+    {
+      base.SetCommandTimeout(commandTimeout);
+      // The shared command is checked before its timeout is set, the same as in the other methods
+      // that use it.
+      EnsureCommandValid(cmd);
+      ((IDbCommand) cmd).CommandTimeout = commandTimeout;
+    }
+
+    /// <inheritdoc/>
+    public override void SetTransaction(IDbTransaction transaction)
+    {
+      base.SetTransaction(transaction);
+      EnsureCommandValid(cmd);
+      cmd.Transaction = (FbTransaction) transaction;
+    }
+
+    /// <inheritdoc/>
+    public override void ChangeIsolationLevel(IsolationLevel isolationLevel)
+    {
+      // Skips the statement when the level is unchanged, which is why a failure below must reset
+      // the cached level.
+      if (lastIsolationLevel==isolationLevel)
+        return;
+      EnsureCommandValid(cmd);
+
+      try {
+        cmd.Parameters.Clear();
+        string cmdText = TranslateIsolationLevel(isolationLevel);
+        // Levels with no translation, such as Snapshot or Unspecified, send nothing, but they are
+        // still recorded as the current level.
+        if (cmdText!="") {
+          cmd.CommandText = cmdText;
+          cmd.ExecuteNonQuery();
+        }
+        lastIsolationLevel = isolationLevel;
+      }
+      catch {
+        // Resetting to Unspecified makes the next call resend its statement, because the server
+        // state after a failed command is unknown.
+        lastIsolationLevel = IsolationLevel.Unspecified;
+        throw;
+      }
+    }
+
+    /// <summary>
+    /// Maps ADO.NET levels onto Firebird's set: Chaos and ReadUncommitted share one statement, and
+    /// RepeatableRead and Serializable both become snapshot.
+    /// </summary>
+    private string TranslateIsolationLevel(IsolationLevel isolationLevel)
+    {
+      switch(isolationLevel) {
+      case IsolationLevel.Chaos:
+      case IsolationLevel.ReadUncommitted:
+        return "Set transaction isolation level read uncommitted";
+      case IsolationLevel.ReadCommitted:
+        return "Set transaction isolation level read committed";
+      case IsolationLevel.RepeatableRead:
+      case IsolationLevel.Serializable:
+          return "Set transaction isolation level snapshot";
+      default:
+        return "";
+      }
+    }
+
+    public override IDbTransaction BeginTransaction(IsolationLevel isolationLevel)
+    {
+      // Snapshot uses Firebird's own options: Concurrency for snapshot reads, and NoWait so that a
+      // lock conflict raises an error at once instead of blocking.
+      if (isolationLevel==IsolationLevel.Snapshot) {
+        FbConnection fbConnection = Connection as FbConnection;
+        return fbConnection.BeginTransaction(FbTransactionOptions.NoWait | FbTransactionOptions.Concurrency);
+      }
+      else
+        return Connection.BeginTransaction(isolationLevel);
+    }
+
+    /// <inheritdoc/>
+    public override void CreateSavepoint(string name)
+    {
+      EnsureCommandValid(cmd);
+      cmd.Parameters.Clear();
+      // The savepoint name is concatenated into the statement text, so it must already be a valid
+      // Firebird identifier.
+      cmd.CommandText = "Savepoint "+name;
+      cmd.ExecuteNonQuery();
+    }
+
+    /// <inheritdoc/>
+    public override void RollbackToSavepoint(string name)
+    {
+      EnsureCommandValid(cmd);
+      cmd.Parameters.Clear();
+      cmd.CommandText = "Rollback to savepoint "+name;
+      cmd.ExecuteNonQuery();
+    }
+
+    /// <inheritdoc/>
+    public override void DisposeSavepoint(string name)
+    {
+    }
+
+    /// <inheritdoc/>
+    public override IDictionary FetchInstanceColumns(View view, ArrayList columns, long id, int expectedVersionID, bool checkVersions)
+    {
+      // Builds a quoted, comma-separated column list; for columns A and B it yields "A", "B" once
+      // the trailing ", " is removed.
+      sbCmd.Length = 0;
+      foreach (ViewColumn vc in columns) {
+        sbCmd.Append("\""+vc.Name+"\", ");
+      }
+      if (sbCmd.Length>0)
+        sbCmd.Length -= 2;
+      string cols = sbCmd.ToString();
+      string tViewName = "\""+view.Name+"\"";
+
+      {
+        EnsureCommandValid(cmd);
+        cmd.Parameters.Clear();
+        cmd.Parameters.Add(new FbParameter("@ID", id));
+        // With checkVersions, a row whose VersionID differs from the expected one gives no match,
+        // so the method returns null exactly as it does for a missing ID.
+        if (checkVersions) {
+          cmd.CommandText =
+            "Select "+cols+
+            "\nfrom "+tViewName+
+            "\nwhere "+cID+"= ? and "+cVersionId+"= ?";
+          cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
+        }
+        else {
+          cmd.CommandText =
+            "Select "+cols+
+            "\nfrom "+tViewName+
+            "\nwhere "+cID+"= ?";
+        }
+        using (FbDataReader reader = cmd.ExecuteReader()) {
+          if (reader.Read()) {
+            int fieldCount = reader.FieldCount;
+            IDictionary instanceColumns = null;
+            // Hashtable is used for wide rows and ListDictionary for narrow ones; both map column
+            // name to converted value.
+            if (fieldCount > 10)
+              instanceColumns = new Hashtable(fieldCount);
+            else
+              instanceColumns = new ListDictionary();
+            for (int i = 0; i < fieldCount; i++) {
+              instanceColumns.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetName(i), reader.GetValue(i)));
+            }
+            reader.Close();
+            return instanceColumns;
+          }
+          else
+            return null;
+        }
+      }
+    }
+
+    /// <inheritdoc/>
+    public override ArrayList FetchInstanceColumns(View view, ArrayList columns, long[] ids, int[] expectedVersionIDs, bool checkVersions)
+    {
+      ArrayList systemColumns = new ArrayList();
+
+      // An empty ids array returns an empty list without touching the database.
+      if (ids.Length == 0) // Already fetched
+        return systemColumns;
+
+      sbCmd.Length = 0;
+      sbCmd.Append("Select ");
+
+      foreach (ViewColumn vc in columns) {
+        sbCmd.Append("\""+vc.Name+"\", ");
+      }
+      // Seven is the length of "Select ", so the trailing ", " is trimmed only when at least one
+      // column was appended.
+      if (sbCmd.Length > 7)
+        sbCmd.Length -= 2;
+      sbCmd.Append("\nfrom \""+view.Name+"\"\nwhere (");
+
+      {
+        // IDs are written as literals into one OR chain; the loop stops at the first zero ID. For
+        // ids {5,7,0} with versions, the result is ("ID"=5 and "VersionID"=v0) or ("ID"=7 and
+        // "VersionID"=v1).
+        for (int i = 0, count = ids.Length; i < count; i++) {
+          if (ids[i]==0)
+            break;
+          if (i>0) {
+            sbCmd.Append(") or (");
+          }
+          sbCmd.Append(cID+"="+ids[i]);
+          if (checkVersions)
+            sbCmd.Append(" and "+cVersionId+"="+expectedVersionIDs[i]);
+        }
+        sbCmd.Append(")");
+
+        EnsureCommandValid(cmd);
+        cmd.Parameters.Clear();
+        cmd.CommandText = sbCmd.ToString();
+        using (FbDataReader reader = cmd.ExecuteReader()) {
+          // One dictionary per returned row, in the order the server returns them; the text has no
+          // ORDER BY, so that order need not follow ids.
+          while (reader.Read()) {
+            int fieldCount = reader.FieldCount;
+            IDictionary systemInformation = null;
+            if (fieldCount > 10)
+              systemInformation = new Hashtable(fieldCount);
+            else
+              systemInformation = new ListDictionary();
+            for (int i = 0; i < fieldCount; i++) {
+              systemInformation.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetName(i), reader.GetValue(i)));
+            }
+            systemColumns.Add(systemInformation);
+          }
+          reader.Close();
+          return systemColumns;
+        }
+      }
+    }
+
+    /// <summary>
+    /// Reads the system columns for one ID and returns null both when no row exists and when the
+    /// stored ID is zero.
+    /// </summary>
+    public override DataObjectInstantiationInfo FetchDataObject(Table table, long id)
+    {
+      EnsureCommandValid(cmd);    
+      cmd.Parameters.Clear();
+
+      cmd.CommandText ="Select "+cAll+" from \""+table.Name+"\" where "+cID+"= ?";
+      cmd.Parameters.Add(new FbParameter("@ID", id));
+      using (FbDataReader reader = cmd.ExecuteReader()) {
+        if (reader.Read()) {
+          // A stored ID of zero marks a row already deleted in this session and is treated like a
+          // missing row.
+          if (0L==reader.GetInt64(0))
+            return null; // It is already deleted in this session
+          // Positions follow cAll: 1 is TypeID and 2 is VersionID, passed in that order to the
+          // constructor.
+          return new DataObjectInstantiationInfo(id, reader.GetInt32(1), reader.GetInt32(2), reader[3] as byte[], reader[4] as byte[], Session.TransactionContext);
+        }
+      }
+      return null;
+    }
+
+    /// <summary>
+    /// Three outcomes: an empty info when the row is missing or deleted, null when the stored
+    /// version equals expectedVersionID, and full instantiation info when it differs.
+    /// </summary>
+    public override DataObjectInstantiationInfo FetchDataObjectIfVersionChanged(Table table, long id, int expectedVersionID)
+    {
+      EnsureCommandValid(cmd);
+      cmd.Parameters.Clear();
+
+      cmd.CommandText ="Select "+cAll+" from \""+table.Name+"\" where "+cID+"= ?";
+      cmd.Parameters.Add(new FbParameter("@ID", id));
+      using (FbDataReader reader = cmd.ExecuteReader()) {
+        if (reader.Read()) { 
+          if (0L==reader.GetInt64(0))
+            return new DataObjectInstantiationInfo(); // It is already deleted in this session
+          if (expectedVersionID == reader.GetInt32(2))
+            return null;
+          return new DataObjectInstantiationInfo(id, reader.GetInt32(1), reader.GetInt32(2), reader[3] as byte[], reader[4] as byte[], Session.TransactionContext);
+        }
+      }
+      return new DataObjectInstantiationInfo();
+    }
+
+    /// <summary>
+    /// Takes the next value of the first table's ID generator, then inserts one row per table under
+    /// that same ID.
+    /// </summary>
+    public override long InsertInstanceColumns(ArrayList columnValues, Table[] tables)
+    {
+      // Delayed savepoints are written first so that they precede the modification in the
+      // transaction, as in the other write methods.
+      FlushDelayedSavepoints();
+
+      long id = 0;
+      int tableCount = tables.Length;
+      int columnCount = columnValues.Count;
+
+      EnsureCommandValid(cmd);    
+      
+      // Generate ID
+      if (tableCount > 0) {
+        cmd.Parameters.Clear();
+        string generatorName = (Driver.NamingManager as FirebirdNamingManager).GetGeneratorName(tables[0].Name, cID.Trim('"'));
+        // gen_id with step 1 advances the generator and returns the new value; selecting from
+        // rdb$database gives exactly one row.
+        cmd.CommandText = string.Format("Select gen_id(\"{0}\", 1) from rdb$database", generatorName);
+        id = Convert.ToInt64(cmd.ExecuteScalar());
+        if (id == 0)
+          throw new PersisterException("Error on fetching instance ID (identity column).");
+      }
+
+      // Columns are consumed in sequence and must be grouped by table in the same order as tables.
+      // For tables {T0,T1} and columns A(T0), B(T0), C(T1), T0 takes A and B, the check on C steps
+      // c back, and T1 then takes C.
+      int t = -1; // t - table's index, c - column's index
+      int c = 0;
+      while (++t < tableCount)
+      {
+        // Firstly clear sql collections
+        cmd.Parameters.Clear();
+        sbCols.Length = 0;
+        sbVals.Length = 0;
+        Table table = tables[t];
+        while (c < columnCount)
+        {
+          ColumnValue cv = (ColumnValue) columnValues[c++];
+          if (cv.Column.Table != table)
+          {
+            c--;
+            break;
+          }
+          string name = "@P" + c;
+          sbCols.Append(", "+'"'+cv.Column.Name+'"');
+          sbVals.Append(", ?");
+          FbParameter fbParameter = new FbParameter(name, utils.ConvertToStorageValue(cv.Value));
+          fbParameter.DbType = utils.GetDbType(cv.Column.SqlType);
+          cmd.Parameters.Add(fbParameter);
+        }
+
+        // The generated ID is written as a literal first value, followed by one "?" per column in
+        // parameter order, e.g. Insert into "T0" ("ID", "A", "B") values (42, ?, ?).
+        cmd.CommandText = "Insert into \"" + table.Name + "\" ("+cID+sbCols+") values ("+id+sbVals+")";
+        cmd.ExecuteNonQuery();
+      }
+
+      return id;
+    }
+
+    /// <summary>
+    /// Issues one UPDATE per run of consecutive columns from the same table. The row must be
+    /// matched exactly once, otherwise InstanceVersionChangedException is thrown.
+    /// </summary>
+    public override void UpdateInstanceColumns(ArrayList columnValues, Table[] tables, long id, int expectedVersionID)
+    {
+      int columnCount = columnValues.Count;
+      if (columnCount > 0)
+      {
+        FlushDelayedSavepoints();
+
+        int c = 0; // column index
+        Table cvTable = (columnValues[0] as ColumnValue).Column.Table;
+        EnsureCommandValid(cmd);    
+        // The post-decrement pairs with ++c in the inner loop. For columns A,A,B, the first pass
+        // sets c to -1 and reads 0 and 1, then stops at 2. The second pass steps back to 1 and
+        // reads 2, then stops at 3. The test 3<3 then ends the loop.
+        while (c-- < columnCount)
+        {
+          // Secondly clear sql collections
+          sbVals.Length = 0;
+          sbCmd.Length = 0;
+          cmd.Parameters.Clear();
+          ColumnValue cv = null;
+          while (++c < columnCount)
+          {
+            cv = (ColumnValue) columnValues[c];
+            if (cv.Column.Table != cvTable)
+              break;
+            string name = "@P"+c;
+            sbVals.Append('"'+cv.Column.Name+"\"= ?, ");
+            FbParameter fbParameter = new FbParameter(name, utils.ConvertToStorageValue(cv.Value));
+            fbParameter.DbType = utils.GetDbType(cv.Column.SqlType);
+            cmd.Parameters.Add(fbParameter);
+          }
+          // Removes the trailing ", " from the last "col"= ? pair.
+          sbVals.Length -=2;
+
+          // Firstly creates the command's body
+          sbCmd.Append("Update \"" + cvTable.Name + "\"");
+          sbCmd.Append(" set " + sbVals.ToString());
+          sbCmd.Append(" where " + cID + "= ?");
+          // The ID parameter follows the SET parameters because "?" markers bind by position.
+          cmd.Parameters.Add(new FbParameter("@ID", id));
+          // Only the root table, whose type has no base type, carries the version check; rows of
+          // derived tables are matched by ID alone.
+          if (cvTable.RelatedType.BaseType==null) {
+            sbCmd.Append(" and " + cVersionId + "= ?");
+            cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
+          }
+          cmd.CommandText = sbCmd.ToString();
+
+          if (cmd.ExecuteNonQuery()!=1)
+            throw new InstanceVersionChangedException();
+          
+          // cv is the column that ended the inner loop, so the next pass updates that column's
+          // table.
+          cvTable = cv.Column.Table;
+        }
+      }
+    }
+
+    /// <summary>
+    /// Compare-and-set on VersionID: the update only matches when the current version equals
+    /// expectedVersionID, and any other count of affected rows raises
+    /// InstanceVersionChangedException.
+    /// </summary>
+    public override void UpdateInstanceVersion(Table table, long id, int expectedVersionID, int newVersionID)
+    {
+      FlushDelayedSavepoints();
+      
+      // Creates sql command
+      EnsureCommandValid(cmd);    
+      cmd.Parameters.Clear();
+      cmd.CommandText = 
+        "Update \"" + table.Name + 
+        "\" set " + cVersionId + "= ? where " +cID + "= ? and " + cVersionId + "= ?";
+      cmd.Parameters.Add(new FbParameter("@NewVersionID", newVersionID));
+      cmd.Parameters.Add(new FbParameter("@ID", id));
+      cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
+
+      if (cmd.ExecuteNonQuery()!=1)
+        throw new InstanceVersionChangedException();
+    }
+
+    public override void DeleteDataObject(Table[] tables, long id, int expectedVersionID)
+    {
+      FlushDelayedSavepoints();
+      // With the InheritanceStorageSimple option, only the root table's row is deleted; otherwise
+      // a DELETE is issued for every table in tables.
+      bool simpleDelete = (Driver.Domain.DatabaseOptions & DatabaseOptions.InheritanceStorageSimple) != 0;
+
+      EnsureCommandValid(cmd);    
+      for (int t = 0, count = tables.Length; t < count; t++) {
+
+        Table table = tables[t];
+        if (!simpleDelete || table.RelatedType.BaseType==null) {
+          // Secondly clear sql collections
+          sbCmd.Length = 0;
+          cmd.Parameters.Clear();
+
+          // Firstly creates the command's body
+          sbCmd.Append("Delete from \"" + table.Name + "\"");
+          sbCmd.Append(" where " + cID + "= ?");
+          cmd.Parameters.Add(new FbParameter("@ID", id));
+          // The version check applies to the root table only, so a concurrent change is detected
+          // once per object.
+          if (table.RelatedType.BaseType==null) {
+            sbCmd.Append(" and " + cVersionId + "= ?");
+            cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
+          }
+
+          cmd.CommandText = sbCmd.ToString();
+          // Each DELETE must remove exactly one row; zero rows means the object was already
+          // removed or its version moved on.
+          if (cmd.ExecuteNonQuery()!=1)
+            throw new InstanceVersionChangedException();
+        }
+      }
+    }
+
+    public override void LockDataObject(View view, long id, int expectedVersionID, LockType lockType)
+    {
+      EnsureCommandValid(cmd);
+      cmd.Parameters.Clear();
+      // Selects TypeID only to test that the row exists at the expected version; the lock clause
+      // is appended to the end of the text.
+      cmd.CommandText = "Select "+cTypeId+" from \""+view.Name+"\" where "+cID+"= ? and "+cVersionId+"= ? "+TranslateLockTypeToHints(lockType);
+      cmd.Parameters.Add(new FbParameter("@ID", id));
+      cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
+      // A null scalar means no row matched both ID and version, so a changed or missing object
+      // raises the same exception.
+      if (cmd.ExecuteScalar()==null) {
+        throw new InstanceVersionChangedException();
+      }
+    }
+
+    /// <summary>
+    /// Shared and Exclusive both give "with lock"; any other lock type adds nothing, and the row is
+    /// read without a lock.
+    /// </summary>
+    private string TranslateLockTypeToHints(LockType lockType)
+    {
+      string hint = "";
+      if (lockType == LockType.Shared)
+        hint+="with lock";
+      else if (lockType == LockType.Exclusive) 
+        hint+="with lock";
+
+      return hint;
+    }
+
+    // Overridden to add an inner join for Query<ft> when using native FTS.
+    public override string BuildQueryCommandText(
+      bool forSubQuery, bool idOnly, View view, string aliasName, QueryOptions options, long top, JoinTranslationResult joins, 
+      string sqlCondition, FtsCondition ftsCondition, string sqlRestriction, string sqlOrderBy, ref bool isDistinct, ref FtsResult ftsResult)
+    {
+      string joinSql = joins.JoinClause;
+      string tViewName = '"'+view.Name+'"';
+      string tAlias = '"'+aliasName+'"';
+      // Column order ID, VersionID, TypeID, Permissions, FastLoadData is the one
+      // ExecuteAndFetchDataObjects reads by position.
+      string sysInfoCols = 
+        tAlias+"."+cID+", "+
+        tAlias+"."+cVersionId+", "+
+        tAlias+"."+cTypeId+", "+
+        tAlias+"."+cPermissions+", "+
+        tAlias+"."+cFastLoadData;
+      string sysInfoColsD = 
+        tAlias+"."+cID+", "+
+        tAlias+"."+cVersionId; // DISTINCT on TypeId, Permissions and FastLoadData is a nonsense
+      string hints = "";
+
+      if (ftsCondition!=null) {
+        Type ftType = (Session.Domain.Types[typeof(FtRecord).FullName] as Type);
+        Field ftData = ftType.Fields["FtData"];
+        Culture culture = ftsCondition.Culture;
+        // Picks the FtData column for the condition's culture, or the first column when no culture
+        // is given.
+        Column dftcol = ftData.RelatedColumns[culture==null ? 0 : culture.Index];
+        // Non-native drivers have already run the search, so their matching IDs become an IN list
+        // added to the WHERE condition.
+        if (!(Driver.Domain.FtsDriver is NativeFtsDriver)) {
+          string reqValuesSql = ftsResult.ConvertToSqlInExpression();
+          if (sqlCondition!="")
+            sqlCondition += " and ";
+          sqlCondition += " ("+tAlias+'.'+cID+" in ("+reqValuesSql+"))";
+        }
+        else if (ftsCondition.Mode == FtsMode.Like) {
+          string sqlLike = utils.QuoteDoubleIdentifier(ftType.RelatedTable.Name, dftcol.Name)+" like "+utils.QuoteString(ftsCondition.Condition);
+          // With no culture, every culture column is tested against the pattern, e.g. with three
+          // cultures: col0 like p or col1 like p or col2 like p.
+          if (culture==null) {
+            int count = Session.Domain.Cultures.Count;
+            for (int i = 1; i < count; i++) {
+              sqlLike += " or "+utils.QuoteDoubleIdentifier(ftType.RelatedTable.Name, ftData.RelatedColumns[i].Name)+" like "+utils.QuoteString(ftsCondition.Condition);
+            }
+          }
+          // An inner join keeps only view rows whose ID appears as FtObject in a full-text row
+          // that matches the pattern.
+          joinSql += 
+            " inner join "+utils.QuoteIdentifier(ftType.RelatedTable.Name)+
+            " on (("+sqlLike+") and "+
+            tAlias+'.'+cID+'='+cFullFtObject+")";
+        }
+        else
+          throw new DatabaseDriverException("This full-text search mode is unsupported by this database driver.");
+      }
+
+      bool haveOptionCount = (options & QueryOptions.ReturnCount)!=0;
+      bool haveOptionDistinct = (options & QueryOptions.Distinct)!=0;
+      bool haveOptionPartialLoad = (options & QueryOptions.PartialLoad)!=0;
+      bool noTopWithOrder = sqlOrderBy != "" && !haveOptionCount;
+      // DISTINCT goes into SQL only for counts, or for partial loads without an order by. With
+      // Distinct alone, isDistinct is false and duplicates are left to the reader.
+      isDistinct = haveOptionDistinct && (haveOptionCount || (haveOptionPartialLoad && !noTopWithOrder && hints == ""));
+        
+      // Top is applied in SQL unless Distinct was requested but not applied in SQL. For Distinct
+      // with top 10 and no partial load, no "first 10" is emitted, and ExecuteAndFetchDataObjects
+      // stops after 10 distinct IDs.
+      bool haveTop = top > 0 && (isDistinct || !haveOptionDistinct);
+      string sTop = haveTop ? "first "+top+" " : "";
+
+      string sDistinct = isDistinct ? "distinct " : "";
+      string sSelect;
+        // Count queries select count of IDs, idOnly selects just the ID, and other queries select
+        // the system columns; partial or distinct loads select only ID and VersionID.
+        if (haveOptionCount)
+          sSelect = "count("+sDistinct+tAlias+"."+cID+")";
+        else if (idOnly)
+          sSelect = sDistinct+sTop+tAlias+"."+cID;
+        else
+          sSelect = !isDistinct ?
+            sTop+(haveOptionPartialLoad ? sysInfoColsD : sysInfoCols)+hints :
+            "distinct "+sTop+sysInfoColsD;
+
+      string sWhere = "";
+      if (sqlCondition!="" || sqlRestriction!="") {
+        // When only one part is non-empty, concatenating both yields just that part, since the
+        // other is the empty string.
+        if (sqlCondition!="" && sqlRestriction!="")
+          sWhere = " where ("+sqlCondition+") and ("+sqlRestriction+")";
+        else
+          sWhere = " where ("+sqlCondition+sqlRestriction+")";
+      }
+
+      // Order by is dropped for count queries, because it does not change the single count value.
+      return "Select "+ sSelect+	" from "+tViewName+" "+tAlias+
+        (joinSql!="" ? " "+joinSql : "")+	sWhere+
+        (sqlOrderBy!="" && !haveOptionCount ?	" order by "+sqlOrderBy : "");
+    }
+
+    internal static string TranslateQueryOptionsToHints(QueryOptions options)
+    {
+      string sqlCondition = "";
+
+      return sqlCondition;
+    }
+
+    #region IPersister query methods
+
+    public override IDataReader ExecuteReader(IDbCommand command)
+    {
+      return command.ExecuteReader();
+    }
+
+    /// <summary>
+    /// Turns query rows into identification infos, reusing cached entries, and filters duplicate
+    /// IDs in memory when distinct is set.
+    /// </summary>
+    public override ArrayList ExecuteAndFetchDataObjects(IDbCommand command, long top, bool distinct)
+    {
+      ArrayList objects = new ArrayList();
+      int fieldCount = 0;
+      TransactionContext transactionContext = Session.TransactionContext;
+      // Keys are IDs already returned; a repeated ID is skipped before it can reach the cache or
+      // the result list.
+      Hashtable distinctFilter = new Hashtable();
+
+      using (IDataReader reader = command.ExecuteReader()) {
+        // Top 0 means no limit, so all rows are read.
+        if (top==0) {
+          while (reader.Read()) {
+            if (fieldCount==0) fieldCount = reader.FieldCount;
+            // Exact result requested - no limitations on number of rows
+
+            long id = reader.GetInt64(0); // ID
+            if (distinct) {
+              if (distinctFilter.ContainsKey(id))
+                continue;
+              distinctFilter.Add(id, null);
+            }
+
+            int expectedVersionID = reader.GetInt32(1); // VersionID
+            // A cached entry for this ID and version is reused as is; otherwise a new one is built
+            // from the row and offered to the cache.
+            DataObjectIdentificationInfo identificationInfo = IsObjectCached(Session, id, expectedVersionID, transactionContext);
+            if (identificationInfo==null) {
+              // fieldCount < 5 -> ID is just passed from indexed table
+              if (fieldCount < 5)
+                identificationInfo = new DataObjectValidationInfo(id, expectedVersionID, transactionContext);
+              else
+                identificationInfo = new DataObjectInstantiationInfo(id, reader.GetInt32(2), 
+                  expectedVersionID, reader[3] as byte[], reader[4] as byte[], transactionContext); // TypeID
+              TryCacheIdentificationInfo(Session, identificationInfo);
+            }
+            objects.Add(identificationInfo);
+          }
+        }
+        else {
+          long toParse = top;
+          // Read is evaluated before the counter, so when the limit is reached one extra row is
+          // read and then discarded.
+          while (reader.Read() && toParse > 0)
+          {
+            if (fieldCount==0) fieldCount = reader.FieldCount;
+            // No exact result requested - adding some tolerance for DISTINCT query result
+
+            long id = reader.GetInt64(0); // ID
+            // Only new IDs count toward top, so duplicates skipped here do not use up the limit.
+            if (distinct) {
+              if (distinctFilter.ContainsKey(id))
+                continue;
+              distinctFilter.Add(id, null);
+              toParse--;
+            }
+            else
+              toParse--;
+
+            int expectedVersionID = reader.GetInt32(1); // VersionID
+            DataObjectIdentificationInfo identificationInfo = IsObjectCached(Session, id, expectedVersionID, transactionContext);
+            if (identificationInfo==null) {
+              // fieldCount < 5 -> ID is just passed from indexed table
+              if (fieldCount < 5)
+                identificationInfo = new DataObjectValidationInfo(id, expectedVersionID, transactionContext);
+              else
+                identificationInfo = new DataObjectInstantiationInfo(id, reader.GetInt32(2), expectedVersionID, 
+                  reader[3] as byte[], reader[4] as byte[], transactionContext); // TypeID
+              TryCacheIdentificationInfo(Session, identificationInfo);
+            }
+            objects.Add(identificationInfo);
+          }
+          reader.Close();
+        }
+        return objects;
+      }
+    }
+
+    public override object ExecuteScalar(IDbCommand command)
+    {
+      return command.ExecuteScalar();
+    }
+
+    public override void ExecuteNonQuery(IDbCommand command)
+    {
+      command.ExecuteNonQuery();
+    }
+
+    #endregion
+  }
+}

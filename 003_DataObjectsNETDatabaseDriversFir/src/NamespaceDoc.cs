@@ -1,0 +1,8 @@
+namespace DataObjects.NET.Database.Drivers.Firebird
+{
+	/// <summary>
+	/// Firebird Driver
+	/// </summary>
+	class NamespaceDoc
+	{}
+}

@@ -1,0 +1,7 @@
+namespace DataObjects.NET.Database.Drivers.NativeOracle
+{
+    ///<exclude/>
+    class NamespaceDoc
+    {
+    }
+}
