@@ -195,7 +195,7 @@ namespace DataObjects.NET.Helpers
     /// <filterpriority>2</filterpriority>
     public override IEnumerator GetEnumerator()
     {
-      return new HashQueueEnumerator(this, EnumeratorType.Dictionary);
+      return new HashQueueEnumerator(this, EnumeratorType.Simple);
     }
 
     private IEnumerator GetBaseEnumerator()
