@@ -11,11 +11,12 @@ using System.Data;
 
 using DataObjects.NET.Database.Drivers;
 using DataObjects.NET.Exceptions;
-using FirebirdSql.Data.Firebird;
+using FirebirdSql.Data.FirebirdClient;
+using System.Globalization;
 using System.Reflection;
 using System.Data.Common;
 
-using FbConnection=FirebirdSql.Data.Firebird.FbConnection;
+using FbConnection=FirebirdSql.Data.FirebirdClient.FbConnection;
 namespace DataObjects.NET.Database.Drivers.Firebird
 {
 	/// <summary>
@@ -26,7 +27,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// <summary>
     /// Each unsigned type maps to a numeric with more digits than its maximum, e.g. UInt32 up to
     /// 4294967295 fits numeric(11,0). Decimal and the char/varchar names carry a {0} placeholder,
-    /// so those strings are patterns still to be formatted with a size. Unlisted types throw.
+    /// so those strings are patterns still to be formatted with a size. Unlisted types (UInt64,
+    /// GUID, Variant) throw.
     /// </summary>
     public override string GetSqlTypeName(SqlType sqlType)
     {
@@ -34,13 +36,15 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       {
         case SqlType.Boolean:
           return "numeric(1,0)";
-        case SqlType.AnsiByte:
+        case SqlType.SByte:
           return "numeric(3,0)";
         case SqlType.Byte:
           return "numeric(4,0)";
         case SqlType.Int16:
+        case SqlType.SmallInt:
           return "smallint";
         case SqlType.UInt16:
+        case SqlType.UnsignedSmallInt:
           return "numeric(6,0)";
         case SqlType.Int32:
           return "int";
@@ -50,69 +54,71 @@ namespace DataObjects.NET.Database.Drivers.Firebird
           return "bigint";
         case SqlType.Decimal:
           return "decimal({0})";
-        case SqlType.Single:
+        case SqlType.Float:
           return "float";
         case SqlType.Double:
           return "double precision";
-        case SqlType.Currency:
+        case SqlType.SmallMoney:
           return "numeric(6,4)";
         case SqlType.Money:
           return "numeric(15,4)";
+        case SqlType.SmallDateTime:
         case SqlType.DateTime:
           return "timestamp";
-        case SqlType.Timestamp:
+        case SqlType.TimeStamp:
           return "timestamp";
         case SqlType.AnsiChar:
           return "char({0}) character set ISO8859_1";
-        case SqlType.AnsiString:
+        case SqlType.AnsiVarChar:
           return "varchar({0}) character set ISO8859_1";
-        case SqlType.AnsiLongString:
+        case SqlType.AnsiText:
+        case SqlType.AnsiVarCharMax:
           return "blob sub_type 1 character set ISO8859_1";
         case SqlType.Char:
           return "char({0}) character set UNICODE_FSS";
-        case SqlType.String:
+        case SqlType.VarChar:
           return "varchar({0}) character set UNICODE_FSS";
-        case SqlType.LongString:
+        case SqlType.Text:
+        case SqlType.VarCharMax:
           return "blob sub_type 1 character set UNICODE_FSS";
-        case SqlType.AnsiTinyBinary:
+        case SqlType.Binary:
           return "blob sub_type -1";
-        case SqlType.TinyBinary:
+        case SqlType.Image:
           return "blob sub_type -2";
         case SqlType.VarBinary:
+        case SqlType.VarBinaryMax:
           return "blob";
-				case SqlType.Serial64:
-					return "numeric(18)";
         default:
           throw new ArgumentException("Unknown (or unsupported) SQL type.", "sqlType");
       }
     }
 
 		/// <summary>
-		/// Serial64 is reported as Int64, matching its numeric(18) column; every other type keeps
-		/// the base mapping.
+		/// SmallInt is reported as Int16 and UnsignedSmallInt as Int32, matching their smallint and
+		/// numeric(6,0) columns; every other type keeps the base mapping.
 		/// </summary>
 		public override System.Data.DbType GetDbType(SqlType sqlType)
 		{
 			switch (sqlType)
 			{
-				case SqlType.Serial64:
-					return DbType.Int64;
+				case SqlType.SmallInt:
+					return DbType.Int16;
+				case SqlType.UnsignedSmallInt:
+					return DbType.Int32;
 				default:
 					return base.GetDbType(sqlType);
 			}
 		}
 
     /// <summary>
-    /// Only Unicode selects UNICODE_FSS; every other non-default collation falls back to ISO8859_1,
-    /// and the default value is rejected.
+    /// Every non-default collation gives UNICODE_FSS, the one collation of the UNICODE_FSS character
+    /// set that Char and VarChar columns carry; the default value is rejected.
     /// </summary>
     public override string GetSqlCollationName(SqlCollation sqlCollation)
     {
       if (sqlCollation == default(SqlCollation))
         throw new ArgumentException("Unknown SQL collation.", "sqlCollation");
-      if (sqlCollation == SqlCollation.Unicode)
-        return "UNICODE_FSS";
-      return "ISO8859_1";
+      return "UNICODE_FSS";
     }
 
     /// <summary>
@@ -125,8 +131,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       return default(SqlCollation);
     }
 
+    /// <summary>
+    /// SmallInt and UnsignedSmallInt default to 0; every other type keeps the base default.
+    /// </summary>
     public override string GetDefault(SqlType sqlType)
     {
+      if (sqlType == SqlType.SmallInt || sqlType == SqlType.UnsignedSmallInt)
+        return "0";
       return base.GetDefault (sqlType);
     }
 
@@ -175,17 +186,17 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     }
 
     /// <summary>
-    /// Wraps the name in double quotes, e.g. Order becomes "Order".
+    /// Wraps each name in double quotes and joins them by dots, e.g. Order becomes "Order".
     /// </summary>
-    public override string QuoteIdentifier(string name)
+    public override string QuoteIdentifier(params string[] names)
     {
-      return '\"' + name + '\"';
+      return '\"' + string.Join("\".\"", names) + '\"';
     }
 
     /// <summary>
     /// Quotes table and column separately, e.g. T and C give "T"."C".
     /// </summary>
-    public override string QuoteDoubleIdentifier(string table, string name)
+    public string QuoteDoubleIdentifier(string table, string name)
     {
       return '\"' + table + "\".\"" + name + '\"';
     }
@@ -207,28 +218,43 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
     /// <summary>
     /// Returns 0 or 1 for the two handled families and 2 otherwise. Two blob-backed types give 0 if
-    /// identical and 1 if not, e.g. LongString against VarBinary gives 1. A Timestamp first column
-    /// compared with DateTime or Timestamp gives 1 only when nullability differs. Any other pair,
+    /// identical and 1 if not, e.g. Text against VarBinary gives 1. A TimeStamp first column
+    /// compared with DateTime or TimeStamp gives 1 only when nullability differs. Any other pair,
     /// even Int32 with Int32, gives 2.
     /// </summary>
     public override int CompareColumnTypes(DataObjects.NET.DatabaseModel.Column first, DataObjects.NET.DatabaseModel.Column second)
     {
-      if ((first.SqlType == SqlType.LongString |
-        first.SqlType == SqlType.AnsiLongString |
-        first.SqlType == SqlType.VarBinary |
-        first.SqlType == SqlType.TinyBinary |
-        first.SqlType == SqlType.AnsiTinyBinary)
-        && (second.SqlType == SqlType.LongString |
-        second.SqlType == SqlType.AnsiLongString |
-        second.SqlType == SqlType.VarBinary |
-        second.SqlType == SqlType.TinyBinary |
-        second.SqlType == SqlType.AnsiTinyBinary))
+      if (IsBlobType(first.SqlType) && IsBlobType(second.SqlType))
         return (first.SqlType != second.SqlType) ? 1 : 0;
-      else if (first.SqlType == DataObjects.NET.SqlType.Timestamp
-        && (second.SqlType == DataObjects.NET.SqlType.DateTime || second.SqlType == DataObjects.NET.SqlType.Timestamp))
+      else if (first.SqlType == DataObjects.NET.SqlType.TimeStamp
+        && (second.SqlType == DataObjects.NET.SqlType.DateTime || second.SqlType == DataObjects.NET.SqlType.TimeStamp))
         return (first.Nullable != second.Nullable) ? 1 : 0;
       else
         return 2;
+    }
+
+    private static bool IsBlobType(SqlType sqlType)
+    {
+      return sqlType == SqlType.Text || sqlType == SqlType.AnsiText || sqlType == SqlType.VarCharMax ||
+        sqlType == SqlType.AnsiVarCharMax || sqlType == SqlType.VarBinary || sqlType == SqlType.VarBinaryMax ||
+        sqlType == SqlType.Image || sqlType == SqlType.Binary;
+    }
+
+    /// <summary>
+    /// Writes the value as a Firebird literal: strings and timestamps quoted, numbers with a dot,
+    /// booleans as 1 or 0 (Boolean columns are numeric(1,0)).
+    /// </summary>
+    public override string ConvertToSqlLiteral(object value)
+    {
+      if (value == null)
+        return "null";
+      if (value is DateTime)
+        return "'" + ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.ffff", CultureInfo.InvariantCulture) + "'";
+      if (value is string)
+        return QuoteString((string)value);
+      if (value is bool)
+        return ((bool)value) ? "1" : "0";
+      return Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -21,7 +21,12 @@ namespace DataObjects.NET.Attributes
     /// <summary>
     /// Value is fixed up.
     /// </summary>
-    Fixup
+    Fixup,
+
+    /// <summary>
+    /// No fixup; the reference gets no foreign key constraint.
+    /// </summary>
+    None
   }
 
   /// <summary>

@@ -447,7 +447,7 @@ namespace DataObjects.NET.Database
 		/// is being indexed by <see cref="DataObjects.NET.ObjectModel.Index">Index</see>
 		/// (<see langword="null"/> if index is not for cultureable columns).</param>
 		/// <returns><see cref="DataObjects.NET.ObjectModel.Index">Index</see> name.</returns>
-		public virtual string GetIndexName(Index index, DM.Table table, Culture culture) 
+		public virtual string GetIndexName(ObjectModel.Index index, DM.Table table, Culture culture) 
 		{			
 			// A null culture means an index over non-cultureable columns, and it adds no suffix.
 			string cultureSuffix = (culture == null) ? "" : "-" + culture.Name;

@@ -362,7 +362,7 @@ namespace DataObjects.NET.Database
       // Null passes through unchanged. A TimeSpan is stored as its Ticks count, so one second
       // becomes 10,000,000.
       if (value != null) {
-        Type type = value.GetType();
+        System.Type type = value.GetType();
         if (type==typeof (TimeSpan)) {
           value = ((TimeSpan)value).Ticks;
         }

@@ -41,6 +41,20 @@ namespace DataObjects.NET.DatabaseModel
     }
 
     /// <summary>
+    /// Gets the SysTypes table of the default schema.
+    /// </summary>
+    public Table SysTypesTable {
+      get {return defaultSchema.SysTypesTable;}
+    }
+
+    /// <summary>
+    /// Gets the tables of the default schema.
+    /// </summary>
+    public TableCollection Tables {
+      get {return defaultSchema.Tables;}
+    }
+
+    /// <summary>
     /// Gets quoted name of the <see cref="Catalog"/> object. 
     /// In fact, it's just quoted <see cref="Node.Name"/> property.
     /// </summary>

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using DataObjects.NET.Database;
 using DataObjects.NET.DatabaseModel;
 using DataObjects.NET.Exceptions;
 

@@ -46,9 +46,9 @@ namespace DataObjects.NET.ObjectModel
 		/// is a type, which can be used by external code to work with the parent type.
 		/// </summary>
 		/// <returns>An array of <see cref="Type"/>s (Int16 and UInt16)</returns>
-		public override Type[] GetAssociatedTypes()
+		public override System.Type[] GetAssociatedTypes()
 		{
-			return new Type[] {typeof(Int16), typeof(UInt16)};
+			return new System.Type[] {typeof(Int16), typeof(UInt16)};
 		} // method GetAssociatedTypes
 
 		/// <summary>

@@ -59,9 +59,9 @@ namespace DataObjects.NET.ObjectModel
 		/// is a type, which can be used by external code to work with the parent type. 
 		/// </summary>
 		/// <returns>An array contains a single <see cref="Type"/> <see cref="System.Single"/>.</returns>
-		public override Type[] GetAssociatedTypes()
+		public override System.Type[] GetAssociatedTypes()
 		{
-			Type[] types = new Type[1] {typeof(Single)};
+			System.Type[] types = new System.Type[1] {typeof(Single)};
 			return types;
 		} // method GetAssociatedTypes
 

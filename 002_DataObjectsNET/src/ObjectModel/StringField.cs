@@ -125,9 +125,9 @@ namespace DataObjects.NET.ObjectModel
 		/// is a type, which can be used by external code to work with the parent type. 
 		/// </summary>
 		/// <returns>An array contains a single <see cref="Type"/> <see cref="System.String"/>.</returns>
-		public override Type[] GetAssociatedTypes()
+		public override System.Type[] GetAssociatedTypes()
 		{
-			return new Type[1] {typeof(String)};
+			return new System.Type[1] {typeof(String)};
 		} // method GetAssociatedTypes
 
 		/// <summary>
@@ -138,9 +138,9 @@ namespace DataObjects.NET.ObjectModel
 		/// <returns>
 		/// Array of <see cref="Type"/> that denotes a set of field attributes.
 		/// </returns>
-		public override Type[] GetAllowedAttributeTypes()
+		public override System.Type[] GetAllowedAttributeTypes()
 		{
-			return new Type[]
+			return new System.Type[]
 			{
 				typeof(NullableAttribute),
 				typeof(ChangesTrackingAttribute),

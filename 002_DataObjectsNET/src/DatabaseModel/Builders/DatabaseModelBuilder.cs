@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using DataObjects.NET;
+using DataObjects.NET.Attributes;
 using DataObjects.NET.Database;
 using DataObjects.NET.Exceptions;
 using DataObjects.NET.ObjectModel;

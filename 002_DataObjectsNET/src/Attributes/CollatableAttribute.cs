@@ -1,0 +1,29 @@
+using System;
+
+namespace DataObjects.NET.Attributes
+{
+  /// <summary>
+  /// Makes a string property keep one value per culture with the culture's collation (one column per culture).
+  /// </summary>
+  [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+  [Serializable]
+  public class CollatableAttribute : DataObjectAttribute
+  {
+    private bool value;
+
+    /// <summary>Gets whether the property is collatable.</summary>
+    public bool Collatable
+    {
+      get { return value; }
+    }
+
+    public CollatableAttribute()
+      : this(true)
+    {}
+
+    public CollatableAttribute(bool value)
+    {
+      this.value = value;
+    }
+  }
+}

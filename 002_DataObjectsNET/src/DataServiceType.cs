@@ -1,0 +1,10 @@
+namespace DataObjects.NET
+{
+  /// <summary>
+  /// Kind of a data service type.
+  /// </summary>
+  public enum DataServiceType
+  {
+    Default
+  }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+
+namespace DataObjects.NET.DatabaseModel
+{
+  /// <summary>
+  /// A list of <see cref="Column"/>s: the columns of a table, an index or a constraint.
+  /// </summary>
+  [Serializable]
+  public class ColumnCollection : MarshalByRefLockableCollectionBase
+  {
+    /// <summary>
+    /// Gets the column at the specified index.
+    /// </summary>
+    public Column this[int index] {
+      get { return (Column) List[index]; }
+    }
+
+    /// <summary>
+    /// Gets the column with the specified name, or null.
+    /// </summary>
+    public Column this[string name] {
+      get {
+        foreach (Column column in InnerList)
+          if (column.Name==name)
+            return column;
+        return null;
+      }
+    }
+
+    /// <summary>
+    /// Adds a column.
+    /// </summary>
+    public int Add(Column column)
+    {
+      return List.Add(column);
+    }
+
+    /// <summary>
+    /// Removes a column.
+    /// </summary>
+    public void Remove(Column column)
+    {
+      List.Remove(column);
+    }
+
+    /// <summary>
+    /// Tells whether the collection holds the column.
+    /// </summary>
+    public bool Contains(Column column)
+    {
+      return List.Contains(column);
+    }
+  }
+}

@@ -1,0 +1,54 @@
+using System;
+
+namespace DataObjects.NET.DatabaseModel
+{
+  /// <summary>
+  /// The schemas of a <see cref="Catalog"/>.
+  /// </summary>
+  [Serializable]
+  public sealed class SchemaCollection : MarshalByRefLockableCollectionBase
+  {
+    private Catalog catalog;
+
+    /// <summary>
+    /// Gets the schema at the specified index.
+    /// </summary>
+    public Schema this[int index] {
+      get { return (Schema) List[index]; }
+    }
+
+    /// <summary>
+    /// Gets the schema with the specified name, or null.
+    /// </summary>
+    public Schema this[string name] {
+      get {
+        foreach (Schema schema in InnerList)
+          if (schema.Name==name)
+            return schema;
+        return null;
+      }
+    }
+
+    internal int Add(Schema schema)
+    {
+      return List.Add(schema);
+    }
+
+    /// <summary>
+    /// Tells whether the collection holds the schema.
+    /// </summary>
+    public bool Contains(Schema schema)
+    {
+      return List.Contains(schema);
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SchemaCollection"/> class.
+    /// </summary>
+    /// <param name="catalog">Catalog the collection belongs to.</param>
+    public SchemaCollection(Catalog catalog)
+    {
+      this.catalog = catalog;
+    }
+  }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+
+namespace DataObjects.NET.DatabaseModel.UpdateActions
+{
+  /// <summary>
+  /// Adds a column to a table.
+  /// </summary>
+  [Serializable]
+  public sealed class TableAddColumnAction : UpdateAction
+  {
+    private Table table;
+    private Column column;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Gets the column.
+    /// </summary>
+    public Column Column {
+      get { return column; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableAddColumnAction"/> class.
+    /// </summary>
+    public TableAddColumnAction(Table table, Column column)
+    {
+      this.table = table;
+      this.column = column;
+    }
+  }
+
+  /// <summary>
+  /// Drops a column of a table.
+  /// </summary>
+  [Serializable]
+  public sealed class TableDeleteColumnAction : UpdateAction
+  {
+    private Table table;
+    private Column column;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Gets the column.
+    /// </summary>
+    public Column Column {
+      get { return column; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableDeleteColumnAction"/> class.
+    /// </summary>
+    public TableDeleteColumnAction(Table table, Column column)
+    {
+      this.table = table;
+      this.column = column;
+    }
+  }
+}

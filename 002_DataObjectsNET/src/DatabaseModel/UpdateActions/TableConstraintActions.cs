@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+
+namespace DataObjects.NET.DatabaseModel.UpdateActions
+{
+  /// <summary>
+  /// Adds a constraint to a table.
+  /// </summary>
+  [Serializable]
+  public sealed class TableAddConstraintAction : UpdateAction
+  {
+    private Table table;
+    private Constraint constraint;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Gets the constraint.
+    /// </summary>
+    public Constraint Constraint {
+      get { return constraint; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableAddConstraintAction"/> class.
+    /// </summary>
+    public TableAddConstraintAction(Table table, Constraint constraint)
+    {
+      this.table = table;
+      this.constraint = constraint;
+    }
+  }
+
+  /// <summary>
+  /// Drops a constraint of a table.
+  /// </summary>
+  [Serializable]
+  public sealed class TableDeleteConstraintAction : UpdateAction
+  {
+    private Table table;
+    private Constraint constraint;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Gets the constraint.
+    /// </summary>
+    public Constraint Constraint {
+      get { return constraint; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableDeleteConstraintAction"/> class.
+    /// </summary>
+    public TableDeleteConstraintAction(Table table, Constraint constraint)
+    {
+      this.table = table;
+      this.constraint = constraint;
+    }
+  }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+
+namespace DataObjects.NET.DatabaseModel.UpdateActions
+{
+  /// <summary>
+  /// Creates an index (a primary index becomes the primary key).
+  /// </summary>
+  [Serializable]
+  public sealed class TableAddIndexAction : UpdateAction
+  {
+    private Table table;
+    private Index index;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Gets the index.
+    /// </summary>
+    public Index Index {
+      get { return index; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableAddIndexAction"/> class.
+    /// </summary>
+    public TableAddIndexAction(Table table, Index index)
+    {
+      this.table = table;
+      this.index = index;
+    }
+  }
+
+  /// <summary>
+  /// Drops an index.
+  /// </summary>
+  [Serializable]
+  public sealed class TableDeleteIndexAction : UpdateAction
+  {
+    private Table table;
+    private Index index;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Gets the index.
+    /// </summary>
+    public Index Index {
+      get { return index; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableDeleteIndexAction"/> class.
+    /// </summary>
+    public TableDeleteIndexAction(Table table, Index index)
+    {
+      this.table = table;
+      this.index = index;
+    }
+  }
+}

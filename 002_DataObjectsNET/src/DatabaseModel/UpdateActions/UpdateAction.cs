@@ -1,0 +1,14 @@
+using System;
+using System.Collections;
+
+namespace DataObjects.NET.DatabaseModel.UpdateActions
+{
+  /// <summary>
+  /// Base of the actions that change a database schema; an <see cref="DataObjects.NET.Database.UpdateActionTranslator"/>
+  /// turns each into SQL statements.
+  /// </summary>
+  [Serializable]
+  public abstract class UpdateAction
+  {
+  }
+}

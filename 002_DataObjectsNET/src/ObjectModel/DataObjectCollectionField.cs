@@ -1,0 +1,107 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace DataObjects.NET.ObjectModel
+{
+	/// <summary>
+	/// <see cref="Field"/> holding a collection of persistent objects, stored in an owner-item table.
+	/// </summary>
+	[Serializable]
+	public sealed class DataObjectCollectionField : ExternalField, ICollectionField, IPairToAllowed
+	{
+		private Field pairTo;
+		private Type itemObjectModelType;
+		private System.Type itemType;
+
+		/// <inheritdoc/>
+		public override byte FieldTypeID
+		{
+			get { return 4; }
+		}
+
+		/// <summary>
+		/// Gets or sets the field this collection is paired to, or <see langword="null"/>.
+		/// </summary>
+		public Field PairTo
+		{
+			get { return pairTo; }
+			set
+			{
+				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
+				pairTo = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the object model type of the items.
+		/// </summary>
+		public Type ItemObjectModelType
+		{
+			get { return itemObjectModelType; }
+			set
+			{
+				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
+				itemObjectModelType = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the item type (from <see cref="DataObjects.NET.Attributes.PropertyTypeAttribute"/>).
+		/// </summary>
+		public System.Type ItemType
+		{
+			get { return itemType; }
+			set
+			{
+				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
+				itemType = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the <see cref="DataObjectCollectionFieldRelationDescriptor"/> of the field.
+		/// </summary>
+		public new DataObjectCollectionFieldRelationDescriptor DatabaseRelationDescriptor
+		{
+			get { return (DataObjectCollectionFieldRelationDescriptor) dbRelationDescriptor; }
+		}
+
+		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
+		{
+			return new DataObjectCollectionFieldRelationDescriptor(this);
+		}
+
+		/// <inheritdoc/>
+		public string GetOwnerIdColumnName(Culture culture)
+		{
+			return DatabaseRelationDescriptor.ColumnSets[Translatable ? culture : null].OwnerIdColumn.Name;
+		}
+
+		/// <inheritdoc/>
+		public string GetItemIdColumnName(Culture culture)
+		{
+			return DatabaseRelationDescriptor.ColumnSets[Translatable ? culture : null].ItemIdColumn.Name;
+		}
+
+		/// <inheritdoc/>
+		protected internal override void CopyFromAncestorField()
+		{
+			base.CopyFromAncestorField();
+			DataObjectCollectionField ancestor = (DataObjectCollectionField) AncestorField;
+			pairTo = ancestor.pairTo;
+			itemObjectModelType = ancestor.itemObjectModelType;
+			itemType = ancestor.itemType;
+		}
+
+		/// <summary>
+		/// Creates a collection field.
+		/// </summary>
+		public DataObjectCollectionField()
+		{
+		}
+
+		private DataObjectCollectionField(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+	}
+}

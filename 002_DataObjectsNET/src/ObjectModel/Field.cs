@@ -1,0 +1,527 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+
+using DataObjects.NET.Attributes;
+using DataObjects.NET.Database;
+using DataObjects.NET.DatabaseModel;
+using DataObjects.NET.Exceptions;
+
+namespace DataObjects.NET.ObjectModel
+{
+	/// <summary>
+	/// Base class of the persistent fields of a <see cref="Type"/>.
+	/// </summary>
+	[Serializable]
+	public abstract class Field : DatabaseRelatedNode
+	{
+		private Type type;
+		private Field containerField;
+		private Field ancestorField;
+		private ContainedFieldCollection containedFields;
+		private List<string> aliases = new List<string>();
+		private bool translatable;
+		private bool collatable;
+		private bool nullable;
+		private System.Type externalType;
+		private System.Type sourceType;
+		private System.Type offlineExternalType;
+		/// <summary>
+		/// The attributes of the property (or struct member) the field is built from.
+		/// </summary>
+		internal Attribute[] attributes = new Attribute[0];
+		private FieldAccessValidatorCollection accessValidators;
+		private ArrayList validators = new ArrayList();
+
+		#region Public properties
+
+		/// <summary>
+		/// Gets the hardcoded type id of the field kind.
+		/// </summary>
+		public abstract byte FieldTypeID { get; }
+
+		/// <summary>
+		/// Gets or sets the <see cref="Type"/> this field belongs to.
+		/// </summary>
+		public Type Type
+		{
+			get { return type; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				type = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the field that contains this one, or <see langword="null"/> for a root field.
+		/// </summary>
+		public Field ContainerField
+		{
+			get { return containerField; }
+		}
+
+		/// <summary>
+		/// Gets or sets the field of the base type this field is inherited from.
+		/// </summary>
+		public Field AncestorField
+		{
+			get { return ancestorField; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				ancestorField = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the field in the type that declares it.
+		/// </summary>
+		public Field DeclaredField
+		{
+			get { return ancestorField == null ? this : ancestorField.DeclaredField; }
+		}
+
+		/// <summary>
+		/// Gets the topmost container field (this field for a root field).
+		/// </summary>
+		public Field RootField
+		{
+			get { return containerField == null ? this : containerField.RootField; }
+		}
+
+		/// <summary>
+		/// Gets a value indicating whether the field is not contained in another field.
+		/// </summary>
+		public bool IsRootField
+		{
+			get { return containerField == null; }
+		}
+
+		/// <summary>
+		/// Gets a value indicating whether the field has its own columns (it is not inherited).
+		/// </summary>
+		public bool IsIndependentField
+		{
+			get { return ancestorField == null; }
+		}
+
+		/// <summary>
+		/// Gets the dotted name of the field from its root field.
+		/// </summary>
+		public string AbsoluteName
+		{
+			get { return containerField == null ? Name : containerField.AbsoluteName + "." + Name; }
+		}
+
+		/// <inheritdoc/>
+		public override string AbsoluteDbName
+		{
+			get { return containerField == null ? DbName : containerField.AbsoluteDbName + "." + DbName; }
+		}
+
+		/// <summary>
+		/// Gets the aliases of the field.
+		/// </summary>
+		public IEnumerable<string> Aliases
+		{
+			get { return aliases; }
+		}
+
+		/// <summary>
+		/// Gets the contained fields.
+		/// </summary>
+		public ContainedFieldCollection ContainedFields
+		{
+			get { return containedFields; }
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the field has a value per culture.
+		/// </summary>
+		public bool Translatable
+		{
+			get { return translatable; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				translatable = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the field has a column per culture collation.
+		/// </summary>
+		public bool Collatable
+		{
+			get { return collatable; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				collatable = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the field accepts <see langword="null"/>.
+		/// </summary>
+		public bool Nullable
+		{
+			get { return nullable; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				nullable = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the type of the property the field is built from
+		/// (e.g. <see cref="Nullable{T}"/> of <see cref="SourceType"/>).
+		/// </summary>
+		public System.Type ExternalType
+		{
+			get { return externalType; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				externalType = value;
+				System.Type underlying = value == null ? null : System.Nullable.GetUnderlyingType(value);
+				sourceType = underlying != null ? underlying : value;
+				offlineExternalType = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the value type of the field (<see cref="ExternalType"/> without <see cref="Nullable{T}"/>).
+		/// </summary>
+		public System.Type SourceType
+		{
+			get { return sourceType; }
+		}
+
+		/// <summary>
+		/// Gets the type of the property in the offline layer.
+		/// </summary>
+		public System.Type OfflineExternalType
+		{
+			get { return offlineExternalType; }
+		}
+
+		/// <summary>
+		/// Gets the access validators of the field.
+		/// </summary>
+		public FieldAccessValidatorCollection AccessValidators
+		{
+			get { return accessValidators; }
+		}
+
+		/// <summary>
+		/// Gets the value validators and correctors of the field, in their order.
+		/// </summary>
+		public IList Validators
+		{
+			get { return validators; }
+		}
+
+		/// <summary>
+		/// Gets the <see cref="FieldRelationDescriptor"/> of the field.
+		/// </summary>
+		public new FieldRelationDescriptor DatabaseRelationDescriptor
+		{
+			get { return (FieldRelationDescriptor) dbRelationDescriptor; }
+		}
+
+		#endregion
+
+		#region Public methods
+
+		/// <summary>
+		/// Sets the type from the collection that holds the field; contained fields follow.
+		/// </summary>
+		public void SetTypeFromContainer(Type type)
+		{
+			this.type = type;
+			foreach (Field f in containedFields) f.SetTypeFromContainer(type);
+		}
+
+		/// <summary>
+		/// Adds a contained field and makes this field its container.
+		/// </summary>
+		internal void AddContainedField(Field field)
+		{
+			field.containerField = this;
+			containedFields.Add(field);
+		}
+
+		/// <summary>
+		/// Adds an alias of the field.
+		/// </summary>
+		internal void AddAlias(string alias)
+		{
+			aliases.Add(alias);
+		}
+
+		/// <summary>
+		/// Gets the attribute of the specified type the field is built with, or <see langword="null"/>.
+		/// </summary>
+		public Attribute GetAttribute(System.Type attributeType)
+		{
+			foreach (Attribute a in attributes)
+				if (attributeType.IsInstanceOfType(a)) return a;
+			return null;
+		}
+
+		/// <summary>
+		/// Gets the types external code can use to work with the field.
+		/// </summary>
+		public virtual System.Type[] GetAssociatedTypes()
+		{
+			return System.Type.EmptyTypes;
+		}
+
+		/// <summary>
+		/// Gets the attribute types the field reads.
+		/// </summary>
+		public virtual System.Type[] GetAllowedAttributeTypes()
+		{
+			return System.Type.EmptyTypes;
+		}
+
+		/// <summary>
+		/// Gets the column that defines the storage of the field, or <see langword="null"/>.
+		/// </summary>
+		public virtual Column GetBaseColumn()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Tests whether the field columns can be indexed.
+		/// </summary>
+		public virtual bool CanBeIndexed()
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// Tests whether the field columns can be full-text indexed.
+		/// </summary>
+		public virtual bool CanBeFullTextIndexed()
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Creates the null substitute value of the field.
+		/// </summary>
+		public virtual object CreateNullSubstitution()
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Checks whether the access validator can be attached to the field.
+		/// </summary>
+		public virtual void CheckAccessValidatorApplicability(IPropertyAccessValidator accessValidator)
+		{
+		}
+
+		/// <summary>
+		/// Writes the field settings to the output.
+		/// </summary>
+		public virtual void DumpFieldAttributes(TextWriter output, string indent)
+		{
+			output.WriteLine(indent + "Translatable: " + Translatable);
+			output.WriteLine(indent + "Collatable:   " + Collatable);
+			output.WriteLine(indent + "Nullable:     " + Nullable);
+		}
+
+		/// <inheritdoc/>
+		public override void DumpMembers(TextWriter output, string indent)
+		{
+			DumpFieldAttributes(output, indent);
+			foreach (Field f in containedFields) f.Dump(output, indent);
+		}
+
+		/// <inheritdoc/>
+		public override void Lock(bool recursive)
+		{
+			base.Lock(recursive);
+			containedFields.Lock(recursive);
+			accessValidators.Lock(recursive);
+		}
+
+		#endregion
+
+		#region Internal value methods
+
+		internal virtual object CreateDefaultInternalValue(Culture culture, DataObject owner)
+		{
+			return null;
+		}
+
+		internal virtual object CreateDefaultInternalValue(Culture culture, DataObjects.NET.Offline.DataObject owner)
+		{
+			return null;
+		}
+
+		/// <summary>
+		/// Reads the value of the field from the stream.
+		/// </summary>
+		protected internal virtual object InternalValueFromStream(Session session, DataObject dataObject, Culture culture, BinaryReader binaryReader)
+		{
+			throw new NotSupportedException(String.Format("Field \"{0}\" is not stored in a stream.", AbsoluteName));
+		}
+
+		/// <summary>
+		/// Writes the value of the field to the stream.
+		/// </summary>
+		protected internal virtual void InternalValueToStream(Session session, DataObject dataObject, Culture culture, object value, BinaryWriter binaryWriter)
+		{
+			throw new NotSupportedException(String.Format("Field \"{0}\" is not stored in a stream.", AbsoluteName));
+		}
+
+		/// <summary>
+		/// Adds the column values of the field to the record.
+		/// </summary>
+		protected internal virtual void InternalValueToRecord(Session session, DataObject dataObject, Culture culture, object value, ColumnValueDictionary columnValues)
+		{
+			throw new NotSupportedException(String.Format("Field \"{0}\" is not stored in a record.", AbsoluteName));
+		}
+
+		#endregion
+
+		#region Building
+
+		/// <summary>
+		/// Reads the field attributes: aliases, <see cref="TranslatableAttribute"/>,
+		/// <see cref="NullableAttribute"/>, validators and access validators.
+		/// </summary>
+		protected internal virtual void BuildAttributes()
+		{
+			foreach (Attribute a in attributes)
+			{
+				AliasAttribute alias = a as AliasAttribute;
+				if (alias != null)
+				{
+					if (!alias.Validate())
+						throw new ObjectModelBuilderException(String.Format("Invalid alias \"{0}\" of field \"{1}\".", alias.Alias, AbsoluteName));
+					aliases.Add(alias.Alias);
+				}
+				ValidatorAttribute validator = a as ValidatorAttribute;
+				if (validator != null)
+				{
+					object v = validator.CreateAssociatedObject();
+					IPropertyValueValidator pv = v as IPropertyValueValidator;
+					if (pv != null) pv.AttachToField(this);
+					validators.Add(v);
+				}
+				AccessValidatorAttribute accessValidator = a as AccessValidatorAttribute;
+				if (accessValidator != null)
+				{
+					object v = accessValidator.CreateAssociatedObject();
+					DataObjects.NET.Helpers.DisableValidator dv = v as DataObjects.NET.Helpers.DisableValidator;
+					if (dv != null) dv.Init(accessValidator.AccessType, accessValidator.AccessCheckPoints);
+					accessValidators.Add((IPropertyAccessValidator) v);
+				}
+			}
+			TranslatableAttribute translatableAttribute = (TranslatableAttribute) GetAttribute(typeof(TranslatableAttribute));
+			if (translatableAttribute != null) Translatable = true;
+			NullableAttribute nullableAttribute = (NullableAttribute) GetAttribute(typeof(NullableAttribute));
+			if (nullableAttribute != null) Nullable = true;
+		}
+
+		/// <summary>
+		/// Copies the field settings from <see cref="AncestorField"/>; contained fields are
+		/// created as descendants of the ancestor's contained fields.
+		/// </summary>
+		protected internal virtual void CopyFromAncestorField()
+		{
+			Field ancestor = AncestorField;
+			dbName = ancestor.dbName;
+			attributes = ancestor.attributes;
+			aliases = new List<string>(ancestor.aliases);
+			translatable = ancestor.translatable;
+			collatable = ancestor.collatable;
+			nullable = ancestor.nullable;
+			externalType = ancestor.externalType;
+			sourceType = ancestor.sourceType;
+			offlineExternalType = ancestor.offlineExternalType;
+			validators = new ArrayList(ancestor.validators);
+			accessValidators = ancestor.accessValidators.CloneForDescendantField(this);
+			foreach (Field f in ancestor.containedFields)
+				AddContainedField(f.CreateDescendantField(type));
+		}
+
+		/// <summary>
+		/// Creates the field of a descendant type that inherits this one.
+		/// </summary>
+		internal Field CreateDescendantField(Type descendantType)
+		{
+			Field result = (Field) Activator.CreateInstance(GetType(), true);
+			result.Name = Name;
+			result.type = descendantType;
+			result.ancestorField = this;
+			result.CopyFromAncestorField();
+			return result;
+		}
+
+		/// <summary>
+		/// Changes the field to fit the limits of the database driver.
+		/// </summary>
+		protected internal virtual void EnforceDatabaseDriverLimits()
+		{
+		}
+
+		#endregion
+
+		#region Serialization
+
+		/// <inheritdoc/>
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("Type", type);
+			info.AddValue("ContainerField", containerField, typeof(Field));
+			info.AddValue("AncestorField", ancestorField, typeof(Field));
+			info.AddValue("ContainedFields", containedFields);
+			info.AddValue("Aliases", aliases.ToArray());
+			info.AddValue("Translatable", translatable);
+			info.AddValue("Collatable", collatable);
+			info.AddValue("Nullable", nullable);
+			info.AddValue("AccessValidators", accessValidators);
+			info.AddValue("Validators", validators);
+		}
+
+		/// <exclude/>
+		protected Field(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+			type = (Type) info.GetValue("Type", typeof(Type));
+			containerField = (Field) info.GetValue("ContainerField", typeof(Field));
+			ancestorField = (Field) info.GetValue("AncestorField", typeof(Field));
+			containedFields = (ContainedFieldCollection) info.GetValue("ContainedFields", typeof(ContainedFieldCollection));
+			aliases = new List<string>((string[]) info.GetValue("Aliases", typeof(string[])));
+			translatable = info.GetBoolean("Translatable");
+			collatable = info.GetBoolean("Collatable");
+			nullable = info.GetBoolean("Nullable");
+			accessValidators = (FieldAccessValidatorCollection) info.GetValue("AccessValidators", typeof(FieldAccessValidatorCollection));
+			validators = (ArrayList) info.GetValue("Validators", typeof(ArrayList));
+		}
+
+		#endregion
+
+		#region Constructors
+
+		/// <exclude/>
+		protected Field()
+		{
+			containedFields = new ContainedFieldCollection(this);
+			accessValidators = new FieldAccessValidatorCollection(this);
+		}
+
+		#endregion
+	}
+}

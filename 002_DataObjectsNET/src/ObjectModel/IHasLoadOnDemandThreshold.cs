@@ -1,0 +1,11 @@
+using System;
+
+namespace DataObjects.NET.ObjectModel
+{
+	/// <summary>
+	/// Marks a <see cref="Field"/> whose values are loaded on demand above a threshold.
+	/// </summary>
+	public interface IHasLoadOnDemandThreshold
+	{
+	}
+}

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+
+using DataObjects.NET.Attributes;
+using DataObjects.NET.Database;
+using DataObjects.NET.DatabaseModel;
+using DataObjects.NET.Exceptions;
+
+namespace DataObjects.NET.ObjectModel
+{
+	/// <summary>
+	/// Base class of the fields stored in one column of the owner's table.
+	/// </summary>
+	[Serializable]
+	public abstract class PrimitiveField : Field, IPairToAllowed
+	{
+		private bool loadOnDemand;
+		private int loadOnDemandThreshold;
+		private StorageValueModifier storageValueModifier;
+
+		/// <summary>
+		/// Gets or sets a value indicating whether the value is loaded only when read.
+		/// </summary>
+		public bool LoadOnDemand
+		{
+			get { return loadOnDemand; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				loadOnDemand = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the value length from which a load-on-demand value is not stored inline.
+		/// </summary>
+		public int LoadOnDemandThreshold
+		{
+			get { return loadOnDemandThreshold; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				loadOnDemandThreshold = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the <see cref="StorageValueModifier"/> of the field, or <see langword="null"/>.
+		/// </summary>
+		public StorageValueModifier StorageValueModifier
+		{
+			get { return storageValueModifier; }
+			set
+			{
+				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
+				storageValueModifier = value;
+			}
+		}
+
+		/// <summary>
+		/// Always <see langword="null"/>: a primitive field is not paired.
+		/// </summary>
+		public Field PairTo
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// Gets the <see cref="PrimitiveFieldRelationDescriptor"/> of the field.
+		/// </summary>
+		public new PrimitiveFieldRelationDescriptor DatabaseRelationDescriptor
+		{
+			get { return (PrimitiveFieldRelationDescriptor) dbRelationDescriptor; }
+		}
+
+		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
+		{
+			return new PrimitiveFieldRelationDescriptor(this);
+		}
+
+		/// <inheritdoc/>
+		protected internal override void InternalValueToRecord(Session session, DataObject dataObject, Culture culture, object value, ColumnValueDictionary columnValues)
+		{
+			if (storageValueModifier != null)
+				value = storageValueModifier.ConvertToStorageValue(session, dataObject, AbsoluteName, culture, value);
+			columnValues.Add(DatabaseRelationDescriptor.ColumnSets[RootField.Translatable ? culture : null].Column,
+				value == null ? DBNull.Value : value);
+		}
+
+		/// <inheritdoc/>
+		protected internal override void BuildAttributes()
+		{
+			base.BuildAttributes();
+			LoadOnDemandAttribute loadOnDemandAttribute = (LoadOnDemandAttribute) GetAttribute(typeof(LoadOnDemandAttribute));
+			if (loadOnDemandAttribute != null) LoadOnDemand = true;
+			TypeModifierAttribute typeModifierAttribute = (TypeModifierAttribute) GetAttribute(typeof(TypeModifierAttribute));
+			if (typeModifierAttribute != null)
+				StorageValueModifier = (StorageValueModifier) typeModifierAttribute.CreateAssociatedObject();
+		}
+
+		/// <inheritdoc/>
+		protected internal override void CopyFromAncestorField()
+		{
+			base.CopyFromAncestorField();
+			PrimitiveField ancestor = (PrimitiveField) AncestorField;
+			loadOnDemand = ancestor.loadOnDemand;
+			loadOnDemandThreshold = ancestor.loadOnDemandThreshold;
+			storageValueModifier = ancestor.storageValueModifier;
+		}
+
+		/// <inheritdoc/>
+		public override void DumpFieldAttributes(TextWriter output, string indent)
+		{
+			base.DumpFieldAttributes(output, indent);
+			output.WriteLine(indent + "LoadOnDemand: " + LoadOnDemand);
+		}
+
+		/// <exclude/>
+		protected PrimitiveField()
+		{
+		}
+
+		/// <exclude/>
+		protected PrimitiveField(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+	}
+}

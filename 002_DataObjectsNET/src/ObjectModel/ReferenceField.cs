@@ -1,0 +1,94 @@
+using System;
+using System.Runtime.Serialization;
+
+using DataObjects.NET.Attributes;
+
+namespace DataObjects.NET.ObjectModel
+{
+	/// <summary>
+	/// <see cref="Field"/> that refers to a persistent object (ID and, optionally, TypeID columns).
+	/// </summary>
+	[Serializable]
+	public sealed class ReferenceField : Field, IReferenceHolderField, IPairToAllowed
+	{
+		private Type referedObjectModelType;
+		private AutoFixupAction autoFixupAction = AutoFixupAction.Clear;
+
+		/// <inheritdoc/>
+		public override byte FieldTypeID
+		{
+			get { return 2; }
+		}
+
+		/// <summary>
+		/// Gets or sets the object model type of the referred objects.
+		/// </summary>
+		public Type ReferedObjectModelType
+		{
+			get { return referedObjectModelType; }
+			set
+			{
+				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
+				referedObjectModelType = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets the action taken on the reference when the referred object is removed.
+		/// </summary>
+		public AutoFixupAction AutoFixupAction
+		{
+			get { return autoFixupAction; }
+		}
+
+		/// <summary>
+		/// Always <see langword="null"/>: a reference field is not paired.
+		/// </summary>
+		public Field PairTo
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// Gets the <see cref="ReferenceFieldRelationDescriptor"/> of the field.
+		/// </summary>
+		public new ReferenceFieldRelationDescriptor DatabaseRelationDescriptor
+		{
+			get { return (ReferenceFieldRelationDescriptor) dbRelationDescriptor; }
+		}
+
+		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
+		{
+			return new ReferenceFieldRelationDescriptor(this);
+		}
+
+		/// <inheritdoc/>
+		protected internal override void BuildAttributes()
+		{
+			base.BuildAttributes();
+			AutoFixupAttribute autoFixupAttribute = (AutoFixupAttribute) GetAttribute(typeof(AutoFixupAttribute));
+			if (autoFixupAttribute != null) autoFixupAction = autoFixupAttribute.Action;
+		}
+
+		/// <inheritdoc/>
+		protected internal override void CopyFromAncestorField()
+		{
+			base.CopyFromAncestorField();
+			ReferenceField ancestor = (ReferenceField) AncestorField;
+			referedObjectModelType = ancestor.referedObjectModelType;
+			autoFixupAction = ancestor.autoFixupAction;
+		}
+
+		/// <summary>
+		/// Creates a nullable reference field.
+		/// </summary>
+		public ReferenceField()
+		{
+			Nullable = true;
+		}
+
+		private ReferenceField(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace DataObjects.NET
+{
+  /// <summary>
+  /// Method of table partitioning.
+  /// </summary>
+  public enum PartitioningMethod
+  {
+    Range,
+    Hash,
+    List,
+    ObjectType
+  }
+}
