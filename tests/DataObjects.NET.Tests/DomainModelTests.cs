@@ -1,0 +1,86 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using DataObjects.NET.Database.Drivers.Firebird;
+using DataObjects.NET.DatabaseModel;
+using DataObjects.NET.Exceptions;
+using Xunit;
+
+namespace DataObjects.NET.Tests
+{
+  public class DomainModelTests
+  {
+    internal static Domain BuildModel(DomainNamingMode mode, string prefix)
+    {
+      Domain domain = new Domain("firebird://SYSDBA:masterkey@localhost/tmp/model.fdb");
+      domain.Configuration.Cultures.Add(new Culture("En", "English", new CultureInfo("en-US")));
+      domain.Configuration.NamingMode = mode;
+      domain.Configuration.IdentifierPrefix = prefix;
+      domain.RegisterTypes(typeof(Person), typeof(Employee));
+      domain.Build(DomainUpdateMode.Recreate);
+      return domain;
+    }
+
+    private static string[] ColumnNames(Table table)
+    {
+      return table.Columns.Cast<Column>().Select(c => c.Name).ToArray();
+    }
+
+    [Fact]
+    public void BuildGivesTheCatalogOfTheModel()
+    {
+      Schema schema = BuildModel(DomainNamingMode.Default, "").DatabaseModel.DefaultSchema;
+      Table person = schema.Tables["Person"];
+      Assert.Equal(new[] { "ID", "Name", "Age", "Height", "Home.City", "Home.Zip", "Friend" }, ColumnNames(person));
+      Assert.Equal(SqlType.VarChar, person.Columns["Name"].SqlType);
+      Assert.Equal(40, person.Columns["Name"].Size);
+      Assert.Equal(SqlType.SmallInt, person.Columns["Age"].SqlType);
+      Assert.Equal(SqlType.Float, person.Columns["Height"].SqlType);
+      Assert.Equal(SqlType.Int64, person.Columns["Friend"].SqlType);
+      Assert.Equal("ID", person.Indexes.PrimaryIndex.Columns[0].Name);
+      Assert.Equal(new[] { "ID", "Title" }, ColumnNames(schema.Tables["Employee"]));
+      Assert.Equal(new[] { "ID-1", "ID-2" }, ColumnNames(schema.Tables["Person-Children"]));
+      Assert.Equal(new[] { "ID", "TypeID", "VersionID", "Permissions", "FastLoadData" }, ColumnNames(schema.Tables["DataObject"]));
+      View employeeView = schema.Views["Employee-View"];
+      Assert.NotNull(employeeView.Columns["Name"]);
+      Assert.NotNull(employeeView.Columns["Title"]);
+      Assert.Same(schema.SysTypesTable, schema.Tables["SysTypes"]);
+
+      StringWriter dump = new StringWriter();
+      schema.Dump(dump, "");
+      Assert.Contains("FK_Person_Friend (ForeignKeyConstraint)", dump.ToString());
+      Assert.Contains("Person-Children-View (View)", dump.ToString());
+    }
+
+    [Fact]
+    public void NamingModeAndPrefixShapeTheNames()
+    {
+      Domain domain = BuildModel(DomainNamingMode.Uppercase, "App_");
+      Schema schema = domain.DatabaseModel.DefaultSchema;
+      Assert.Equal("APP_SYSINFO", domain.InternalDriver.NamingManager.GetSysInfoTableName());
+      Assert.Same(schema.SysInfoTable, schema.Tables["APP_SYSINFO"]);
+      Assert.Equal(new[] { "ID", "NAME", "AGE", "HEIGHT", "HOME.CITY", "HOME.ZIP", "FRIEND" }, ColumnNames(schema.Tables["APP_PERSON"]));
+      Assert.Null(schema.Tables["Person"]);
+      Assert.NotNull(schema.Views["APP_EMPLOYEE-VIEW"]);
+    }
+
+    [Fact]
+    public void ConnectionUrlIsParsedAndChecked()
+    {
+      ConnectionInfo info = new ConnectionInfo("firebird://SYSDBA@localhost/data/x.fdb?Role=admin");
+      Assert.Equal("localhost", info.Host);
+      Assert.Equal(0, info.Port);
+      Assert.Equal("SYSDBA", info.User);
+      Assert.Equal("", info.Password);
+      Assert.Equal("data/x.fdb", info.Database);
+      Assert.Equal("admin", info.Params["Role"]);
+      Assert.Throws<InvalidConnectionUrlException>(() => new ConnectionInfo("firebird:localhost/x.fdb"));
+      Assert.Throws<InvalidConnectionUrlException>(() => new ConnectionInfo("firebird://localhost:port/x.fdb"));
+
+      Domain domain = new Domain("firebird://SYSDBA:master;key@localhost/tmp/x.fdb");
+      Assert.IsType<FirebirdDriver>(domain.InternalDriver);
+      Assert.Throws<InvalidConnectionUrlException>(() => domain.InternalDriver.CreateConnection());
+    }
+  }
+}

@@ -1,0 +1,39 @@
+using System.Collections;
+using DataObjects.NET;
+using DataObjects.NET.Attributes;
+
+namespace DataObjects.NET.Tests
+{
+  public struct Address
+  {
+    public string City;
+    public short Zip;
+  }
+
+  public abstract class Person : DataObject
+  {
+    [Persistent, Length(40)]
+    public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
+
+    [Persistent]
+    public short Age { get { return (short)GetProperty("Age"); } set { SetProperty("Age", value); } }
+
+    [Persistent]
+    public float Height { get { return (float)GetProperty("Height"); } set { SetProperty("Height", value); } }
+
+    [Persistent]
+    public Address Home { get { return (Address)GetProperty("Home"); } set { SetProperty("Home", value); } }
+
+    [Persistent]
+    public Person Friend { get { return (Person)GetProperty("Friend"); } set { SetProperty("Friend", value); } }
+
+    [Persistent, PropertyType(typeof(Person))]
+    public IEnumerable Children { get { return (IEnumerable)GetProperty("Children"); } }
+  }
+
+  public abstract class Employee : Person
+  {
+    [Persistent]
+    public string Title { get { return (string)GetProperty("Title"); } set { SetProperty("Title", value); } }
+  }
+}
