@@ -2,22 +2,48 @@ namespace DataObjects.NET
 {
   using System;
   using System.Collections;
+  using DataObjects.NET.Attributes;
+  using DataObjects.NET.Database;
+  using DataObjects.NET.ObjectModel;
 
   /// <summary>
   /// Base of the persistent types. Persistent properties are C# properties whose accessors call
   /// <see cref="GetProperty(string)"/> and <see cref="SetProperty(string, object)"/> (or their
-  /// <see cref="Culture"/> overloads for translatable properties).
+  /// <see cref="Culture"/> overloads for translatable properties). Instances are made by
+  /// <see cref="DataObjects.NET.Session.CreateObject"/> or read by <see cref="DataObjects.NET.Session"/>'s indexer;
+  /// each change is written to the database at once.
   /// </summary>
   [Serializable]
   public abstract class DataObject
   {
     private Key key;
     private Hashtable values = new Hashtable();
+    [NonSerialized]
+    internal Session session;
+    [NonSerialized]
+    internal ObjectModel.Type type;
+    private int versionID;
+    internal bool removed;
+    /// <summary>The transaction context in which the state was last read or written.</summary>
+    [NonSerialized]
+    internal TransactionContext transactionContext;
 
     /// <summary>Gets the key of the instance.</summary>
     public Key Key
     {
       get { return key; }
+    }
+
+    /// <summary>Gets the session the instance belongs to.</summary>
+    public Session Session
+    {
+      get { return session; }
+    }
+
+    /// <summary>Gets the version of the instance; each change increments it.</summary>
+    public int VersionID
+    {
+      get { return versionID; }
     }
 
     /// <summary>Gets the key of the instance without access checks.</summary>
@@ -38,10 +64,15 @@ namespace DataObjects.NET
       return GetProperty(name, null);
     }
 
-    /// <summary>Gets the value of the property in the <paramref name="culture"/> (null for a non-translatable property).</summary>
+    /// <summary>Gets the value of the property in the <paramref name="culture"/> (null: the default culture).</summary>
     public object GetProperty(string name, Culture culture)
     {
-      return values[GetValueKey(name, culture)];
+      Field field = GetField(name);
+      field.AccessValidators.Validate(this, AccessType.Read, AccessCheckPoint.Online, name);
+      object value = values[GetValueKey(name, GetCulture(field, culture))];
+      if (value != null && field is ReferenceField)
+        return session[(Key)value];
+      return value;
     }
 
     /// <summary>Sets the value of the property.</summary>
@@ -50,16 +81,147 @@ namespace DataObjects.NET
       SetProperty(name, null, value);
     }
 
-    /// <summary>Sets the value of the property in the <paramref name="culture"/> (null for a non-translatable property).</summary>
+    /// <summary>
+    /// Sets the value of the property in the <paramref name="culture"/> (null: the default culture): runs the
+    /// access validators, the value correctors and validators of the field, and writes the value with a new version.
+    /// </summary>
     public void SetProperty(string name, Culture culture, object value)
     {
+      Field field = GetField(name);
+      field.AccessValidators.Validate(this, AccessType.Write, AccessCheckPoint.Online, name);
+      foreach (object validator in field.Validators) {
+        IPropertyValueCorrector corrector = validator as IPropertyValueCorrector;
+        if (corrector != null)
+          value = corrector.CorrectValue(this, name, culture, value);
+        IPropertyValueValidator valueValidator = validator as IPropertyValueValidator;
+        if (valueValidator != null)
+          valueValidator.Validate(this, name, culture, value);
+      }
+      culture = GetCulture(field, culture);
+      if (value == null)
+        value = field.CreateNullSubstitution();
+      if (value is DataObject)
+        value = ((DataObject)value).Key;
+      ColumnValueDictionary columnValues = new ColumnValueDictionary();
+      type.Fields["VersionID"].InternalValueToRecord(session, this, null, versionID + 1, columnValues);
+      field.InternalValueToRecord(session, this, culture, value, columnValues);
+      session.Persister.UpdateInstanceColumns(type, columnValues, key, versionID);
       values[GetValueKey(name, culture)] = value;
+      versionID++;
+    }
+
+    /// <summary>Deletes the instance.</summary>
+    public void Remove()
+    {
+      EnsureState();
+      session.Persister.DeleteInstance(type, key, versionID);
+      removed = true;
+    }
+
+    /// <summary>Locks the row of the instance until the end of the transaction.</summary>
+    public void Lock(LockType lockType)
+    {
+      EnsureState();
+      session.Persister.LockInstance(type, key, versionID, lockType);
+    }
+
+    /// <summary>Inserts the row of a new instance with the default values of its fields.</summary>
+    internal void Create()
+    {
+      Hashtable newValues = new Hashtable();
+      ColumnValueDictionary columnValues = new ColumnValueDictionary();
+      foreach (Field field in type.Fields) {
+        if (field is KeyField)
+          field.InternalValueToRecord(session, this, null, key, columnValues);
+        else if (field.Name == "VersionID" && IsSystemField(field))
+          field.InternalValueToRecord(session, this, null, 1, columnValues);
+        else if (!IsSystemField(field) && !(field is ExternalField))
+          foreach (Culture culture in GetCultures(field)) {
+            object value = field.CreateDefaultInternalValue(culture, this);
+            field.InternalValueToRecord(session, this, culture, value, columnValues);
+            newValues[GetValueKey(field.Name, culture)] = value;
+          }
+      }
+      session.Persister.InsertInstanceColumns(key, type, columnValues);
+      values = newValues;
+      versionID = 1;
+      transactionContext = session.TransactionContext;
+    }
+
+    /// <summary>Reads the field values of the instance described by the <paramref name="info"/>.</summary>
+    internal void Load(DataObjectInstantiationInfo info)
+    {
+      ArrayList columns = new ArrayList();
+      foreach (object column in type.DatabaseRelationDescriptor.View.Columns)
+        columns.Add(column);
+      IDictionary record = session.Persister.FetchInstanceColumns(type, columns, key, info.VersionID, false);
+      transactionContext = session.TransactionContext;
+      removed = record == null;
+      if (removed)
+        return;
+      Hashtable newValues = new Hashtable();
+      foreach (Field field in type.Fields)
+        if (!IsSystemField(field) && !(field is ExternalField))
+          foreach (Culture culture in GetCultures(field))
+            newValues[GetValueKey(field.Name, culture)] = field.InternalValueFromRecord(session, this, culture, record);
+      values = newValues;
+      versionID = info.VersionID;
+    }
+
+    /// <summary>Checks the stored version in a new transaction context; reads the instance again when it changed.</summary>
+    internal void Revalidate()
+    {
+      DataObjectInstantiationInfo info = removed
+        ? session.Persister.FetchDataObject(key)
+        : session.Persister.FetchDataObjectIfVersionChanged(key, versionID);
+      if (info != null && info.Exists) {
+        Load(info);
+        return;
+      }
+      removed = removed || info != null;
+      transactionContext = session.TransactionContext;
+    }
+
+    private void EnsureState()
+    {
+      if (session == null)
+        throw new InvalidOperationException("The instance does not belong to a session.");
+      if (transactionContext != session.TransactionContext)
+        Revalidate();
+      if (removed)
+        throw new InvalidOperationException("The instance is removed.");
+    }
+
+    private Field GetField(string name)
+    {
+      if (name == null)
+        throw new ArgumentNullException("name");
+      EnsureState();
+      Field field = type.Fields[name];
+      if (field == null || IsSystemField(field))
+        throw new ArgumentException(string.Format("Type \"{0}\" has no persistent property \"{1}\".", type.Name, name), "name");
+      return field;
+    }
+
+    private Culture GetCulture(Field field, Culture culture)
+    {
+      if (!field.Translatable)
+        return null;
+      return culture == null ? session.Domain.Configuration.Cultures.DefaultCulture : culture;
+    }
+
+    private IEnumerable GetCultures(Field field)
+    {
+      return field.Translatable ? (IEnumerable)session.Domain.Configuration.Cultures : new Culture[] { null };
+    }
+
+    private static bool IsSystemField(Field field)
+    {
+      return field.DeclaredField.Type.SourceType == typeof(DataObject);
     }
 
     private static string GetValueKey(string name, Culture culture)
     {
-      if (name == null)
-        throw new ArgumentNullException("name");
       return culture == null ? name : name + "-" + culture.Name;
     }
   }

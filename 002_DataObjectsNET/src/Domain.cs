@@ -106,7 +106,8 @@ namespace DataObjects.NET
     }
 
     /// <summary>
-    /// Builds the object model from the registered types, and the database model from the object model.
+    /// Builds the object model from the registered types, the database model from the object model,
+    /// and creates or updates the schema on the server.
     /// </summary>
     /// <param name="updateMode">How the existing database schema is treated.</param>
     public void Build(DomainUpdateMode updateMode)
@@ -117,6 +118,16 @@ namespace DataObjects.NET
         throw new DataObjectsDotNetException("At least one culture must be added to Configuration.Cultures.");
       objectModel = new ObjectModelBuilder(this).Build();
       databaseModel = new DatabaseModelBuilder(this).BuildModel();
+      driver.DetectRdbmsVersion();
+      new DatabaseUpdater(this).Update(updateMode);
+    }
+
+    /// <summary>
+    /// Creates a <see cref="Session"/>: opens a connection and creates the driver's persister for it.
+    /// </summary>
+    public Session CreateSession()
+    {
+      return new Session(this);
     }
 
     /// <summary>

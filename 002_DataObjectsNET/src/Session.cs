@@ -1,18 +1,28 @@
 namespace DataObjects.NET
 {
   using System;
+  using System.Collections;
   using System.Data;
+  using System.Reflection;
+  using System.Reflection.Emit;
+  using DataObjects.NET.Attributes;
+  using DataObjects.NET.Database;
   using DataObjects.NET.ObjectModel;
 
   /// <summary>
   /// A unit of work with the stored instances of a <see cref="Domain"/>: its connection, transaction and cache.
+  /// Changes of instances are written to the database at once; outside a transaction each write commits by itself.
   /// </summary>
-  public class Session
+  public class Session : IDisposable
   {
+    private static Hashtable proxyTypes = new Hashtable();
+    private static ModuleBuilder proxyModule;
+
     private Domain domain;
     private IDbConnection realConnection;
+    private Persister persister;
     private SessionCache cache;
-    private TransactionContext transactionContext;
+    private TransactionContext transactionContext = new TransactionContext();
 
     /// <summary>The current transaction; null outside a transaction.</summary>
     internal TransactionState transaction;
@@ -35,7 +45,7 @@ namespace DataObjects.NET
       get { return cache; }
     }
 
-    /// <summary>Gets the context of the current transaction.</summary>
+    /// <summary>Gets the context of the current transaction; a new one starts with each transaction and after its end.</summary>
     public TransactionContext TransactionContext
     {
       get { return transactionContext; }
@@ -47,18 +57,186 @@ namespace DataObjects.NET
       get { return realConnection; }
     }
 
-    /// <summary>Gets the instance with the <paramref name="key"/>; null when the session holds none.</summary>
+    /// <summary>Gets the persister of the session.</summary>
+    internal Persister Persister
+    {
+      get { return persister; }
+    }
+
+    /// <summary>
+    /// Gets or sets the isolation level of the current transaction; the setter needs an open transaction.
+    /// </summary>
+    public IsolationLevel IsolationLevel
+    {
+      get { return transaction == null ? IsolationLevel.Unspecified : transaction.isolationLevel; }
+      set {
+        EnsureTransaction();
+        persister.ChangeIsolationLevel(value);
+        transaction.isolationLevel = value;
+      }
+    }
+
+    /// <summary>Gets the instance with the <paramref name="key"/>; null when no such instance exists.</summary>
     public DataObject this[Key key]
     {
-      get { return cache[key] as DataObject; }
+      get {
+        if (key.ID == 0)
+          return null;
+        DataObject dataObject = cache[key] as DataObject;
+        if (dataObject != null) {
+          if (dataObject.transactionContext != transactionContext)
+            dataObject.Revalidate();
+          return dataObject.removed ? null : dataObject;
+        }
+        DataObjectInstantiationInfo info = cache[key] as DataObjectInstantiationInfo;
+        if (info == null || info.TransactionContext != transactionContext)
+          info = persister.FetchDataObject(key);
+        if (info == null || !info.Exists)
+          return null;
+        dataObject = Instantiate(FindType(info.Key.TypeID));
+        dataObject.SetInternalKey(info.Key);
+        dataObject.Load(info);
+        cache[key] = dataObject;
+        return dataObject.removed ? null : dataObject;
+      }
+    }
+
+    /// <summary>
+    /// Creates a new instance of the persistent <paramref name="type"/> and inserts its row.
+    /// </summary>
+    public DataObject CreateObject(System.Type type)
+    {
+      ObjectModel.Type objectModelType = Types[type];
+      if (objectModelType == null)
+        throw new ArgumentException(string.Format("Type \"{0}\" is not a registered persistent type.", type.FullName), "type");
+      if (type.IsDefined(typeof(AbstractAttribute), false))
+        throw new InvalidOperationException(string.Format("Can't create an instance of abstract type \"{0}\".", type.FullName));
+      long id = Convert.ToInt64(persister.GenerateUniqueIdentifier(domain.DatabaseModel.DataObjectIdGenerator));
+      DataObject dataObject = Instantiate(objectModelType);
+      dataObject.SetInternalKey(new Key(id, objectModelType.ID));
+      dataObject.Create();
+      cache[dataObject.Key] = dataObject;
+      return dataObject;
+    }
+
+    /// <summary>Begins a transaction with the <paramref name="isolationLevel"/>.</summary>
+    public void BeginTransaction(IsolationLevel isolationLevel)
+    {
+      if (transaction != null)
+        throw new InvalidOperationException("A transaction is already open.");
+      IDbTransaction realTransaction = persister.BeginTransaction(isolationLevel);
+      transaction = new TransactionState(realTransaction, isolationLevel);
+      persister.SetTransaction(realTransaction);
+      transactionContext = new TransactionContext();
+    }
+
+    /// <summary>Commits the current transaction.</summary>
+    public void Commit()
+    {
+      EnsureTransaction();
+      transaction.realTransaction.Commit();
+      EndTransaction();
+    }
+
+    /// <summary>Rolls the current transaction back; instances are read again on their next use.</summary>
+    public void Rollback()
+    {
+      EnsureTransaction();
+      transaction.realTransaction.Rollback();
+      EndTransaction();
+    }
+
+    /// <summary>Creates the savepoint <paramref name="name"/> (a database identifier) in the current transaction.</summary>
+    public void CreateSavepoint(string name)
+    {
+      EnsureTransaction();
+      persister.CreateSavepoint(name);
+    }
+
+    /// <summary>Rolls the current transaction back to the savepoint; instances are read again on their next use.</summary>
+    public void RollbackToSavepoint(string name)
+    {
+      EnsureTransaction();
+      persister.RollbackToSavepoint(name);
+      transactionContext = new TransactionContext();
+    }
+
+    /// <summary>Releases the savepoint of the current transaction.</summary>
+    public void DisposeSavepoint(string name)
+    {
+      EnsureTransaction();
+      persister.DisposeSavepoint(name);
+    }
+
+    /// <summary>Rolls back an open transaction and closes the connection.</summary>
+    public void Dispose()
+    {
+      if (transaction != null)
+        Rollback();
+      realConnection.Close();
+    }
+
+    private void EnsureTransaction()
+    {
+      if (transaction == null)
+        throw new InvalidOperationException("No transaction is open.");
+    }
+
+    private void EndTransaction()
+    {
+      transaction = null;
+      persister.SetTransaction(null);
+      transactionContext = new TransactionContext();
+    }
+
+    /// <summary>Gets the persistent type with the <paramref name="typeId"/>.</summary>
+    private ObjectModel.Type FindType(int typeId)
+    {
+      foreach (ObjectModel.Type type in Types)
+        if (type.ID == typeId)
+          return type;
+      throw new InvalidOperationException(string.Format("No persistent type has TypeID {0}.", typeId));
+    }
+
+    /// <summary>
+    /// Creates an unattached instance of the type; an abstract class is instantiated through a generated
+    /// subclass (its persistent properties already call GetProperty/SetProperty).
+    /// </summary>
+    private DataObject Instantiate(ObjectModel.Type type)
+    {
+      System.Type sourceType = type.SourceType;
+      if (sourceType.IsAbstract) {
+        lock (proxyTypes) {
+          System.Type proxyType = (System.Type)proxyTypes[sourceType];
+          if (proxyType == null) {
+            if (proxyModule == null)
+              proxyModule = AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("DataObjects.NET.Proxies"),
+                AssemblyBuilderAccess.Run).DefineDynamicModule("DataObjects.NET.Proxies");
+            TypeBuilder typeBuilder = proxyModule.DefineType(sourceType.FullName + "Proxy" + proxyTypes.Count,
+              TypeAttributes.Public | TypeAttributes.Sealed, sourceType);
+            typeBuilder.DefineDefaultConstructor(MethodAttributes.Public);
+            proxyType = typeBuilder.CreateType();
+            proxyTypes[sourceType] = proxyType;
+          }
+          sourceType = proxyType;
+        }
+      }
+      DataObject dataObject = (DataObject)Activator.CreateInstance(sourceType, true);
+      dataObject.session = this;
+      dataObject.type = type;
+      return dataObject;
     }
 
     internal Session(Domain domain)
     {
       if (domain == null)
         throw new ArgumentNullException("domain");
+      if (domain.ObjectModel == null)
+        throw new InvalidOperationException("Domain is not built.");
       this.domain = domain;
       cache = new SessionCache(domain.GlobalCache);
+      realConnection = domain.InternalDriver.OpenConnection();
+      persister = domain.InternalDriver.CreatePersister(this);
     }
   }
 
@@ -69,5 +247,12 @@ namespace DataObjects.NET
   {
     /// <summary>The transaction of the connection.</summary>
     internal IDbTransaction realTransaction;
+    internal IsolationLevel isolationLevel;
+
+    internal TransactionState(IDbTransaction realTransaction, IsolationLevel isolationLevel)
+    {
+      this.realTransaction = realTransaction;
+      this.isolationLevel = isolationLevel;
+    }
   }
 }

@@ -76,29 +76,25 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// <inheritdoc/>
     public override SysInfoManager CreateSysInfoManager(IDbConnection connection, IDbTransaction transaction)
     {
-      // FirebirdSysInfoManager is not joined to the core API yet.
-      throw new NotImplementedException();
+      return new FirebirdSysInfoManager(this, connection, transaction);
     }
 
     /// <inheritdoc/>
     public override Extractor CreateExtractor(IDbConnection connection, IDbTransaction transaction)
     {
-      // FirebirdExtractor is not written yet.
-      throw new NotImplementedException();
+      return new FirebirdExtractor(this, connection, transaction);
     }
 
     /// <inheritdoc/>
     public override Persister CreatePersister(Session session)
     {
-      // FirebirdPersister is not joined to the core API yet.
-      throw new NotImplementedException();
+      return new FirebirdPersister(session);
     }
 
     /// <inheritdoc/>
     protected override UpdateActionTranslator CreateUpdateActionTranslator()
     {
-      // FirebirdUpdateActionTranslator is not joined to the core API yet.
-      throw new NotImplementedException();
+      return new FirebirdUpdateActionTranslator(this);
     }
 
     /// <summary>

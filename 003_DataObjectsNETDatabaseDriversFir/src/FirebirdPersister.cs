@@ -19,7 +19,7 @@ using DataObjects.NET.ObjectModel;
 using DataObjects.NET.FullText;
 using DataObjects.NET.FullText.Drivers.Native;
 using DataObjects.NET.Exceptions;
-using FirebirdSql.Data.Firebird;
+using FirebirdSql.Data.FirebirdClient;
 using Type = DataObjects.NET.ObjectModel.Type;
 
 namespace DataObjects.NET.Database.Drivers.Firebird
@@ -34,13 +34,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// calls must not overlap.
     /// </summary>
     private FbCommand cmd;
-    private Utils utils;
+    private FirebirdUtils utils;
+    private FirebirdPersisterForCollections collections;
     private StringBuilder sbCmd = new StringBuilder(256);
     private StringBuilder sbCols = new StringBuilder(128);
     private StringBuilder sbVals = new StringBuilder(128);
     /// <summary>
-    /// Last level sent to the server, so that repeated ChangeIsolationLevel calls with the same
-    /// level skip the round trip.
+    /// Level the current transaction was begun with.
     /// </summary>
     private IsolationLevel lastIsolationLevel = IsolationLevel.Unspecified;
 
@@ -72,26 +72,66 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     public FirebirdPersister(Session session): base(session)
     {
       cmd = (FbCommand) Driver.CreateCommand(Connection);
-      utils = Driver.Utils;
-      SetPersisterForCollections(new FirebirdPersisterForCollections(this));
+      utils = (FirebirdUtils) Driver.Utils;
+      collections = new FirebirdPersisterForCollections(this);
 
       Type type = Driver.Domain.ObjectModel.Types[typeof(DataObject)];
       tDataObject = "\""+type.RelatedTable.Name+"\"";
-      cID = "\""+type.Fields["ID"].RelatedColumns[0].Name+"\"";
-      cTypeId = "\""+type.Fields["TypeID"].RelatedColumns[0].Name+"\"";
-      cVersionId = "\""+type.Fields["VersionID"].RelatedColumns[0].Name+"\"";
-      cPermissions = "\""+type.Fields["Permissions"].RelatedColumns[0].Name+"\"";
-      cFastLoadData = "\""+type.Fields["FastLoadData"].RelatedColumns[0].Name+"\"";
+      cID = "\""+RelatedColumn(type.Fields["Key"], 0).Name+"\"";
+      cTypeId = "\""+RelatedColumn(type.Fields["Key"], 1).Name+"\"";
+      cVersionId = "\""+RelatedColumn(type.Fields["VersionID"], 0).Name+"\"";
+      cPermissions = "\""+RelatedColumn(type.Fields["Permissions"], 0).Name+"\"";
+      cFastLoadData = "\""+RelatedColumn(type.Fields["FastLoadData"], 0).Name+"\"";
       cAll = cID+", "+cTypeId+", "+cVersionId+", "+cPermissions+", "+cFastLoadData;
 
+      // The full-text record type is there only when the domain registers it.
       type = Driver.Domain.ObjectModel.Types[typeof(FtRecord)];
-      cFullFtObject = "\""+type.RelatedTable.Name+"\".\""+type.Fields["FtObject"].RelatedColumns[0].Name+"\"";
+      if (type!=null)
+        cFullFtObject = "\""+type.RelatedTable.Name+"\".\""+RelatedColumn(type.Fields["FtObject"], 0).Name+"\"";
+    }
+
+    /// <summary>
+    /// Gets the column at <paramref name="index"/> among the columns of the field's column sets.
+    /// </summary>
+    private static Column RelatedColumn(Field field, int index)
+    {
+      ArrayList columns = new ArrayList();
+      foreach (ColumnSetBase columnSet in field.DatabaseRelationDescriptor.ColumnSets)
+        foreach (Column column in columnSet)
+          columns.Add(column);
+      return (Column) columns[index];
+    }
+
+    /// <summary>
+    /// Gets the tables of the type and of its ancestors, the root table first.
+    /// </summary>
+    private static Table[] GetTables(Type type)
+    {
+      ArrayList tables = new ArrayList();
+      for (Type t = type; t!=null; t = t.BaseType)
+        if (t.RelatedTable!=null && !tables.Contains(t.RelatedTable))
+          tables.Insert(0, t.RelatedTable);
+      return (Table[]) tables.ToArray(typeof(Table));
+    }
+
+    /// <summary>
+    /// Gets the <see cref="ColumnValue"/>s of the dictionary grouped by table in the order of
+    /// <paramref name="tables"/>.
+    /// </summary>
+    private static ArrayList GetColumnValues(ColumnValueDictionary columnValues, Table[] tables)
+    {
+      ArrayList result = new ArrayList();
+      foreach (Table table in tables)
+        foreach (ColumnValue cv in columnValues)
+          if (cv.Column.Table==table)
+            result.Add(cv);
+      return result;
     }
 
     /// <inheritdoc/>
     public override void SetCommandTimeout(int commandTimeout)
     {
-      base.SetCommandTimeout(commandTimeout);
+      collections.SetCommandTimeout(commandTimeout);
       // The shared command is checked before its timeout is set, the same as in the other methods
       // that use it.
       EnsureCommandValid(cmd);
@@ -102,65 +142,29 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     public override void SetTransaction(IDbTransaction transaction)
     {
       base.SetTransaction(transaction);
+      collections.SetTransaction(transaction);
       EnsureCommandValid(cmd);
       cmd.Transaction = (FbTransaction) transaction;
     }
 
-    /// <inheritdoc/>
+    /// <summary>
+    /// Firebird fixes the level when a transaction starts and refuses "Set transaction" inside
+    /// one, so only the level the transaction was begun with is accepted.
+    /// </summary>
     public override void ChangeIsolationLevel(IsolationLevel isolationLevel)
     {
-      // Skips the statement when the level is unchanged, which is why a failure below must reset
-      // the cached level.
-      if (lastIsolationLevel==isolationLevel)
-        return;
-      EnsureCommandValid(cmd);
-
-      try {
-        cmd.Parameters.Clear();
-        string cmdText = TranslateIsolationLevel(isolationLevel);
-        // Levels with no translation, such as Snapshot or Unspecified, send nothing, but they are
-        // still recorded as the current level.
-        if (cmdText!="") {
-          cmd.CommandText = cmdText;
-          cmd.ExecuteNonQuery();
-        }
-        lastIsolationLevel = isolationLevel;
-      }
-      catch {
-        // Resetting to Unspecified makes the next call resend its statement, because the server
-        // state after a failed command is unknown.
-        lastIsolationLevel = IsolationLevel.Unspecified;
-        throw;
-      }
-    }
-
-    /// <summary>
-    /// Maps ADO.NET levels onto Firebird's set: Chaos and ReadUncommitted share one statement, and
-    /// RepeatableRead and Serializable both become snapshot.
-    /// </summary>
-    private string TranslateIsolationLevel(IsolationLevel isolationLevel)
-    {
-      switch(isolationLevel) {
-      case IsolationLevel.Chaos:
-      case IsolationLevel.ReadUncommitted:
-        return "Set transaction isolation level read uncommitted";
-      case IsolationLevel.ReadCommitted:
-        return "Set transaction isolation level read committed";
-      case IsolationLevel.RepeatableRead:
-      case IsolationLevel.Serializable:
-          return "Set transaction isolation level snapshot";
-      default:
-        return "";
-      }
+      if (lastIsolationLevel!=isolationLevel)
+        throw new NotSupportedException("Firebird sets the isolation level when a transaction begins; it can't be changed inside the transaction.");
     }
 
     public override IDbTransaction BeginTransaction(IsolationLevel isolationLevel)
     {
+      lastIsolationLevel = isolationLevel;
       // Snapshot uses Firebird's own options: Concurrency for snapshot reads, and NoWait so that a
       // lock conflict raises an error at once instead of blocking.
       if (isolationLevel==IsolationLevel.Snapshot) {
         FbConnection fbConnection = Connection as FbConnection;
-        return fbConnection.BeginTransaction(FbTransactionOptions.NoWait | FbTransactionOptions.Concurrency);
+        return fbConnection.BeginTransaction(new FbTransactionOptions { TransactionBehavior = FbTransactionBehavior.NoWait | FbTransactionBehavior.Concurrency });
       }
       else
         return Connection.BeginTransaction(isolationLevel);
@@ -192,8 +196,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     }
 
     /// <inheritdoc/>
-    public override IDictionary FetchInstanceColumns(View view, ArrayList columns, long id, int expectedVersionID, bool checkVersions)
+    public override IDictionary FetchInstanceColumns(Type instanceType, ArrayList columns, Key instanceKey, int expectedVersionID, bool checkVersions)
     {
+      View view = instanceType.DatabaseRelationDescriptor.View;
+      long id = instanceKey.ID;
       // Builds a quoted, comma-separated column list; for columns A and B it yields "A", "B" once
       // the trailing ", " is removed.
       sbCmd.Length = 0;
@@ -235,7 +241,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
             else
               instanceColumns = new ListDictionary();
             for (int i = 0; i < fieldCount; i++) {
-              instanceColumns.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetName(i), reader.GetValue(i)));
+              instanceColumns.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetValue(i)));
             }
             reader.Close();
             return instanceColumns;
@@ -247,13 +253,17 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     }
 
     /// <inheritdoc/>
-    public override ArrayList FetchInstanceColumns(View view, ArrayList columns, long[] ids, int[] expectedVersionIDs, bool checkVersions)
+    public override IDictionary[] FetchInstanceColumns(Type instanceType, ArrayList columns, Key[] instanceKeys, int[] expectedVersionIDs, bool checkVersions)
     {
+      View view = instanceType.DatabaseRelationDescriptor.View;
+      long[] ids = new long[instanceKeys.Length];
+      for (int i = 0; i < ids.Length; i++)
+        ids[i] = instanceKeys[i].ID;
       ArrayList systemColumns = new ArrayList();
 
       // An empty ids array returns an empty list without touching the database.
       if (ids.Length == 0) // Already fetched
-        return systemColumns;
+        return new IDictionary[0];
 
       sbCmd.Length = 0;
       sbCmd.Append("Select ");
@@ -297,12 +307,12 @@ namespace DataObjects.NET.Database.Drivers.Firebird
             else
               systemInformation = new ListDictionary();
             for (int i = 0; i < fieldCount; i++) {
-              systemInformation.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetName(i), reader.GetValue(i)));
+              systemInformation.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetValue(i)));
             }
             systemColumns.Add(systemInformation);
           }
           reader.Close();
-          return systemColumns;
+          return (IDictionary[]) systemColumns.ToArray(typeof(IDictionary));
         }
       }
     }
@@ -311,12 +321,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// Reads the system columns for one ID and returns null both when no row exists and when the
     /// stored ID is zero.
     /// </summary>
-    public override DataObjectInstantiationInfo FetchDataObject(Table table, long id)
+    public override DataObjectInstantiationInfo FetchDataObject(Key instanceKey)
     {
+      long id = instanceKey.ID;
       EnsureCommandValid(cmd);    
       cmd.Parameters.Clear();
 
-      cmd.CommandText ="Select "+cAll+" from \""+table.Name+"\" where "+cID+"= ?";
+      cmd.CommandText ="Select "+cAll+" from "+tDataObject+" where "+cID+"= ?";
       cmd.Parameters.Add(new FbParameter("@ID", id));
       using (FbDataReader reader = cmd.ExecuteReader()) {
         if (reader.Read()) {
@@ -336,12 +347,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// Three outcomes: an empty info when the row is missing or deleted, null when the stored
     /// version equals expectedVersionID, and full instantiation info when it differs.
     /// </summary>
-    public override DataObjectInstantiationInfo FetchDataObjectIfVersionChanged(Table table, long id, int expectedVersionID)
+    public override DataObjectInstantiationInfo FetchDataObjectIfVersionChanged(Key instanceKey, int expectedVersionID)
     {
+      long id = instanceKey.ID;
       EnsureCommandValid(cmd);
       cmd.Parameters.Clear();
 
-      cmd.CommandText ="Select "+cAll+" from \""+table.Name+"\" where "+cID+"= ?";
+      cmd.CommandText ="Select "+cAll+" from "+tDataObject+" where "+cID+"= ?";
       cmd.Parameters.Add(new FbParameter("@ID", id));
       using (FbDataReader reader = cmd.ExecuteReader()) {
         if (reader.Read()) { 
@@ -356,32 +368,39 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     }
 
     /// <summary>
-    /// Takes the next value of the first table's ID generator, then inserts one row per table under
-    /// that same ID.
+    /// Takes the next value of the root table's ID generator (the generator argument is not
+    /// read).
     /// </summary>
-    public override long InsertInstanceColumns(ArrayList columnValues, Table[] tables)
+    public override object GenerateUniqueIdentifier(Generator generator)
+    {
+      EnsureCommandValid(cmd);
+      cmd.Parameters.Clear();
+      string generatorName = (Driver.NamingManager as FirebirdNamingManager).GetGeneratorName(tDataObject.Trim('"'), cID.Trim('"'));
+      // gen_id with step 1 advances the generator and returns the new value; selecting from
+      // rdb$database gives exactly one row.
+      cmd.CommandText = string.Format("Select gen_id(\"{0}\", 1) from rdb$database", generatorName);
+      long id = Convert.ToInt64(cmd.ExecuteScalar());
+      if (id == 0)
+        throw new PersisterException("Error on fetching instance ID (identity column).");
+      return id;
+    }
+
+    /// <summary>
+    /// Inserts one row per table of the type under the ID of the key.
+    /// </summary>
+    public override void InsertInstanceColumns(Key instanceKey, Type instanceType, ColumnValueDictionary values)
     {
       // Delayed savepoints are written first so that they precede the modification in the
       // transaction, as in the other write methods.
       FlushDelayedSavepoints();
 
-      long id = 0;
+      long id = instanceKey.ID;
+      Table[] tables = GetTables(instanceType);
+      ArrayList columnValues = GetColumnValues(values, tables);
       int tableCount = tables.Length;
       int columnCount = columnValues.Count;
 
       EnsureCommandValid(cmd);    
-      
-      // Generate ID
-      if (tableCount > 0) {
-        cmd.Parameters.Clear();
-        string generatorName = (Driver.NamingManager as FirebirdNamingManager).GetGeneratorName(tables[0].Name, cID.Trim('"'));
-        // gen_id with step 1 advances the generator and returns the new value; selecting from
-        // rdb$database gives exactly one row.
-        cmd.CommandText = string.Format("Select gen_id(\"{0}\", 1) from rdb$database", generatorName);
-        id = Convert.ToInt64(cmd.ExecuteScalar());
-        if (id == 0)
-          throw new PersisterException("Error on fetching instance ID (identity column).");
-      }
 
       // Columns are consumed in sequence and must be grouped by table in the same order as tables.
       // For tables {T0,T1} and columns A(T0), B(T0), C(T1), T0 takes A and B, the check on C steps
@@ -416,16 +435,16 @@ namespace DataObjects.NET.Database.Drivers.Firebird
         cmd.CommandText = "Insert into \"" + table.Name + "\" ("+cID+sbCols+") values ("+id+sbVals+")";
         cmd.ExecuteNonQuery();
       }
-
-      return id;
     }
 
     /// <summary>
     /// Issues one UPDATE per run of consecutive columns from the same table. The row must be
     /// matched exactly once, otherwise InstanceVersionChangedException is thrown.
     /// </summary>
-    public override void UpdateInstanceColumns(ArrayList columnValues, Table[] tables, long id, int expectedVersionID)
+    public override void UpdateInstanceColumns(Type instanceType, ColumnValueDictionary values, Key instanceKey, int expectedVersionID)
     {
+      long id = instanceKey.ID;
+      ArrayList columnValues = GetColumnValues(values, GetTables(instanceType));
       int columnCount = columnValues.Count;
       if (columnCount > 0)
       {
@@ -487,16 +506,17 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// expectedVersionID, and any other count of affected rows raises
     /// InstanceVersionChangedException.
     /// </summary>
-    public override void UpdateInstanceVersion(Table table, long id, int expectedVersionID, int newVersionID)
+    public override void UpdateInstanceVersion(Key instanceKey, int expectedVersionID, int newVersionID)
     {
+      long id = instanceKey.ID;
       FlushDelayedSavepoints();
       
       // Creates sql command
       EnsureCommandValid(cmd);    
       cmd.Parameters.Clear();
       cmd.CommandText = 
-        "Update \"" + table.Name + 
-        "\" set " + cVersionId + "= ? where " +cID + "= ? and " + cVersionId + "= ?";
+        "Update " + tDataObject + 
+        " set " + cVersionId + "= ? where " +cID + "= ? and " + cVersionId + "= ?";
       cmd.Parameters.Add(new FbParameter("@NewVersionID", newVersionID));
       cmd.Parameters.Add(new FbParameter("@ID", id));
       cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
@@ -505,12 +525,14 @@ namespace DataObjects.NET.Database.Drivers.Firebird
         throw new InstanceVersionChangedException();
     }
 
-    public override void DeleteDataObject(Table[] tables, long id, int expectedVersionID)
+    public override void DeleteInstance(Type instanceType, Key instanceKey, int expectedVersionID)
     {
       FlushDelayedSavepoints();
-      // With the InheritanceStorageSimple option, only the root table's row is deleted; otherwise
-      // a DELETE is issued for every table in tables.
-      bool simpleDelete = (Driver.Domain.DatabaseOptions & DatabaseOptions.InheritanceStorageSimple) != 0;
+      long id = instanceKey.ID;
+      Table[] tables = GetTables(instanceType);
+      // With foreign keys, which cascade the delete from the root table's row to the other
+      // tables, only the root table's row is deleted; otherwise a DELETE is issued for every table.
+      bool simpleDelete = (Driver.Domain.Configuration.DatabaseOptions & DomainDatabaseOptions.CreateForeignKeys) != 0;
 
       EnsureCommandValid(cmd);    
       for (int t = 0, count = tables.Length; t < count; t++) {
@@ -541,13 +563,14 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       }
     }
 
-    public override void LockDataObject(View view, long id, int expectedVersionID, LockType lockType)
+    public override void LockInstance(Type instanceType, Key instanceKey, int expectedVersionID, LockType lockType)
     {
+      long id = instanceKey.ID;
       EnsureCommandValid(cmd);
       cmd.Parameters.Clear();
       // Selects TypeID only to test that the row exists at the expected version; the lock clause
-      // is appended to the end of the text.
-      cmd.CommandText = "Select "+cTypeId+" from \""+view.Name+"\" where "+cID+"= ? and "+cVersionId+"= ? "+TranslateLockTypeToHints(lockType);
+      // is appended to the end of the text. Firebird locks rows of a table only, so the root table is read.
+      cmd.CommandText = "Select "+cTypeId+" from "+tDataObject+" where "+cID+"= ? and "+cVersionId+"= ? "+TranslateLockTypeToHints(lockType);
       cmd.Parameters.Add(new FbParameter("@ID", id));
       cmd.Parameters.Add(new FbParameter("@ExpectedVersionID", expectedVersionID));
       // A null scalar means no row matched both ID and version, so a changed or missing object
@@ -574,9 +597,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
     // Overridden to add an inner join for Query<ft> when using native FTS.
     public override string BuildQueryCommandText(
-      bool forSubQuery, bool idOnly, View view, string aliasName, QueryOptions options, long top, JoinTranslationResult joins, 
+      Type instanceType, bool forSubQuery, bool idOnly, string aliasName, QueryOptions options, long top, JoinTranslationResult joins, 
       string sqlCondition, FtsCondition ftsCondition, string sqlRestriction, string sqlOrderBy, ref bool isDistinct, ref FtsResult ftsResult)
     {
+      View view = instanceType.DatabaseRelationDescriptor.View;
       string joinSql = joins.JoinClause;
       string tViewName = '"'+view.Name+'"';
       string tAlias = '"'+aliasName+'"';
@@ -599,7 +623,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
         Culture culture = ftsCondition.Culture;
         // Picks the FtData column for the condition's culture, or the first column when no culture
         // is given.
-        Column dftcol = ftData.RelatedColumns[culture==null ? 0 : culture.Index];
+        Column dftcol = RelatedColumn(ftData, culture==null ? 0 : culture.Index);
         // Non-native drivers have already run the search, so their matching IDs become an IN list
         // added to the WHERE condition.
         if (!(Driver.Domain.FtsDriver is NativeFtsDriver)) {
@@ -613,9 +637,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
           // With no culture, every culture column is tested against the pattern, e.g. with three
           // cultures: col0 like p or col1 like p or col2 like p.
           if (culture==null) {
-            int count = Session.Domain.Cultures.Count;
+            int count = Session.Domain.Configuration.Cultures.Count;
             for (int i = 1; i < count; i++) {
-              sqlLike += " or "+utils.QuoteDoubleIdentifier(ftType.RelatedTable.Name, ftData.RelatedColumns[i].Name)+" like "+utils.QuoteString(ftsCondition.Condition);
+              sqlLike += " or "+utils.QuoteDoubleIdentifier(ftType.RelatedTable.Name, RelatedColumn(ftData, i).Name)+" like "+utils.QuoteString(ftsCondition.Condition);
             }
           }
           // An inner join keeps only view rows whose ID appears as FtObject in a full-text row
@@ -650,11 +674,11 @@ namespace DataObjects.NET.Database.Drivers.Firebird
         if (haveOptionCount)
           sSelect = "count("+sDistinct+tAlias+"."+cID+")";
         else if (idOnly)
-          sSelect = sDistinct+sTop+tAlias+"."+cID;
+          sSelect = sTop+sDistinct+tAlias+"."+cID;
         else
           sSelect = !isDistinct ?
             sTop+(haveOptionPartialLoad ? sysInfoColsD : sysInfoCols)+hints :
-            "distinct "+sTop+sysInfoColsD;
+            sTop+"distinct "+sysInfoColsD;
 
       string sWhere = "";
       if (sqlCondition!="" || sqlRestriction!="") {
@@ -686,11 +710,17 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       return command.ExecuteReader();
     }
 
+    /// <inheritdoc/>
+    public override ArrayList ExecuteAndFetchDataObjects(IDbCommand command, long top)
+    {
+      return ExecuteAndFetchDataObjects(command, top, false);
+    }
+
     /// <summary>
     /// Turns query rows into identification infos, reusing cached entries, and filters duplicate
     /// IDs in memory when distinct is set.
     /// </summary>
-    public override ArrayList ExecuteAndFetchDataObjects(IDbCommand command, long top, bool distinct)
+    public ArrayList ExecuteAndFetchDataObjects(IDbCommand command, long top, bool distinct)
     {
       ArrayList objects = new ArrayList();
       int fieldCount = 0;
@@ -716,7 +746,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
             int expectedVersionID = reader.GetInt32(1); // VersionID
             // A cached entry for this ID and version is reused as is; otherwise a new one is built
             // from the row and offered to the cache.
-            DataObjectIdentificationInfo identificationInfo = IsObjectCached(Session, id, expectedVersionID, transactionContext);
+            DataObjectIdentificationInfo identificationInfo = IsObjectCached(Session, new Key(id), expectedVersionID, transactionContext);
             if (identificationInfo==null) {
               // fieldCount < 5 -> ID is just passed from indexed table
               if (fieldCount < 5)
@@ -750,7 +780,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
               toParse--;
 
             int expectedVersionID = reader.GetInt32(1); // VersionID
-            DataObjectIdentificationInfo identificationInfo = IsObjectCached(Session, id, expectedVersionID, transactionContext);
+            DataObjectIdentificationInfo identificationInfo = IsObjectCached(Session, new Key(id), expectedVersionID, transactionContext);
             if (identificationInfo==null) {
               // fieldCount < 5 -> ID is just passed from indexed table
               if (fieldCount < 5)
@@ -773,9 +803,138 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       return command.ExecuteScalar();
     }
 
-    public override void ExecuteNonQuery(IDbCommand command)
+    public override int ExecuteNonQuery(IDbCommand command)
     {
-      command.ExecuteNonQuery();
+      return command.ExecuteNonQuery();
+    }
+
+    #endregion
+
+    #region Collection methods (handed on to FirebirdPersisterForCollections)
+
+    /// <summary>
+    /// Gets the table of the collection field for the culture.
+    /// </summary>
+    private static Table GetTable(ICollectionField field, Culture culture)
+    {
+      ExternalField f = (ExternalField) field;
+      return f.DatabaseRelationDescriptor.Tables[f.Translatable ? culture : null];
+    }
+
+    /// <summary>
+    /// Gets the names of the table's columns, except the named ones.
+    /// </summary>
+    private static ArrayList GetColumnNames(Table table, params string[] except)
+    {
+      ArrayList result = new ArrayList();
+      foreach (Column column in table.Columns)
+        if (Array.IndexOf(except, column.Name) < 0)
+          result.Add(column.Name);
+      return result;
+    }
+
+    /// <summary>
+    /// Gets the <see cref="ColumnValue"/>s of the dictionary, except the one of <paramref name="except"/>.
+    /// </summary>
+    private static ArrayList GetColumnValues(ColumnValueDictionary columnValues, Column except)
+    {
+      ArrayList result = new ArrayList();
+      foreach (ColumnValue cv in columnValues)
+        if (cv.Column!=except)
+          result.Add(cv);
+      return result;
+    }
+
+    /// <inheritdoc/>
+    public override int Count(ICollectionField collectionField, Culture culture, Key ownerKey)
+    {
+      return collections.Count(GetTable(collectionField, culture), collectionField.GetOwnerIdColumnName(culture), ownerKey.ID);
+    }
+
+    /// <summary>
+    /// Loads the range; each item is the dictionary of its row (item id first).
+    /// </summary>
+    public override IDictionary[] LoadRange(ICollectionField field, Culture culture, Key ownerKey, Key itemKey, RangeType rangeType, long length)
+    {
+      Table table = GetTable(field, culture);
+      string itemIdColumn = field.GetItemIdColumnName(culture);
+      return (IDictionary[]) collections.LoadRange(table, field.GetOwnerIdColumnName(culture), itemIdColumn,
+        ownerKey.ID, itemKey.ID, rangeType, length, GetColumnNames(table, itemIdColumn)).ToArray(typeof(IDictionary));
+    }
+
+    /// <inheritdoc/>
+    public override IDictionary[] LoadRange(ICollectionField field, Culture culture, Key ownerKey, ColumnValueDictionary searchCriteria)
+    {
+      Table table = GetTable(field, culture);
+      return (IDictionary[]) collections.LoadRange(table, field.GetOwnerIdColumnName(culture), ownerKey.ID,
+        GetColumnValues(searchCriteria, (Column) null), GetColumnNames(table)).ToArray(typeof(IDictionary));
+    }
+
+    /// <inheritdoc/>
+    public override IDictionary[] LoadRange(ICollectionField field, Culture culture, Key[] ownerKeys)
+    {
+      Table table = GetTable(field, culture);
+      string ownerIdColumn = field.GetOwnerIdColumnName(culture);
+      string itemIdColumn = field.GetItemIdColumnName(culture);
+      long[] ownerIDs = new long[ownerKeys.Length];
+      for (int i = 0; i < ownerIDs.Length; i++)
+        ownerIDs[i] = ownerKeys[i].ID;
+      return (IDictionary[]) collections.LoadRange(table, ownerIdColumn, itemIdColumn, ownerIDs,
+        GetColumnNames(table, ownerIdColumn, itemIdColumn)).ToArray(typeof(IDictionary));
+    }
+
+    /// <inheritdoc/>
+    public override void Clear(ICollectionField field, Culture culture, Key ownerKey)
+    {
+      collections.Clear(GetTable(field, culture), field.GetOwnerIdColumnName(culture), ownerKey.ID);
+    }
+
+    /// <summary>
+    /// Adds an item: the item id is taken from the generator when the item id column is
+    /// AutoIncrement, otherwise from <paramref name="columnValues"/>.
+    /// </summary>
+    public override void Add(ICollectionField field, Culture culture, Key ownerKey, ColumnValueDictionary columnValues)
+    {
+      Table table = GetTable(field, culture);
+      string ownerIdColumn = field.GetOwnerIdColumnName(culture);
+      Column itemIdColumn = table.Columns[field.GetItemIdColumnName(culture)];
+      if (itemIdColumn.AutoIncrement)
+        collections.Add(table, ownerIdColumn, itemIdColumn.Name, ownerKey.ID, GetColumnValues(columnValues, itemIdColumn));
+      else
+        collections.Add(table, ownerIdColumn, itemIdColumn.Name, ownerKey.ID, Convert.ToInt64(columnValues[itemIdColumn]),
+          GetColumnValues(columnValues, itemIdColumn));
+    }
+
+    /// <inheritdoc/>
+    public override void Set(ICollectionField field, Culture culture, Key ownerKey, Key itemKey, ColumnValueDictionary columnValues)
+    {
+      collections.Set(GetTable(field, culture), field.GetOwnerIdColumnName(culture), field.GetItemIdColumnName(culture),
+        ownerKey.ID, itemKey.ID, GetColumnValues(columnValues, (Column) null));
+    }
+
+    /// <inheritdoc/>
+    public override void Remove(ICollectionField field, Culture culture, Key ownerKey, Key itemKey)
+    {
+      collections.Remove(GetTable(field, culture), field.GetOwnerIdColumnName(culture), field.GetItemIdColumnName(culture),
+        ownerKey.ID, itemKey.ID);
+    }
+
+    /// <inheritdoc/>
+    public override string BuildQueryCommandText(ICollectionField field, Culture fieldCulture, bool forSubQuery, bool idOnly,
+      string aliasName, QueryOptions options, long top, string sqlJoin, string sqlCondition, FtsCondition ftsCondition,
+      string sqlRestriction, string sqlOrderBy, ref bool isDistinct)
+    {
+      Table table = GetTable(field, fieldCulture);
+      string ownerIdColumn = field.GetOwnerIdColumnName(fieldCulture);
+      string itemIdColumn = field.GetItemIdColumnName(fieldCulture);
+      return collections.BuildQueryCommandText(forSubQuery, idOnly, table, aliasName, ownerIdColumn, itemIdColumn, options, top,
+        sqlJoin, sqlCondition, ftsCondition, sqlRestriction, sqlOrderBy, GetColumnNames(table, ownerIdColumn, itemIdColumn), ref isDistinct);
+    }
+
+    /// <inheritdoc/>
+    public override IDictionary[] ExecuteAndFetchItems(IDbCommand command, long top)
+    {
+      return (IDictionary[]) collections.ExecuteAndFetchItems(command, top).ToArray(typeof(IDictionary));
     }
 
     #endregion

@@ -17,7 +17,7 @@ using DataObjects.NET.Exceptions;
 using DataObjects.NET.FullText;
 using DataObjects.NET.DatabaseModel;
 using DataObjects.NET.ObjectModel;
-using FirebirdSql.Data.Firebird;
+using FirebirdSql.Data.FirebirdClient;
 
 namespace DataObjects.NET.Database.Drivers.Firebird
 {
@@ -40,7 +40,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		StringBuilder sbCmd = new StringBuilder(256);
 
 		/// <summary>
-		/// Physical names of the ID and TypeID fields of the DataObject root type;
+		/// Names of the ID and TypeID columns of the DataObject root type;
 		/// ExecuteAndFetchItems reads these columns by default when it drops duplicate rows.
 		/// </summary>
 		readonly string cID;
@@ -60,8 +60,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 			// Column names are looked up through the session's type model, not hard-coded.
 			ObjectModel.Type rootType = Session.Types[typeof(DataObject)];
-			cID = rootType.Fields["ID"].Name;
-			cTypeId = rootType.Fields["TypeID"].Name;
+			cID = ((KeyField) rootType.Fields["Key"]).IdColumn.Name;
+			cTypeId = ((KeyField) rootType.Fields["Key"]).TypeIdColumn.Name;
 		}
 
 		/// <summary> 
@@ -255,6 +255,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		public override ArrayList LoadRange(ISchemaNode table, string ownerIdColumn, string itemIdColumn, long[] ownerIDs, ArrayList columns)
 		{
 			// id1, id2, id3, id4, ....
+			// With no owner id the "in" list would be empty, and nothing can match.
+			if (ownerIDs.Length == 0 || ownerIDs[0] == 0)
+				return new ArrayList();
 
 			sbCmd.Length = 0;
 			sbCmd.Append("Select ");
@@ -667,12 +670,12 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			string dist = (!isDistinct) ? String.Empty : "distinct ";
 
 			string columnList;
-			// Count replaces the column list with count(*), or count(distinct *) when isDistinct
-			// is set, and never gets FIRST.
+			// Count replaces the column list with count(*), or count of the distinct item ids when
+			// isDistinct is set, and never gets FIRST.
 			if (count)
-				columnList = "count(" + dist + "*)";
+				columnList = "count(" + (isDistinct ? dist + itemIdFull : "*") + ")";
 			else if (idOnly)
-				columnList =  dist + first + itemIdFull;
+				columnList =  first + dist + itemIdFull;
 			else {
 				// The column list is built in sbCmd and copied to a string before sbCmd is reset
 				// for the full statement.
@@ -686,7 +689,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					for (int i = 0, j = columns.Count; i < j; i++)
 						sbCmd.Append(", " + sAn + ".\"" + (columns[i] as string) + "\"");
 
-				columnList = dist + first + sbCmd.ToString();
+				columnList = first + dist + sbCmd.ToString();
 			}
 
 			sbCmd.Length = 0;

@@ -9,7 +9,7 @@ using System;
 using System.Data;
 using System.Collections;
 using DataObjects.NET.Exceptions;
-using FirebirdSql.Data.Firebird;
+using FirebirdSql.Data.FirebirdClient;
 
 namespace DataObjects.NET.Database.Drivers.Firebird
 {
@@ -29,7 +29,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			using (FbCommand cmd = (FbCommand)CreateCommand()) {
 				// Only the first matching row is read; the value is taken from the second column
 				// of select *, so the table's column order matters.
-				cmd.CommandText = "Select first 1 * from " + SysInfoTableName +  " where \"Name\"=@wantedname";
+				cmd.CommandText = "Select first 1 * from " + SysInfoTableName +  " where " + NameColumn + "=@wantedname";
 				// The parameter size is the name's length, so name must not be null.
 				cmd.Parameters.Add("@wantedname", FbDbType.VarChar, name.Length).Value = name;
 				using (IDataReader reader = cmd.ExecuteReader()) {
@@ -51,14 +51,14 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		{
 			try {
 				using (FbCommand cmd = (FbCommand)CreateCommand()) {
-					cmd.CommandText = "Update " + SysInfoTableName + " set \"Value\" = @value where \"Name\" = @key";
+					cmd.CommandText = "Update " + SysInfoTableName + " set " + ValueColumn + " = @value where " + NameColumn + " = @key";
 					cmd.Parameters.Add("@key", FbDbType.VarChar, name.Length).Value = name;
 					cmd.Parameters.Add("@value", FbDbType.Text, value.Length).Value = value;
 
 					// No row updated means the name is new, so the same command, with the same key
 					// and value parameters, is rerun as an insert.
 					if (cmd.ExecuteNonQuery() == 0) {
-						cmd.CommandText = "Insert into " + SysInfoTableName + "(\"Name\", \"Value\") values (@key,@value)";
+						cmd.CommandText = "Insert into " + SysInfoTableName + "(" + NameColumn + ", " + ValueColumn + ") values (@key,@value)";
 						cmd.ExecuteNonQuery();
 					}
 				}
@@ -90,6 +90,19 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			}
 
 			return ht;
+		}
+
+		/// <summary>
+		/// The quoted Name and Value column names, as the naming mode gives them.
+		/// </summary>
+		private string NameColumn
+		{
+			get { return Driver.Utils.QuoteIdentifier(Driver.NamingManager.ApplyNamingMode("Name")); }
+		}
+
+		private string ValueColumn
+		{
+			get { return Driver.Utils.QuoteIdentifier(Driver.NamingManager.ApplyNamingMode("Value")); }
 		}
 
 		/// <summary>

@@ -4,8 +4,9 @@
  * and table drops also create or drop the generators behind auto-increment columns, naming them
  * through FirebirdNamingManager. A table change is done by copying the preserved columns into a
  * temporary table, recreating the table, copying the data back and then moving or dropping
- * generators. Init must run before UnregisterOldTypes and FlashFastLoadData, because those read
- * the quoted DataObject and SysTypes names that Init stores in fields.
+ * generators. Init must run before UnregisterOldTypes, FlashFastLoadData, DatabaseFixupTableContent
+ * and DatabaseAddView, because those read the quoted DataObject and SysTypes names that Init stores
+ * in fields.
  */
 using System;
 using System.Text;
@@ -68,7 +69,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// which holds one row per object.
 				Table tableDataObject = type.Model.Types[typeof(DataObject)].RelatedTable;
 				string declareTypes =
-					QuoteDoubleIdentifier(tableDataObject.Name, "TypeID")+ " in (" + type.ID;
+					tDataObject+"."+cTypeId+ " in (" + type.ID;
 				// Without ShareDescendantTable, descendants store rows in this table too, so their
 				// IDs join the list; a type with ID 5 and descendants 7 and 9 gives "TypeID" in
 				// (5, 7, 9).
@@ -186,9 +187,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 						}
 					}
 					SqlType sqlType = table.Columns[i].SqlType;
-					// National character types always use the UNICODE_FSS character set collation;
+					// Char and VarChar (character set UNICODE_FSS) always use the UNICODE_FSS collation;
 					// other string types use the column's own collation only when one is set.
-					if( (sqlType == SqlType.NChar || sqlType == SqlType.NVarChar)) 
+					if( (sqlType == SqlType.Char || sqlType == SqlType.VarChar)) 
 					{
 						sqlText +=" collate UNICODE_FSS";
 					} 
@@ -301,7 +302,11 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				{
 					if(c.AutoIncrement)
 					{
-						Column column = (Column) action.PreservedColumns[c];
+						// PreservedColumns maps new columns to old ones, so the new column is the key
+						// whose value is c.
+						Column column = null;
+						foreach (DictionaryEntry entry in action.PreservedColumns)
+							if (entry.Value==c) column = (Column) entry.Key;
 						// An old auto-increment column absent from PreservedColumns lost its data,
 						// so its generator is only dropped.
 						if (column == null) 
@@ -428,7 +433,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			string joinOperator ="\n  inner join ";
 			// With the RequireOuterJoin option, rows of the main table are kept even when a joined
 			// table has no matching row.
-			if ((action.View.Database.Domain.DatabaseOptions & DomainDatabaseOptions.RequireOuterJoin)!=0)
+			if ((action.View.Database.Domain.Configuration.DatabaseOptions & DomainDatabaseOptions.RequireOuterJoin)!=0)
 				joinOperator ="\n  left outer join ";
 			// A plain view reads from one main table plus joins, while a layered view combines one
 			// Select per layer with Union.
@@ -441,7 +446,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				{
 					Type type = action.View.RelatedType;
 					declareTypes =
-						QuoteDoubleIdentifier(type.Model.Types[typeof(DataObject)].RelatedTable.Name, "TypeID")+ " in (" + type.ID;
+						tDataObject+"."+cTypeId+ " in (" + type.ID;
 					foreach (Type typ in type.Model.Types) { 
 						if ((type!=typ)&&(type.IsAncestorOf(typ))) { 
 							declareTypes = declareTypes + ", " + typ.ID;
@@ -512,7 +517,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					{
 						Type type = layer.RelatedType;
 						declareTypes =
-							QuoteDoubleIdentifier(type.Model.Types[typeof(DataObject)].RelatedTable.Name, "TypeID")+ " in (" + type.ID;
+							tDataObject+"."+cTypeId+ " in (" + type.ID;
 						foreach (Type typ in type.Model.Types) { 
 							if ((type!=typ)&&(type.IsAncestorOf(typ))) { 
 								declareTypes = declareTypes + ", " + typ.ID;
@@ -648,7 +653,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					}
 				}
 				SqlType sqlType = action.Column.SqlType;
-				if( (sqlType == SqlType.NChar || sqlType == SqlType.NVarChar)) 
+				if( (sqlType == SqlType.Char || sqlType == SqlType.VarChar)) 
 				{
 					columnText +=" collate UNICODE_FSS";
 				} 
@@ -657,8 +662,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					columnText = columnText + " collate " + Driver.Utils.GetSqlCollationName(action.Column.SqlCollation);
 				}
 			}
-			// The column definition is written in parentheses after "add".
-			result[0] = result[0] + " ( " + columnText + " ) \n";
+			// The column definition follows "add" without parentheses, which Firebird refuses.
+			result[0] = result[0] + columnText + "\n";
 			return (string[])result.ToArray(typeof(string));
 		}
 
@@ -674,7 +679,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			Table table = action.Table;
 		
 			result.Add(
-				String.Format("Alter table {0} drop column {1}", QuoteIdentifier(table.Name), QuoteIdentifier(column.Name))
+				String.Format("Alter table {0} drop {1}", QuoteIdentifier(table.Name), QuoteIdentifier(column.Name))
 			);
 			// The column's generator is dropped after the column itself.
 			if(column.AutoIncrement)
@@ -896,7 +901,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			result.Add("Create table "+tempTable+" (\"ID\" INTEGER)");
 			result.Add("Commit retain");
 
-			// Builds the ID list used twice below; IDs 3 and 8 give " (3, 8) ".
+			// Builds the type ID list used below; IDs 3 and 8 give " (3, 8) ".
 			string s = "";
 			foreach (int i in action.TypeIDByName.Values) {
 				s=s+", "+i;
@@ -909,8 +914,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				"Insert into " + tempTable +" Select distinct "+
 					tDataObject+"."+cID+" as ID from "+tDataObject+" where "+tDataObject+"."+cTypeId+" in "+s
 			);
-			// In every non-system table, rows are deleted when a ReferenceIdentity or
-			// ReferenceTypeInfo column matches a removed object's ID.
+			// In every non-system table, rows are deleted when a ReferenceIdentity column matches a
+			// removed object's ID or a ReferenceTypeInfo column a removed type ID.
 			foreach (Table table in Driver.Domain.DatabaseModel.Tables) {
 				if (!table.IsSystemTable) {
 					foreach(Column c in table.Columns) {
@@ -919,7 +924,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 							(c.ContentDescription==ColumnContentDescription.ReferenceTypeInfo)
 							) {
 							result.Add(
-								"Delete from "+QuoteIdentifier(table.Name)+" where "+QuoteIdentifier(c.Name)+" = Any(Select \"ID\" from "+tempTable+")"
+								"Delete from "+QuoteIdentifier(table.Name)+" where "+QuoteIdentifier(c.Name)+
+								(c.ContentDescription==ColumnContentDescription.ReferenceTypeInfo ? " in "+s : " = Any(Select \"ID\" from "+tempTable+")")
 							);
 						}
 					}
@@ -1019,9 +1025,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		private static bool IsStringType(SqlType sqlType)
 		{
 			return ( sqlType == SqlType.Char
-				|| sqlType == SqlType.VarChar
-				|| sqlType == SqlType.NVarChar 
-				|| sqlType == SqlType.NChar);
+				|| sqlType == SqlType.VarChar);
 		}
 
 		/// <summary>
@@ -1131,16 +1135,16 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		/// </summary>
 		public override void Init()
 		{
-			// Reads the DataObject type's table and the columns mapped from its ID, TypeID,
+			// Reads the DataObject type's table and the columns mapped from its Key (ID, TypeID),
 			// VersionID, Permissions and FastLoadData fields, so those fields must exist in the
 			// object model.
 			Type type = Driver.Domain.ObjectModel.Types[typeof(DataObject)];
 			tDataObject = QuoteIdentifier(type.RelatedTable.Name);
-			cID = QuoteIdentifier(type.Fields["ID"].RelatedColumns[0].Name);
-			cTypeId = QuoteIdentifier(type.Fields["TypeID"].RelatedColumns[0].Name);
-			cVersionId = QuoteIdentifier(type.Fields["VersionID"].RelatedColumns[0].Name);
-			cPermissions = QuoteIdentifier(type.Fields["Permissions"].RelatedColumns[0].Name);
-			cFastLoadData = QuoteIdentifier(type.Fields["FastLoadData"].RelatedColumns[0].Name);
+			cID = QuoteIdentifier(((KeyField)type.Fields["Key"]).IdColumn.Name);
+			cTypeId = QuoteIdentifier(((KeyField)type.Fields["Key"]).TypeIdColumn.Name);
+			cVersionId = QuoteIdentifier(((PrimitiveField)type.Fields["VersionID"]).DatabaseRelationDescriptor.ColumnSets[0].Column.Name);
+			cPermissions = QuoteIdentifier(((PrimitiveField)type.Fields["Permissions"]).DatabaseRelationDescriptor.ColumnSets[0].Column.Name);
+			cFastLoadData = QuoteIdentifier(((PrimitiveField)type.Fields["FastLoadData"]).DatabaseRelationDescriptor.ColumnSets[0].Column.Name);
 			cAll = cID+", "+cTypeId+", "+cVersionId+", "+cPermissions+", "+cFastLoadData;
 
 			Table tableSysTypes = Driver.Domain.DatabaseModel.SysTypesTable;

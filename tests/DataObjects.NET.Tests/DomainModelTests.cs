@@ -13,7 +13,7 @@ namespace DataObjects.NET.Tests
   {
     internal static Domain BuildModel(DomainNamingMode mode, string prefix)
     {
-      Domain domain = new Domain("firebird://SYSDBA:masterkey@localhost/tmp/model.fdb");
+      Domain domain = new Domain(TestDatabase.Create("model-" + mode));
       domain.Configuration.Cultures.Add(new Culture("En", "English", new CultureInfo("en-US")));
       domain.Configuration.NamingMode = mode;
       domain.Configuration.IdentifierPrefix = prefix;

@@ -37,3 +37,13 @@ namespace DataObjects.NET.Tests
     public string Title { get { return (string)GetProperty("Title"); } set { SetProperty("Title", value); } }
   }
 }
+
+namespace DataObjects.NET.Tests
+{
+  [ShareAncestorTable]
+  public abstract class Manager : Employee
+  {
+    [Persistent]
+    public short Level { get { return (short)GetProperty("Level"); } set { SetProperty("Level", value); } }
+  }
+}

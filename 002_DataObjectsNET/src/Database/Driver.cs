@@ -153,6 +153,17 @@ namespace DataObjects.NET.Database
     protected abstract UpdateActionTranslator CreateUpdateActionTranslator();
 
     /// <summary>
+    /// Creates the <see cref="UpdateActionTranslator"/> of this driver and calls its
+    /// <see cref="Database.UpdateActionTranslator.Init"/>; the domain's models must be built.
+    /// </summary>
+    public UpdateActionTranslator GetUpdateActionTranslator()
+    {
+      UpdateActionTranslator translator = CreateUpdateActionTranslator();
+      translator.Init();
+      return translator;
+    }
+
+    /// <summary>
     /// Creates the <see cref="Profiler"/> of the <paramref name="persister"/>;
     /// the base records nothing and returns <see langword="null"/>.
     /// </summary>

@@ -9,5 +9,6 @@ namespace DataObjects.NET.Exceptions
   public class DatabaseUpdateException : DataObjectsDotNetException
   {
     public DatabaseUpdateException(string message): base(message) {}
+    public DatabaseUpdateException(string message, Exception innerException): base(message, innerException) {}
   }
 }

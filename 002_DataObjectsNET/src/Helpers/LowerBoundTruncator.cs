@@ -1,6 +1,7 @@
 namespace DataObjects.NET.Helpers
 {
   using System;
+  using DataObjects.NET.Internals;
   using DataObjects.NET.ObjectModel;
 
   /// <summary>
@@ -61,10 +62,11 @@ namespace DataObjects.NET.Helpers
       if (value == null)
         return lowerBound;
       // A positive result means value is below the bound. With a bound of 1, the value 0 becomes 1
-      // and 5 is kept. Nothing converts the bound to the field's type, so value must be a type the
-      // bound can compare with.
-      if (LowerBound.CompareTo(value) > 0)
-        return lowerBound;
+      // and 5 is kept. The bound is converted to the value's type first (an int bound on a short
+      // property).
+      IComparable bound = (IComparable) Utils.ConvertValueToType(lowerBound, value.GetType());
+      if (bound.CompareTo(value) > 0)
+        return bound;
       return value;
     }
     #endregion

@@ -392,6 +392,14 @@ namespace DataObjects.NET.ObjectModel
 			throw new NotSupportedException(String.Format("Field \"{0}\" is not stored in a record.", AbsoluteName));
 		}
 
+		/// <summary>
+		/// Reads the value of the field from the record of a fetched instance (column values by view column name).
+		/// </summary>
+		protected internal virtual object InternalValueFromRecord(Session session, DataObject dataObject, Culture culture, IDictionary record)
+		{
+			throw new NotSupportedException(String.Format("Field \"{0}\" is not stored in a record.", AbsoluteName));
+		}
+
 		#endregion
 
 		#region Building

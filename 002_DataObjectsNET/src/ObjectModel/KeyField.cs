@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
+using DataObjects.NET.Database;
 using DataObjects.NET.DatabaseModel;
 
 namespace DataObjects.NET.ObjectModel
@@ -63,6 +64,16 @@ namespace DataObjects.NET.ObjectModel
 		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
 		{
 			return new KeyFieldRelationDescriptor(this);
+		}
+
+		/// <summary>
+		/// Adds the TypeID column value of the <see cref="Key"/>; the persister writes the ID columns from the key.
+		/// </summary>
+		protected internal override void InternalValueToRecord(Session session, DataObject dataObject, Culture culture, object value, ColumnValueDictionary columnValues)
+		{
+			Column typeIdColumn = ((KeyField) DeclaredField).TypeIdColumn;
+			if (typeIdColumn != null)
+				columnValues.Add(typeIdColumn, ((Key) value).TypeID);
 		}
 
 		/// <summary>

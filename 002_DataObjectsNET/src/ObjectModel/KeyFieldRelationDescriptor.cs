@@ -121,6 +121,7 @@ namespace DataObjects.NET.ObjectModel
 				idColumn.Name = IdColumnName;
 				idColumn.Table = table;
 				idColumn.ContentDescription = ColumnContentDescription.InstanceID;
+				idColumn.AutoIncrement = type.BaseType == null; // the root table's generator gives the ids
 
 			}
 			else {

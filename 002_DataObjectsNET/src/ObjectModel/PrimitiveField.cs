@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Runtime.Serialization;
 
@@ -86,6 +87,17 @@ namespace DataObjects.NET.ObjectModel
 				value = storageValueModifier.ConvertToStorageValue(session, dataObject, AbsoluteName, culture, value);
 			columnValues.Add(DatabaseRelationDescriptor.ColumnSets[RootField.Translatable ? culture : null].Column,
 				value == null ? DBNull.Value : value);
+		}
+
+		/// <inheritdoc/>
+		protected internal override object InternalValueFromRecord(Session session, DataObject dataObject, Culture culture, IDictionary record)
+		{
+			object value = record[DatabaseRelationDescriptor.ViewColumnSets[RootField.Translatable ? culture : null].Column.Name];
+			if (value == DBNull.Value)
+				value = null;
+			if (storageValueModifier != null)
+				return storageValueModifier.ConvertFromStorageValue(session, dataObject, AbsoluteName, culture, value);
+			return DataObjects.NET.Internals.Utils.ConvertValueToType(value, SourceType);
 		}
 
 		/// <inheritdoc/>

@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Runtime.Serialization;
 
 using DataObjects.NET.Attributes;
+using DataObjects.NET.Database;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -60,6 +62,27 @@ namespace DataObjects.NET.ObjectModel
 		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
 		{
 			return new ReferenceFieldRelationDescriptor(this);
+		}
+
+		/// <summary>
+		/// Adds the ID (and TypeID) column values of the referred <see cref="Key"/> (null: no object).
+		/// </summary>
+		protected internal override void InternalValueToRecord(Session session, DataObject dataObject, Culture culture, object value, ColumnValueDictionary columnValues)
+		{
+			ReferenceFieldColumnSet columnSet = DatabaseRelationDescriptor.ColumnSets[RootField.Translatable ? culture : null];
+			columnValues.Add(columnSet.IdColumn, value == null ? (object) DBNull.Value : ((Key) value).ID);
+			if (columnSet.TypeIdColumn != null)
+				columnValues.Add(columnSet.TypeIdColumn, value == null ? (object) DBNull.Value : ((Key) value).TypeID);
+		}
+
+		/// <summary>
+		/// Reads the <see cref="Key"/> of the referred object; null when there is none.
+		/// </summary>
+		protected internal override object InternalValueFromRecord(Session session, DataObject dataObject, Culture culture, IDictionary record)
+		{
+			object id = record[DatabaseRelationDescriptor.ViewColumnSets[RootField.Translatable ? culture : null].IdColumn.Name];
+			if (id == null || id == DBNull.Value) return null;
+			return new Key(Convert.ToInt64(id));
 		}
 
 		/// <inheritdoc/>

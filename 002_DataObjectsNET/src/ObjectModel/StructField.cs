@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.Runtime.Serialization;
+
+using DataObjects.NET.Database;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -34,6 +37,35 @@ namespace DataObjects.NET.ObjectModel
 		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
 		{
 			return new StructFieldRelationDescriptor(this);
+		}
+
+		internal override object CreateDefaultInternalValue(Culture culture, DataObject owner)
+		{
+			return Activator.CreateInstance(SourceType);
+		}
+
+		/// <summary>
+		/// Adds the column values of the struct members (the contained fields).
+		/// </summary>
+		protected internal override void InternalValueToRecord(Session session, DataObject dataObject, Culture culture, object value, ColumnValueDictionary columnValues)
+		{
+			foreach (Field field in ContainedFields)
+			{
+				object fieldValue = SourceType.GetField(field.Name).GetValue(value);
+				if (fieldValue == null) fieldValue = field.CreateNullSubstitution();
+				field.InternalValueToRecord(session, dataObject, culture, fieldValue, columnValues);
+			}
+		}
+
+		/// <summary>
+		/// Builds the struct from the values of its members (the contained fields).
+		/// </summary>
+		protected internal override object InternalValueFromRecord(Session session, DataObject dataObject, Culture culture, IDictionary record)
+		{
+			object result = Activator.CreateInstance(SourceType);
+			foreach (Field field in ContainedFields)
+				SourceType.GetField(field.Name).SetValue(result, field.InternalValueFromRecord(session, dataObject, culture, record));
+			return result;
 		}
 
 		/// <summary>

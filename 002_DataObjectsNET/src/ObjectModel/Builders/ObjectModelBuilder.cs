@@ -31,7 +31,9 @@ namespace DataObjects.NET.ObjectModel.Builders
 		{
 			model = new Model(domain);
 			ArrayList sourceTypes = new ArrayList();
-			AddSourceType(sourceTypes, typeof(DataObject));
+			// With no registered types the model stays empty, which the database model builder refuses.
+			if (domain.RegisteredTypes.Length > 0)
+				AddSourceType(sourceTypes, typeof(DataObject));
 			foreach (System.Type t in domain.RegisteredTypes) AddSourceType(sourceTypes, t);
 
 			foreach (System.Type sourceType in sourceTypes)

@@ -1,0 +1,149 @@
+namespace DataObjects.NET
+{
+  using System;
+  using System.Collections;
+  using DataObjects.NET.Database;
+  using DataObjects.NET.ObjectModel;
+
+  /// <summary>
+  /// The value of a <see cref="DataObjectCollectionField"/>: the <see cref="DataObject"/>s its owner holds.
+  /// The items are read on first use in each transaction context; each change is written to the database at once.
+  /// </summary>
+  public class DataObjectCollection : MarshalByRefCollectionBase, IList
+  {
+    private DataObject owner;
+    private DataObjectCollectionField field;
+    private Culture culture;
+    /// <summary>The transaction context in which the items were read; they are read again in another one.</summary>
+    private TransactionContext loadedIn;
+
+    /// <summary>Gets the number of items; counted in the database when the items are not read.</summary>
+    public new int Count
+    {
+      get { return IsLoaded ? base.Count : Persister.Count(field, culture, owner.Key); }
+    }
+
+    /// <summary>Gets the item at the <paramref name="index"/>.</summary>
+    public DataObject this[int index]
+    {
+      get {
+        EnsureLoaded();
+        return (DataObject)InnerList[index];
+      }
+    }
+
+    /// <summary>Adds the <paramref name="item"/>.</summary>
+    public int Add(DataObject item)
+    {
+      return List.Add(item);
+    }
+
+    /// <summary>Removes the <paramref name="item"/>.</summary>
+    public void Remove(DataObject item)
+    {
+      List.Remove(item);
+    }
+
+    /// <summary>Tests whether the collection holds the <paramref name="item"/>.</summary>
+    public bool Contains(DataObject item)
+    {
+      EnsureLoaded();
+      return InnerList.Contains(item);
+    }
+
+    /// <summary>Removes the item at the <paramref name="index"/>.</summary>
+    public new void RemoveAt(int index)
+    {
+      EnsureLoaded();
+      base.RemoveAt(index);
+    }
+
+    /// <inheritdoc/>
+    public override IEnumerator GetEnumerator()
+    {
+      EnsureLoaded();
+      return base.GetEnumerator();
+    }
+
+    /// <inheritdoc/>
+    protected override void OnValidate(object value)
+    {
+      base.OnValidate(value);
+      if (!field.ItemType.IsInstanceOfType(value))
+        throw new ArgumentException(string.Format("Item must be a {0}.", field.ItemType.FullName), "value");
+      EnsureLoaded();
+    }
+
+    /// <inheritdoc/>
+    protected override void OnInsert(int index, object value)
+    {
+      Key itemKey = ((DataObject)value).Key;
+      DataObjectCollectionFieldColumnSet columnSet = field.DatabaseRelationDescriptor.ColumnSets[culture];
+      ColumnValueDictionary columnValues = new ColumnValueDictionary();
+      columnValues.Add(columnSet.ItemIdColumn, itemKey.ID);
+      if (columnSet.ItemTypeIdColumn != null)
+        columnValues.Add(columnSet.ItemTypeIdColumn, itemKey.TypeID);
+      if (columnSet.OwnerTypeIdColumn != null)
+        columnValues.Add(columnSet.OwnerTypeIdColumn, owner.Key.TypeID);
+      Persister.Add(field, culture, owner.Key, columnValues);
+    }
+
+    /// <inheritdoc/>
+    protected override void OnRemove(int index, object value)
+    {
+      Persister.Remove(field, culture, owner.Key, ((DataObject)value).Key);
+    }
+
+    /// <inheritdoc/>
+    protected override void OnSet(int index, object oldValue, object newValue)
+    {
+      OnRemove(index, oldValue);
+      OnInsert(index, newValue);
+    }
+
+    /// <inheritdoc/>
+    protected override void OnClear()
+    {
+      Persister.Clear(field, culture, owner.Key);
+    }
+
+    /// <inheritdoc/>
+    protected override void OnClearComplete()
+    {
+      loadedIn = owner.Session.TransactionContext;
+    }
+
+    private Persister Persister
+    {
+      get { return owner.Session.Persister; }
+    }
+
+    private bool IsLoaded
+    {
+      get { return loadedIn == owner.Session.TransactionContext; }
+    }
+
+    /// <summary>Reads the items (in the order of their ids) unless they are read in this transaction context.</summary>
+    private void EnsureLoaded()
+    {
+      if (IsLoaded)
+        return;
+      string itemIdColumn = field.GetItemIdColumnName(culture);
+      ArrayList items = new ArrayList();
+      foreach (IDictionary record in Persister.LoadRange(field, culture, new Key[] { owner.Key })) {
+        DataObject item = owner.Session[new Key(Convert.ToInt64(record[itemIdColumn]))];
+        if (item != null)
+          items.Add(item);
+      }
+      InnerList = items;
+      loadedIn = owner.Session.TransactionContext;
+    }
+
+    internal DataObjectCollection(DataObject owner, DataObjectCollectionField field, Culture culture)
+    {
+      this.owner = owner;
+      this.field = field;
+      this.culture = culture;
+    }
+  }
+}

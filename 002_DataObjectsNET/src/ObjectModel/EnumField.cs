@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace DataObjects.NET.ObjectModel
+{
+	/// <summary>
+	/// Base class of the fields of enum types.
+	/// </summary>
+	[Serializable]
+	public abstract class EnumField : PrimitiveField
+	{
+		/// <summary>
+		/// Gets the enum value that is 0, the default of the field's columns.
+		/// </summary>
+		public abstract System.Enum ZeroValue { get; }
+
+		/// <exclude/>
+		protected EnumField()
+		{
+		}
+
+		/// <exclude/>
+		protected EnumField(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+	}
+}
