@@ -1,8 +1,12 @@
 using System;
+using System.Data;
 using System.Globalization;
 using DataObjects.NET;
 using DataObjects.NET.Attributes;
 using DataObjects.NET.DatabaseModel;
+using DataObjects.NET.Exceptions;
+using DataObjects.NET.Helpers;
+using FirebirdSql.Data.FirebirdClient;
 
 namespace DataObjects.NET.Example
 {
@@ -10,6 +14,7 @@ namespace DataObjects.NET.Example
   public abstract class Author : DataObject
   {
     [Persistent, Length(80)]
+    [Validator(typeof(DisallowNull))]
     public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
   }
 
@@ -28,7 +33,8 @@ namespace DataObjects.NET.Example
 
   /// <summary>
   /// Builds a domain on the Firebird server given by the first argument or DATAOBJECTS_URL
-  /// (by default the local server) and prints the schema it created.
+  /// (by default the local server), prints the schema it created, then creates, reads, changes
+  /// and deletes objects.
   /// </summary>
   public static class Program
   {
@@ -40,6 +46,8 @@ namespace DataObjects.NET.Example
       Domain domain = new Domain(url);
       domain.Configuration.Cultures.Add(new Culture("En", "English", new CultureInfo("en-US")));
       domain.RegisterTypes(typeof(Author), typeof(Book));
+      // The example starts on a new, empty database file.
+      FbConnection.CreateDatabase(domain.InternalDriver.CreateConnection().ConnectionString, 8192, true, true);
       domain.Build(DomainUpdateMode.Recreate);
       Console.WriteLine("Domain built on " + url);
       foreach (Table table in domain.DatabaseModel.DefaultSchema.Tables) {
@@ -50,6 +58,44 @@ namespace DataObjects.NET.Example
       }
       foreach (View view in domain.DatabaseModel.DefaultSchema.Views)
         Console.WriteLine("  view " + view.Name);
+
+      Key bookKey;
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        Author author = (Author)session.CreateObject(typeof(Author));
+        author.Name = "Mary Shelley";
+        Book book = (Book)session.CreateObject(typeof(Book));
+        book.Title = "Frankenstein";
+        book.Year = 1818;
+        book.Author = author;
+        session.Commit();
+        bookKey = book.Key;
+        Console.WriteLine("Created " + bookKey + ": " + book.Title + " by " + author.Name);
+      }
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        Book book = (Book)session[Key.Parse(bookKey.ToString(), session)];
+        Console.WriteLine("Read back in a new session: " + book.Title + ", " + book.Year + ", by " + book.Author.Name);
+        book.Year = 1831;
+        Console.WriteLine("Changed the year to " + book.Year + ", version " + book.VersionID);
+        try {
+          book.Author.Name = null;
+        }
+        catch (Exception e) {
+          Console.WriteLine("The validator refused a null name: " + e.GetType().Name + ", the name stays \"" + book.Author.Name + "\"");
+        }
+        session.Commit();
+      }
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        session[bookKey].Remove();
+        session.Commit();
+      }
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        Console.WriteLine("Deleted; the key now finds " + (session[bookKey] == null ? "nothing" : "an object"));
+        session.Commit();
+      }
     }
   }
 }

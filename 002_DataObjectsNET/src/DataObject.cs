@@ -69,9 +69,14 @@ namespace DataObjects.NET
     {
       Field field = GetField(name);
       field.AccessValidators.Validate(this, AccessType.Read, AccessCheckPoint.Online, name);
-      object value = values[GetValueKey(name, GetCulture(field, culture))];
+      culture = GetCulture(field, culture);
+      object value = values[GetValueKey(name, culture)];
       if (value != null && field is ReferenceField)
         return session[(Key)value];
+      if (value == null && field is DataObjectCollectionField)
+        values[GetValueKey(name, culture)] = value = new DataObjectCollection(this, (DataObjectCollectionField)field, culture);
+      if (value == null && field is ValueTypeCollectionField)
+        values[GetValueKey(name, culture)] = value = new ValueTypeCollection(this, (ValueTypeCollectionField)field, culture);
       return value;
     }
 
@@ -105,7 +110,12 @@ namespace DataObjects.NET
       ColumnValueDictionary columnValues = new ColumnValueDictionary();
       type.Fields["VersionID"].InternalValueToRecord(session, this, null, versionID + 1, columnValues);
       field.InternalValueToRecord(session, this, culture, value, columnValues);
-      session.Persister.UpdateInstanceColumns(type, columnValues, key, versionID);
+      try {
+        session.Persister.UpdateInstanceColumns(type, columnValues, key, versionID);
+      }
+      catch (Exception e) {
+        throw SubstituteException(e);
+      }
       values[GetValueKey(name, culture)] = value;
       versionID++;
     }
@@ -114,7 +124,12 @@ namespace DataObjects.NET
     public void Remove()
     {
       EnsureState();
-      session.Persister.DeleteInstance(type, key, versionID);
+      try {
+        session.Persister.DeleteInstance(type, key, versionID);
+      }
+      catch (Exception e) {
+        throw SubstituteException(e);
+      }
       removed = true;
     }
 
@@ -122,7 +137,24 @@ namespace DataObjects.NET
     public void Lock(LockType lockType)
     {
       EnsureState();
-      session.Persister.LockInstance(type, key, versionID, lockType);
+      try {
+        session.Persister.LockInstance(type, key, versionID, lockType);
+      }
+      catch (Exception e) {
+        throw SubstituteException(e);
+      }
+    }
+
+    /// <summary>
+    /// Gives the driver's generic form of a provider exception (e.g. an update conflict), or the
+    /// exception itself, keeping its stack.
+    /// </summary>
+    private Exception SubstituteException(Exception e)
+    {
+      Exception substitute = session.Domain.Utils.SubstituteException(e);
+      if (substitute == e)
+        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e).Throw();
+      return substitute;
     }
 
     /// <summary>Inserts the row of a new instance with the default values of its fields.</summary>

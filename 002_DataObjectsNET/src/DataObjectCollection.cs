@@ -9,7 +9,7 @@ namespace DataObjects.NET
   /// The value of a <see cref="DataObjectCollectionField"/>: the <see cref="DataObject"/>s its owner holds.
   /// The items are read on first use in each transaction context; each change is written to the database at once.
   /// </summary>
-  public class DataObjectCollection : MarshalByRefCollectionBase, IList
+  public class DataObjectCollection : MarshalByRefCollectionBase, ICollection
   {
     private DataObject owner;
     private DataObjectCollectionField field;

@@ -119,6 +119,34 @@ namespace DataObjects.NET
       return dataObject;
     }
 
+    /// <summary>
+    /// Gets the instances of the persistent <paramref name="type"/> whose row in the type's view (alias: the type name)
+    /// matches the SQL <paramref name="sqlCondition"/>, in the <paramref name="sqlOrderBy"/> order; when
+    /// <paramref name="top"/> &gt; 0, only the first <paramref name="top"/> ones. Null or "" means no condition / order.
+    /// </summary>
+    public DataObject[] Query(System.Type type, string sqlCondition, string sqlOrderBy, long top)
+    {
+      ObjectModel.Type objectModelType = Types[type];
+      if (objectModelType == null)
+        throw new ArgumentException(string.Format("Type \"{0}\" is not a registered persistent type.", type.FullName), "type");
+      bool isDistinct = false;
+      FullText.FtsResult ftsResult = null;
+      ArrayList result = new ArrayList();
+      using (IDbCommand command = domain.InternalDriver.CreateCommand(realConnection)) {
+        if (transaction != null)
+          command.Transaction = transaction.realTransaction;
+        command.CommandText = persister.BuildQueryCommandText(objectModelType, false, false, objectModelType.Name,
+          QueryOptions.Default, top, new JoinTranslationResult(""), sqlCondition == null ? "" : sqlCondition, null, "",
+          sqlOrderBy == null ? "" : sqlOrderBy, ref isDistinct, ref ftsResult);
+        foreach (DataObjectIdentificationInfo info in persister.ExecuteAndFetchDataObjects(command, top)) {
+          DataObject dataObject = this[info.Key];
+          if (dataObject != null)
+            result.Add(dataObject);
+        }
+      }
+      return (DataObject[])result.ToArray(typeof(DataObject));
+    }
+
     /// <summary>Begins a transaction with the <paramref name="isolationLevel"/>.</summary>
     public void BeginTransaction(IsolationLevel isolationLevel)
     {

@@ -9,7 +9,7 @@ namespace DataObjects.NET
   /// The value of a <see cref="ValueTypeCollectionField"/>: the values (or structs) its owner holds.
   /// The items are read on first use in each transaction context; each change is written to the database at once.
   /// </summary>
-  public class ValueTypeCollection : MarshalByRefCollectionBase, IList
+  public class ValueTypeCollection : MarshalByRefCollectionBase, ICollection
   {
     private DataObject owner;
     private ValueTypeCollectionField field;

@@ -1,6 +1,7 @@
 using System.Collections;
 using DataObjects.NET;
 using DataObjects.NET.Attributes;
+using DataObjects.NET.Helpers;
 
 namespace DataObjects.NET.Tests
 {
@@ -13,9 +14,11 @@ namespace DataObjects.NET.Tests
   public abstract class Person : DataObject
   {
     [Persistent, Length(40)]
+    [Validator(typeof(DisallowNull))]
     public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
 
     [Persistent]
+    [Validator(typeof(LowerBoundTruncator), 0)]
     public short Age { get { return (short)GetProperty("Age"); } set { SetProperty("Age", value); } }
 
     [Persistent]
@@ -45,5 +48,15 @@ namespace DataObjects.NET.Tests
   {
     [Persistent]
     public short Level { get { return (short)GetProperty("Level"); } set { SetProperty("Level", value); } }
+  }
+}
+
+namespace DataObjects.NET.Tests
+{
+  public abstract class Badge : DataObject
+  {
+    [Persistent]
+    [AccessValidator(AccessType.Read, AccessCheckPoint.All, typeof(DisableValidator))]
+    public string Code { get { return (string)GetProperty("Code"); } set { SetProperty("Code", value); } }
   }
 }
