@@ -120,11 +120,12 @@ namespace DataObjects.NET
       versionID++;
     }
 
-    /// <summary>Deletes the instance.</summary>
+    /// <summary>Deletes the instance; first its collections are cleared and it is removed from the collections that hold it.</summary>
     public void Remove()
     {
       EnsureState();
       try {
+        DataObjectCollection.RemoveCollectionRows(this);
         session.Persister.DeleteInstance(type, key, versionID);
       }
       catch (Exception e) {

@@ -2,6 +2,7 @@ namespace DataObjects.NET
 {
   using System;
   using System.Collections;
+  using System.Data;
   using DataObjects.NET.Database;
   using DataObjects.NET.ObjectModel;
 
@@ -118,9 +119,17 @@ namespace DataObjects.NET
       get { return owner.Session.Persister; }
     }
 
+    /// <summary>Tests whether the items are read in this transaction context and none of them is removed since.</summary>
     private bool IsLoaded
     {
-      get { return loadedIn == owner.Session.TransactionContext; }
+      get {
+        if (loadedIn != owner.Session.TransactionContext)
+          return false;
+        foreach (DataObject item in InnerList)
+          if (item.removed)
+            return false;
+        return true;
+      }
     }
 
     /// <summary>Reads the items (in the order of their ids) unless they are read in this transaction context.</summary>
@@ -137,6 +146,50 @@ namespace DataObjects.NET
       }
       InnerList = items;
       loadedIn = owner.Session.TransactionContext;
+    }
+
+    /// <summary>
+    /// Deletes the rows of the collections of the <paramref name="dataObject"/> and its rows in the collections
+    /// of other instances, before the instance itself is deleted (the collection tables refer to both).
+    /// </summary>
+    internal static void RemoveCollectionRows(DataObject dataObject)
+    {
+      Session session = dataObject.Session;
+      Persister persister = session.Persister;
+      foreach (Field field in dataObject.type.Fields)
+        if (field is ICollectionField && !(field is DataObjectCollectionField && ((DataObjectCollectionField)field).PairTo != null))
+          foreach (Culture culture in GetCultures(field, session))
+            persister.Clear((ICollectionField)field, culture, dataObject.Key);
+      foreach (ObjectModel.Type type in session.Types)
+        foreach (Field field in type.Fields) {
+          DataObjectCollectionField collectionField = field as DataObjectCollectionField;
+          if (collectionField == null || collectionField.AncestorField != null || collectionField.PairTo != null ||
+            !collectionField.ItemType.IsInstanceOfType(dataObject))
+            continue;
+          foreach (Culture culture in GetCultures(field, session)) {
+            bool isDistinct = false;
+            ArrayList records;
+            using (IDbCommand command = session.Domain.InternalDriver.CreateCommand(session.InternalRealConnection)) {
+              if (session.transaction != null)
+                command.Transaction = session.transaction.realTransaction;
+              command.CommandText = persister.BuildQueryCommandText(collectionField, culture, false, false, "c",
+                QueryOptions.Default, 0, "", "\"c\".\"" + collectionField.GetItemIdColumnName(culture) + "\" = ?", null, "", "",
+                ref isDistinct);
+              IDbDataParameter parameter = command.CreateParameter();
+              parameter.Value = dataObject.Key.ID;
+              command.Parameters.Add(parameter);
+              records = new ArrayList(persister.ExecuteAndFetchItems(command, 0));
+            }
+            string ownerIdColumn = collectionField.GetOwnerIdColumnName(culture);
+            foreach (IDictionary record in records)
+              persister.Remove(collectionField, culture, new Key(Convert.ToInt64(record[ownerIdColumn])), dataObject.Key);
+          }
+        }
+    }
+
+    private static IEnumerable GetCultures(Field field, Session session)
+    {
+      return field.Translatable ? (IEnumerable)session.Domain.Configuration.Cultures : new Culture[] { null };
     }
 
     internal DataObjectCollection(DataObject owner, DataObjectCollectionField field, Culture culture)

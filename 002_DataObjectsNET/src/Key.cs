@@ -254,10 +254,10 @@ namespace DataObjects.NET
       // Whitespace is removed first because the pattern allows none. "ID: L42; TypeID: I7" becomes
       // "ID:L42;TypeID:I7".
       s = Regex.Replace(s, @"\s+", ""); // remove all ws
-      // The pattern is an optional "id:" prefix, an optional one-character format, and digits.
-      // After that comes an optional ";" with an optional "typeid:" prefix, a format character and
+      // The pattern is an optional "id:" prefix, an optional format letter, and digits.
+      // After that comes an optional ";" with an optional "typeid:" prefix, a format letter and
       // digits. Only digits are allowed, so a minus sign never matches.
-      Match match = Regex.Match(s, @"^(id\:)?(?'format'\w)?(?'id'\d+)(\;(typeid\:)?(?'typeformat'\w)?(?'typeid'\d+))?$", RegexOptions.IgnoreCase);
+      Match match = Regex.Match(s, @"^(id\:)?(?'format'[a-z])?(?'id'\d+)(\;(typeid\:)?(?'typeformat'[a-z])?(?'typeid'\d+))?$", RegexOptions.IgnoreCase);
       if (!match.Success)
         return false;
 

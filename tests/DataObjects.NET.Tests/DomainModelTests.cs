@@ -30,7 +30,8 @@ namespace DataObjects.NET.Tests
     [Fact]
     public void BuildGivesTheCatalogOfTheModel()
     {
-      Schema schema = BuildModel(DomainNamingMode.Default, "").DatabaseModel.DefaultSchema;
+      Domain domain = BuildModel(DomainNamingMode.Default, "");
+      Schema schema = domain.DatabaseModel.DefaultSchema;
       Table person = schema.Tables["Person"];
       Assert.Equal(new[] { "ID", "Name", "Age", "Height", "Home.City", "Home.Zip", "Friend" }, ColumnNames(person));
       Assert.Equal(SqlType.VarChar, person.Columns["Name"].SqlType);
@@ -51,6 +52,10 @@ namespace DataObjects.NET.Tests
       schema.Dump(dump, "");
       Assert.Contains("FK_Person_Friend (ForeignKeyConstraint)", dump.ToString());
       Assert.Contains("Person-Children-View (View)", dump.ToString());
+      StringWriter modelDump = new StringWriter();
+      domain.ObjectModel.Dump(modelDump, "");
+      Assert.Contains("Employee (Type):", modelDump.ToString());
+      Assert.Contains("Height (SingleField):", modelDump.ToString());
     }
 
     [Fact]
