@@ -16,6 +16,9 @@ namespace DataObjects.NET.Example
     [Persistent, Length(80)]
     [Validator(typeof(DisallowNull))]
     public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
+
+    [Persistent, PropertyType(typeof(Book))]
+    public DataObjectCollection Books { get { return (DataObjectCollection)GetProperty("Books"); } }
   }
 
   /// <summary>A book with its author.</summary>
@@ -33,8 +36,8 @@ namespace DataObjects.NET.Example
 
   /// <summary>
   /// Builds a domain on the Firebird server given by the first argument or DATAOBJECTS_URL
-  /// (by default the local server), prints the schema it created, then creates, reads, changes
-  /// and deletes objects.
+  /// (by default the local server), prints the schema it created, then creates, reads, changes,
+  /// queries and deletes objects.
   /// </summary>
   public static class Program
   {
@@ -68,6 +71,12 @@ namespace DataObjects.NET.Example
         book.Title = "Frankenstein";
         book.Year = 1818;
         book.Author = author;
+        author.Books.Add(book);
+        Book second = (Book)session.CreateObject(typeof(Book));
+        second.Title = "The Last Man";
+        second.Year = 1826;
+        second.Author = author;
+        author.Books.Add(second);
         session.Commit();
         bookKey = book.Key;
         Console.WriteLine("Created " + bookKey + ": " + book.Title + " by " + author.Name);
@@ -75,7 +84,10 @@ namespace DataObjects.NET.Example
       using (Session session = domain.CreateSession()) {
         session.BeginTransaction(IsolationLevel.Snapshot);
         Book book = (Book)session[Key.Parse(bookKey.ToString(), session)];
-        Console.WriteLine("Read back in a new session: " + book.Title + ", " + book.Year + ", by " + book.Author.Name);
+        Console.WriteLine("Read back in a new session: " + book.Title + ", " + book.Year + ", by " + book.Author.Name +
+          ", who has " + book.Author.Books.Count + " books");
+        foreach (Book found in session.Query(typeof(Book), "\"Year\" < 1830", "\"Year\"", 0))
+          Console.WriteLine("Query \"Year\" < 1830 found: " + found.Title + " (" + found.Year + ")");
         book.Year = 1831;
         Console.WriteLine("Changed the year to " + book.Year + ", version " + book.VersionID);
         try {

@@ -53,6 +53,13 @@ namespace DataObjects.NET
       return InnerList.Contains(item);
     }
 
+    /// <summary>Copies the items to the <paramref name="array"/> from the <paramref name="index"/> on.</summary>
+    public void CopyTo(Array array, int index)
+    {
+      EnsureLoaded();
+      InnerList.CopyTo(array, index);
+    }
+
     /// <summary>Removes the item at the <paramref name="index"/>.</summary>
     public new void RemoveAt(int index)
     {

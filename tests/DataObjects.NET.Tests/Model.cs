@@ -60,3 +60,12 @@ namespace DataObjects.NET.Tests
     public string Code { get { return (string)GetProperty("Code"); } set { SetProperty("Code", value); } }
   }
 }
+
+namespace DataObjects.NET.Tests
+{
+  public abstract class Tagged : DataObject
+  {
+    [Persistent, PropertyType(typeof(string))]
+    public ValueTypeCollection Tags { get { return (ValueTypeCollection)GetProperty("Tags"); } }
+  }
+}
