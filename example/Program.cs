@@ -11,7 +11,7 @@ using FirebirdSql.Data.FirebirdClient;
 namespace DataObjects.NET.Example
 {
   /// <summary>An author of books.</summary>
-  public abstract class Author : DataObject
+  public class Author : DataObject
   {
     [Persistent, Length(80)]
     [Validator(typeof(DisallowNull))]
@@ -22,7 +22,7 @@ namespace DataObjects.NET.Example
   }
 
   /// <summary>A book with its author.</summary>
-  public abstract class Book : DataObject
+  public class Book : DataObject
   {
     [Persistent, Length(120)]
     public string Title { get { return (string)GetProperty("Title"); } set { SetProperty("Title", value); } }

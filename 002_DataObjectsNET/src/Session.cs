@@ -4,7 +4,6 @@ namespace DataObjects.NET
   using System.Collections;
   using System.Data;
   using System.Reflection;
-  using System.Reflection.Emit;
   using DataObjects.NET.Attributes;
   using DataObjects.NET.Database;
   using DataObjects.NET.ObjectModel;
@@ -15,8 +14,6 @@ namespace DataObjects.NET
   /// </summary>
   public class Session : IDisposable
   {
-    private static Hashtable proxyTypes = new Hashtable();
-    private static ModuleBuilder proxyModule;
 
     private Domain domain;
     private IDbConnection realConnection;
@@ -227,29 +224,11 @@ namespace DataObjects.NET
     }
 
     /// <summary>
-    /// Creates an unattached instance of the type; an abstract class is instantiated through a generated
-    /// subclass (its persistent properties already call GetProperty/SetProperty).
+    /// Creates an unattached instance of the type (its persistent properties call GetProperty/SetProperty).
     /// </summary>
     private DataObject Instantiate(ObjectModel.Type type)
     {
-      System.Type sourceType = type.SourceType;
-      if (sourceType.IsAbstract) {
-        lock (proxyTypes) {
-          System.Type proxyType = (System.Type)proxyTypes[sourceType];
-          if (proxyType == null) {
-            if (proxyModule == null)
-              proxyModule = AssemblyBuilder.DefineDynamicAssembly(new AssemblyName("DataObjects.NET.Proxies"),
-                AssemblyBuilderAccess.Run).DefineDynamicModule("DataObjects.NET.Proxies");
-            TypeBuilder typeBuilder = proxyModule.DefineType(sourceType.FullName + "Proxy" + proxyTypes.Count,
-              TypeAttributes.Public | TypeAttributes.Sealed, sourceType);
-            typeBuilder.DefineDefaultConstructor(MethodAttributes.Public);
-            proxyType = typeBuilder.CreateType();
-            proxyTypes[sourceType] = proxyType;
-          }
-          sourceType = proxyType;
-        }
-      }
-      DataObject dataObject = (DataObject)Activator.CreateInstance(sourceType, true);
+      DataObject dataObject = (DataObject)Activator.CreateInstance(type.SourceType, true);
       dataObject.session = this;
       dataObject.type = type;
       return dataObject;

@@ -11,7 +11,7 @@ namespace DataObjects.NET.Tests
     public short Zip;
   }
 
-  public abstract class Person : DataObject
+  public class Person : DataObject
   {
     [Persistent, Length(40)]
     [Validator(typeof(DisallowNull))]
@@ -34,7 +34,7 @@ namespace DataObjects.NET.Tests
     public IEnumerable Children { get { return (IEnumerable)GetProperty("Children"); } }
   }
 
-  public abstract class Employee : Person
+  public class Employee : Person
   {
     [Persistent]
     public string Title { get { return (string)GetProperty("Title"); } set { SetProperty("Title", value); } }
@@ -44,7 +44,7 @@ namespace DataObjects.NET.Tests
 namespace DataObjects.NET.Tests
 {
   [ShareAncestorTable]
-  public abstract class Manager : Employee
+  public class Manager : Employee
   {
     [Persistent]
     public short Level { get { return (short)GetProperty("Level"); } set { SetProperty("Level", value); } }
@@ -53,7 +53,7 @@ namespace DataObjects.NET.Tests
 
 namespace DataObjects.NET.Tests
 {
-  public abstract class Badge : DataObject
+  public class Badge : DataObject
   {
     [Persistent]
     [AccessValidator(AccessType.Read, AccessCheckPoint.All, typeof(DisableValidator))]
@@ -63,7 +63,7 @@ namespace DataObjects.NET.Tests
 
 namespace DataObjects.NET.Tests
 {
-  public abstract class Tagged : DataObject
+  public class Tagged : DataObject
   {
     [Persistent, PropertyType(typeof(string))]
     public ValueTypeCollection Tags { get { return (ValueTypeCollection)GetProperty("Tags"); } }
