@@ -12,7 +12,6 @@ namespace DataObjects.NET
   /// and <c>host//abs/path.fdb</c> gives "/abs/path.fdb". User, password, database and parameter
   /// values are URL-unescaped (%XX).
   /// </summary>
-  [Serializable]
   public class ConnectionInfo
   {
     private static readonly Regex urlRegex = new Regex(
@@ -22,7 +21,6 @@ namespace DataObjects.NET
       @"(?:/(?<database>[^?]*))?" +
       @"(?:\?(?<params>.*))?$", RegexOptions.Singleline);
 
-    private string url;
     private string scheme;
     private string host;
     private int port;
@@ -31,8 +29,6 @@ namespace DataObjects.NET
     private string password;
     private NameValueCollection parameters = new NameValueCollection();
 
-    /// <summary>Gets the URL the instance was parsed from.</summary>
-    public string Url { get { return url; } }
     /// <summary>Gets the scheme (selects the driver).</summary>
     public string Scheme { get { return scheme; } }
     /// <summary>Gets the host.</summary>
@@ -54,40 +50,22 @@ namespace DataObjects.NET
     /// <exception cref="InvalidConnectionUrlException">The URL is malformed.</exception>
     public ConnectionInfo(string url)
     {
-      if (url == null)
-        throw new ArgumentNullException("url");
       Match match = urlRegex.Match(url);
       if (!match.Success)
         throw new InvalidConnectionUrlException(string.Format("Invalid connection URL: \"{0}\".", url));
-      this.url = url;
       scheme = match.Groups["scheme"].Value;
       host = match.Groups["host"].Value;
-      if (match.Groups["port"].Success) {
+      if (match.Groups["port"].Success)
         port = int.Parse(match.Groups["port"].Value, CultureInfo.InvariantCulture);
-        if (port == 0 || port > 65535)
-          throw new InvalidConnectionUrlException("URL contains invalid port specification.");
-      }
-      user = Unescape(match.Groups["user"].Value);
-      password = Unescape(match.Groups["password"].Value);
-      database = Unescape(match.Groups["database"].Value);
+      user = Uri.UnescapeDataString(match.Groups["user"].Value);
+      password = Uri.UnescapeDataString(match.Groups["password"].Value);
+      database = Uri.UnescapeDataString(match.Groups["database"].Value);
       string query = match.Groups["params"].Value;
       if (query != "")
         foreach (string pair in query.Split('&')) {
           int i = pair.IndexOf('=');
-          if (i <= 0)
-            throw new InvalidConnectionUrlException(string.Format("URL contains invalid parameter \"{0}\".", pair));
-          parameters[Unescape(pair.Substring(0, i))] = Unescape(pair.Substring(i + 1));
+          parameters[Uri.UnescapeDataString(pair.Substring(0, i))] = Uri.UnescapeDataString(pair.Substring(i + 1));
         }
-    }
-
-    private static string Unescape(string s)
-    {
-      try {
-        return Uri.UnescapeDataString(s);
-      }
-      catch (Exception e) {
-        throw new InvalidConnectionUrlException("URL contains invalid escape sequence.", e);
-      }
     }
   }
 }

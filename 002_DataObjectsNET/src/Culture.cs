@@ -10,15 +10,12 @@ namespace DataObjects.NET
   public class Culture
   {
     private string name;
-    private string title;
     private CultureInfo info;
     internal bool isDefault;
     internal int index = -1;
 
     /// <summary>Gets the name of the culture (used in schema object names).</summary>
     public string Name { get { return name; } }
-    /// <summary>Gets the title of the culture.</summary>
-    public string Title { get { return title; } }
     /// <summary>Gets the <see cref="CultureInfo"/> of the culture.</summary>
     public CultureInfo Info { get { return info; } }
     /// <summary>Gets whether this is the default culture of its collection (the first one added).</summary>
@@ -28,17 +25,9 @@ namespace DataObjects.NET
     /// <summary>Gets the collation of character columns of this culture.</summary>
     public SqlCollation SqlCollation { get { return SqlCollation.Neutral; } }
 
-    public override string ToString()
-    {
-      return name;
-    }
-
     public Culture(string name, string title, CultureInfo info)
     {
-      if (name == null)
-        throw new ArgumentNullException("name");
       this.name = name;
-      this.title = title;
       this.info = info;
     }
   }

@@ -13,32 +13,15 @@ namespace DataObjects.NET
       get { return (Culture)InnerList[index]; }
     }
 
-    /// <summary>Gets the culture with the specified name; null if there is none.</summary>
-    public Culture this[string name] {
-      get {
-        foreach (Culture culture in InnerList)
-          if (culture.Name == name)
-            return culture;
-        return null;
-      }
-    }
-
-    /// <summary>Gets the default culture; null while the collection is empty.</summary>
+    /// <summary>Gets the default culture (the first one).</summary>
     public Culture DefaultCulture {
-      get { return Count == 0 ? null : (Culture)InnerList[0]; }
+      get { return (Culture)InnerList[0]; }
     }
 
     /// <summary>Adds a culture.</summary>
     public int Add(Culture culture)
     {
       return List.Add(culture);
-    }
-
-    protected override void OnValidate(object value)
-    {
-      base.OnValidate(value);
-      if (!(value is Culture))
-        throw new ArgumentException("Culture expected.", "value");
     }
 
     protected override void OnInsertComplete(int index, object value)

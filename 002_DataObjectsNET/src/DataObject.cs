@@ -8,24 +8,20 @@ namespace DataObjects.NET
 
   /// <summary>
   /// Base of the persistent types. Persistent properties are C# properties whose accessors call
-  /// <see cref="GetProperty(string)"/> and <see cref="SetProperty(string, object)"/> (or their
-  /// <see cref="Culture"/> overloads for translatable properties). Instances are made by
+  /// <see cref="GetProperty"/> and <see cref="SetProperty"/> (a translatable property in the default
+  /// culture). Instances are made by
   /// <see cref="DataObjects.NET.Session.CreateObject"/> or read by <see cref="DataObjects.NET.Session"/>'s indexer;
   /// each change is written to the database at once.
   /// </summary>
-  [Serializable]
   public abstract class DataObject
   {
     private Key key;
     private Hashtable values = new Hashtable();
-    [NonSerialized]
     internal Session session;
-    [NonSerialized]
     internal ObjectModel.Type type;
     private int versionID;
     internal bool removed;
     /// <summary>The transaction context in which the state was last read or written.</summary>
-    [NonSerialized]
     internal TransactionContext transactionContext;
 
     /// <summary>Gets the key of the instance.</summary>
@@ -94,6 +90,7 @@ namespace DataObjects.NET
     {
       Field field = GetField(name);
       field.AccessValidators.Validate(this, AccessType.Write, AccessCheckPoint.Online, name);
+      culture = GetCulture(field, culture);
       foreach (object validator in field.Validators) {
         IPropertyValueCorrector corrector = validator as IPropertyValueCorrector;
         if (corrector != null)
@@ -102,7 +99,6 @@ namespace DataObjects.NET
         if (valueValidator != null)
           valueValidator.Validate(this, name, culture, value);
       }
-      culture = GetCulture(field, culture);
       if (value == null)
         value = field.CreateNullSubstitution();
       if (value is DataObject)
@@ -169,7 +165,7 @@ namespace DataObjects.NET
         else if (field.Name == "VersionID" && IsSystemField(field))
           field.InternalValueToRecord(session, this, null, 1, columnValues);
         else if (!IsSystemField(field) && !(field is ExternalField))
-          foreach (Culture culture in GetCultures(field)) {
+          foreach (Culture culture in DataObjectCollection.GetCultures(field, session)) {
             object value = field.CreateDefaultInternalValue(culture, this);
             field.InternalValueToRecord(session, this, culture, value, columnValues);
             newValues[GetValueKey(field.Name, culture)] = value;
@@ -195,7 +191,7 @@ namespace DataObjects.NET
       Hashtable newValues = new Hashtable();
       foreach (Field field in type.Fields)
         if (!IsSystemField(field) && !(field is ExternalField))
-          foreach (Culture culture in GetCultures(field))
+          foreach (Culture culture in DataObjectCollection.GetCultures(field, session))
             newValues[GetValueKey(field.Name, culture)] = field.InternalValueFromRecord(session, this, culture, record);
       values = newValues;
       versionID = info.VersionID;
@@ -217,23 +213,14 @@ namespace DataObjects.NET
 
     private void EnsureState()
     {
-      if (session == null)
-        throw new InvalidOperationException("The instance does not belong to a session.");
       if (transactionContext != session.TransactionContext)
         Revalidate();
-      if (removed)
-        throw new InvalidOperationException("The instance is removed.");
     }
 
     private Field GetField(string name)
     {
-      if (name == null)
-        throw new ArgumentNullException("name");
       EnsureState();
-      Field field = type.Fields[name];
-      if (field == null || IsSystemField(field))
-        throw new ArgumentException(string.Format("Type \"{0}\" has no persistent property \"{1}\".", type.Name, name), "name");
-      return field;
+      return type.Fields[name];
     }
 
     private Culture GetCulture(Field field, Culture culture)
@@ -241,11 +228,6 @@ namespace DataObjects.NET
       if (!field.Translatable)
         return null;
       return culture == null ? session.Domain.Configuration.Cultures.DefaultCulture : culture;
-    }
-
-    private IEnumerable GetCultures(Field field)
-    {
-      return field.Translatable ? (IEnumerable)session.Domain.Configuration.Cultures : new Culture[] { null };
     }
 
     private static bool IsSystemField(Field field)

@@ -24,15 +24,6 @@ namespace DataObjects.NET
       get { return IsLoaded ? base.Count : Persister.Count(field, culture, owner.Key); }
     }
 
-    /// <summary>Gets the item at the <paramref name="index"/>.</summary>
-    public DataObject this[int index]
-    {
-      get {
-        EnsureLoaded();
-        return (DataObject)InnerList[index];
-      }
-    }
-
     /// <summary>Adds the <paramref name="item"/>.</summary>
     public int Add(DataObject item)
     {
@@ -45,25 +36,12 @@ namespace DataObjects.NET
       List.Remove(item);
     }
 
-    /// <summary>Tests whether the collection holds the <paramref name="item"/>.</summary>
-    public bool Contains(DataObject item)
-    {
-      EnsureLoaded();
-      return InnerList.Contains(item);
-    }
-
-    /// <summary>Copies the items to the <paramref name="array"/> from the <paramref name="index"/> on.</summary>
+    /// <summary>Copies the items to the <paramref name="array"/>; ICollection is implemented again so that
+    /// its Count and CopyTo (LINQ uses them) read the items first.</summary>
     public void CopyTo(Array array, int index)
     {
       EnsureLoaded();
       InnerList.CopyTo(array, index);
-    }
-
-    /// <summary>Removes the item at the <paramref name="index"/>.</summary>
-    public new void RemoveAt(int index)
-    {
-      EnsureLoaded();
-      base.RemoveAt(index);
     }
 
     /// <inheritdoc/>
@@ -77,8 +55,6 @@ namespace DataObjects.NET
     protected override void OnValidate(object value)
     {
       base.OnValidate(value);
-      if (!field.ItemType.IsInstanceOfType(value))
-        throw new ArgumentException(string.Format("Item must be a {0}.", field.ItemType.FullName), "value");
       EnsureLoaded();
     }
 
@@ -100,13 +76,6 @@ namespace DataObjects.NET
     protected override void OnRemove(int index, object value)
     {
       Persister.Remove(field, culture, owner.Key, ((DataObject)value).Key);
-    }
-
-    /// <inheritdoc/>
-    protected override void OnSet(int index, object oldValue, object newValue)
-    {
-      OnRemove(index, oldValue);
-      OnInsert(index, newValue);
     }
 
     /// <inheritdoc/>
@@ -164,14 +133,13 @@ namespace DataObjects.NET
       Session session = dataObject.Session;
       Persister persister = session.Persister;
       foreach (Field field in dataObject.type.Fields)
-        if (field is ICollectionField && !(field is DataObjectCollectionField && ((DataObjectCollectionField)field).PairTo != null))
+        if (field is ICollectionField)
           foreach (Culture culture in GetCultures(field, session))
             persister.Clear((ICollectionField)field, culture, dataObject.Key);
       foreach (ObjectModel.Type type in session.Types)
         foreach (Field field in type.Fields) {
           DataObjectCollectionField collectionField = field as DataObjectCollectionField;
-          if (collectionField == null || collectionField.AncestorField != null || collectionField.PairTo != null ||
-            !collectionField.ItemType.IsInstanceOfType(dataObject))
+          if (collectionField == null || collectionField.AncestorField != null || !collectionField.ItemType.IsInstanceOfType(dataObject))
             continue;
           foreach (Culture culture in GetCultures(field, session)) {
             bool isDistinct = false;
@@ -194,7 +162,7 @@ namespace DataObjects.NET
         }
     }
 
-    private static IEnumerable GetCultures(Field field, Session session)
+    internal static IEnumerable GetCultures(Field field, Session session)
     {
       return field.Translatable ? (IEnumerable)session.Domain.Configuration.Cultures : new Culture[] { null };
     }

@@ -1,14 +1,11 @@
 namespace DataObjects.NET
 {
-  using System;
-
   /// <summary>
-  /// Identifies a stored instance: its <see cref="Key"/> and, when it is loaded, the <see cref="DataObject"/>.
+  /// Identifies a stored instance by its <see cref="Key"/>.
   /// </summary>
   public class DataObjectIdentificationInfo
   {
     private Key key;
-    private DataObject dataObject;
 
     /// <summary>Gets the key of the instance.</summary>
     public Key Key
@@ -16,16 +13,9 @@ namespace DataObjects.NET
       get { return key; }
     }
 
-    /// <summary>Gets the instance; null when it is not loaded.</summary>
-    public DataObject DataObject
-    {
-      get { return dataObject; }
-    }
-
     public DataObjectIdentificationInfo(Key key, DataObject dataObject)
     {
       this.key = key;
-      this.dataObject = dataObject;
     }
   }
 }

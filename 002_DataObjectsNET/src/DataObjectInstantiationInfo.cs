@@ -1,7 +1,5 @@
 namespace DataObjects.NET
 {
-  using System;
-
   /// <summary>
   /// The system data of a stored instance that is needed to instantiate it. An info made by the
   /// parameterless constructor tells that the instance does not exist.
@@ -10,8 +8,6 @@ namespace DataObjects.NET
   {
     private bool exists;
     private int versionID;
-    private byte[] permissions;
-    private byte[] fastLoadData;
     private TransactionContext transactionContext;
 
     /// <summary>Gets whether the instance exists.</summary>
@@ -24,18 +20,6 @@ namespace DataObjects.NET
     public int VersionID
     {
       get { return versionID; }
-    }
-
-    /// <summary>Gets the stored permissions data.</summary>
-    public byte[] Permissions
-    {
-      get { return permissions; }
-    }
-
-    /// <summary>Gets the stored fast-load data.</summary>
-    public byte[] FastLoadData
-    {
-      get { return fastLoadData; }
     }
 
     /// <summary>Gets the transaction context the data was read in.</summary>
@@ -53,8 +37,6 @@ namespace DataObjects.NET
     {
       exists = true;
       versionID = versionId;
-      this.permissions = permissions;
-      this.fastLoadData = fastLoadData;
       this.transactionContext = transactionContext;
     }
   }

@@ -5,6 +5,5 @@ namespace DataObjects.NET
   /// </summary>
   public enum DataServiceType
   {
-    Default
   }
 }

@@ -7,7 +7,6 @@ namespace DataObjects.NET
   using DataObjects.NET.Database;
   using DataObjects.NET.DatabaseModel;
   using DataObjects.NET.DatabaseModel.Builders;
-  using DataObjects.NET.Exceptions;
   using DataObjects.NET.FullText;
   using DataObjects.NET.ObjectModel;
   using DataObjects.NET.ObjectModel.Builders;
@@ -19,8 +18,6 @@ namespace DataObjects.NET
   public class Domain
   {
     private const string DriverAssemblyPrefix = "DataObjects.NET.Database.Drivers.";
-    private static readonly object driversLock = new object();
-    private static bool driversLoaded;
 
     private DomainConfiguration configuration = new DomainConfiguration();
     private Driver driver;
@@ -95,14 +92,7 @@ namespace DataObjects.NET
     /// </summary>
     public void RegisterTypes(params System.Type[] types)
     {
-      if (objectModel != null)
-        throw new System.InvalidOperationException("Domain is already built.");
-      foreach (System.Type type in types) {
-        if (!typeof(DataObject).IsAssignableFrom(type))
-          throw new System.ArgumentException(string.Format("Type \"{0}\" is not derived from DataObject.", type.FullName), "types");
-        if (!registeredTypes.Contains(type))
-          registeredTypes.Add(type);
-      }
+      registeredTypes.AddRange(types);
     }
 
     /// <summary>
@@ -112,10 +102,6 @@ namespace DataObjects.NET
     /// <param name="updateMode">How the existing database schema is treated.</param>
     public void Build(DomainUpdateMode updateMode)
     {
-      if (objectModel != null)
-        throw new System.InvalidOperationException("Domain is already built.");
-      if (configuration.Cultures.Count == 0)
-        throw new DataObjectsDotNetException("At least one culture must be added to Configuration.Cultures.");
       objectModel = new ObjectModelBuilder(this).Build();
       databaseModel = new DatabaseModelBuilder(this).BuildModel();
       driver.DetectRdbmsVersion();
@@ -146,20 +132,13 @@ namespace DataObjects.NET
       System.Diagnostics.Debug.WriteLine(message);
     }
 
+    /// <summary>Runs the static constructors of the drivers in the application directory; they register their schemes.</summary>
     private static void EnsureDriversRegistered()
     {
-      lock (driversLock) {
-        if (driversLoaded)
-          return;
-        foreach (string file in Directory.GetFiles(System.AppContext.BaseDirectory, DriverAssemblyPrefix + "*.dll"))
-          Assembly.Load(AssemblyName.GetAssemblyName(file));
-        foreach (Assembly assembly in System.AppDomain.CurrentDomain.GetAssemblies())
-          if (assembly == typeof(Driver).Assembly || assembly.GetName().Name.StartsWith(DriverAssemblyPrefix))
-            foreach (System.Type type in assembly.GetTypes())
-              if (type.IsSubclassOf(typeof(Driver)))
-                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
-        driversLoaded = true;
-      }
+      foreach (string file in Directory.GetFiles(System.AppContext.BaseDirectory, DriverAssemblyPrefix + "*.dll"))
+        foreach (System.Type type in Assembly.Load(AssemblyName.GetAssemblyName(file)).GetTypes())
+          if (type.IsSubclassOf(typeof(Driver)))
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
     }
 
     /// <summary>
@@ -167,23 +146,13 @@ namespace DataObjects.NET
     /// driver registered for its scheme.
     /// </summary>
     /// <param name="connectionUrl">The connection URL, e.g. <c>firebird://user:password@host:3050//path/db.fdb</c>.</param>
-    /// <exception cref="InvalidConnectionUrlException">The URL is malformed or its scheme has no driver.</exception>
+    /// <exception cref="Exceptions.InvalidConnectionUrlException">The URL is malformed.</exception>
     public Domain(string connectionUrl)
     {
       ConnectionInfo connectionInfo = new ConnectionInfo(connectionUrl);
       configuration.InternalConnectionInfo = connectionInfo;
       EnsureDriversRegistered();
-      System.Type driverType;
-      if (!Driver.RegisteredDrivers.TryGetValue(connectionInfo.Scheme, out driverType))
-        throw new InvalidConnectionUrlException(string.Format("No driver is registered for scheme \"{0}\".", connectionInfo.Scheme));
-      try {
-        driver = (Driver)System.Activator.CreateInstance(driverType,
-          BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
-          new object[] { connectionInfo, this }, null);
-      }
-      catch (TargetInvocationException e) {
-        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-      }
+      driver = (Driver)System.Activator.CreateInstance(Driver.RegisteredDrivers[connectionInfo.Scheme], connectionInfo, this);
     }
   }
 }

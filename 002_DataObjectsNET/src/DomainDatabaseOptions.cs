@@ -8,7 +8,6 @@ namespace DataObjects.NET
   [Flags]
   public enum DomainDatabaseOptions
   {
-    None = 0,
     CreateForeignKeys = 0x1,
     CreateNullRows = 0x2,
     EnableVersionizing = 0x4,

@@ -3,8 +3,6 @@ namespace DataObjects.NET
   using System;
   using System.Collections;
   using System.Data;
-  using System.Reflection;
-  using DataObjects.NET.Attributes;
   using DataObjects.NET.Database;
   using DataObjects.NET.ObjectModel;
 
@@ -60,25 +58,10 @@ namespace DataObjects.NET
       get { return persister; }
     }
 
-    /// <summary>
-    /// Gets or sets the isolation level of the current transaction; the setter needs an open transaction.
-    /// </summary>
-    public IsolationLevel IsolationLevel
-    {
-      get { return transaction == null ? IsolationLevel.Unspecified : transaction.isolationLevel; }
-      set {
-        EnsureTransaction();
-        persister.ChangeIsolationLevel(value);
-        transaction.isolationLevel = value;
-      }
-    }
-
     /// <summary>Gets the instance with the <paramref name="key"/>; null when no such instance exists.</summary>
     public DataObject this[Key key]
     {
       get {
-        if (key.ID == 0)
-          return null;
         DataObject dataObject = cache[key] as DataObject;
         if (dataObject != null) {
           if (dataObject.transactionContext != transactionContext)
@@ -104,10 +87,6 @@ namespace DataObjects.NET
     public DataObject CreateObject(System.Type type)
     {
       ObjectModel.Type objectModelType = Types[type];
-      if (objectModelType == null)
-        throw new ArgumentException(string.Format("Type \"{0}\" is not a registered persistent type.", type.FullName), "type");
-      if (type.IsDefined(typeof(AbstractAttribute), false))
-        throw new InvalidOperationException(string.Format("Can't create an instance of abstract type \"{0}\".", type.FullName));
       long id = Convert.ToInt64(persister.GenerateUniqueIdentifier(domain.DatabaseModel.DataObjectIdGenerator));
       DataObject dataObject = Instantiate(objectModelType);
       dataObject.SetInternalKey(new Key(id, objectModelType.ID));
@@ -119,13 +98,11 @@ namespace DataObjects.NET
     /// <summary>
     /// Gets the instances of the persistent <paramref name="type"/> whose row in the type's view (alias: the type name)
     /// matches the SQL <paramref name="sqlCondition"/>, in the <paramref name="sqlOrderBy"/> order; when
-    /// <paramref name="top"/> &gt; 0, only the first <paramref name="top"/> ones. Null or "" means no condition / order.
+    /// <paramref name="top"/> &gt; 0, only the first <paramref name="top"/> ones. "" means no condition / order.
     /// </summary>
     public DataObject[] Query(System.Type type, string sqlCondition, string sqlOrderBy, long top)
     {
       ObjectModel.Type objectModelType = Types[type];
-      if (objectModelType == null)
-        throw new ArgumentException(string.Format("Type \"{0}\" is not a registered persistent type.", type.FullName), "type");
       bool isDistinct = false;
       FullText.FtsResult ftsResult = null;
       ArrayList result = new ArrayList();
@@ -133,8 +110,8 @@ namespace DataObjects.NET
         if (transaction != null)
           command.Transaction = transaction.realTransaction;
         command.CommandText = persister.BuildQueryCommandText(objectModelType, false, false, objectModelType.Name,
-          QueryOptions.Default, top, new JoinTranslationResult(""), sqlCondition == null ? "" : sqlCondition, null, "",
-          sqlOrderBy == null ? "" : sqlOrderBy, ref isDistinct, ref ftsResult);
+          QueryOptions.Default, top, new JoinTranslationResult(""), sqlCondition, null, "",
+          sqlOrderBy, ref isDistinct, ref ftsResult);
         foreach (DataObjectIdentificationInfo info in persister.ExecuteAndFetchDataObjects(command, top)) {
           DataObject dataObject = this[info.Key];
           if (dataObject != null)
@@ -147,10 +124,8 @@ namespace DataObjects.NET
     /// <summary>Begins a transaction with the <paramref name="isolationLevel"/>.</summary>
     public void BeginTransaction(IsolationLevel isolationLevel)
     {
-      if (transaction != null)
-        throw new InvalidOperationException("A transaction is already open.");
       IDbTransaction realTransaction = persister.BeginTransaction(isolationLevel);
-      transaction = new TransactionState(realTransaction, isolationLevel);
+      transaction = new TransactionState(realTransaction);
       persister.SetTransaction(realTransaction);
       transactionContext = new TransactionContext();
     }
@@ -158,7 +133,6 @@ namespace DataObjects.NET
     /// <summary>Commits the current transaction.</summary>
     public void Commit()
     {
-      EnsureTransaction();
       transaction.realTransaction.Commit();
       EndTransaction();
     }
@@ -166,7 +140,6 @@ namespace DataObjects.NET
     /// <summary>Rolls the current transaction back; instances are read again on their next use.</summary>
     public void Rollback()
     {
-      EnsureTransaction();
       transaction.realTransaction.Rollback();
       EndTransaction();
     }
@@ -174,23 +147,14 @@ namespace DataObjects.NET
     /// <summary>Creates the savepoint <paramref name="name"/> (a database identifier) in the current transaction.</summary>
     public void CreateSavepoint(string name)
     {
-      EnsureTransaction();
       persister.CreateSavepoint(name);
     }
 
     /// <summary>Rolls the current transaction back to the savepoint; instances are read again on their next use.</summary>
     public void RollbackToSavepoint(string name)
     {
-      EnsureTransaction();
       persister.RollbackToSavepoint(name);
       transactionContext = new TransactionContext();
-    }
-
-    /// <summary>Releases the savepoint of the current transaction.</summary>
-    public void DisposeSavepoint(string name)
-    {
-      EnsureTransaction();
-      persister.DisposeSavepoint(name);
     }
 
     /// <summary>Rolls back an open transaction and closes the connection.</summary>
@@ -199,12 +163,6 @@ namespace DataObjects.NET
       if (transaction != null)
         Rollback();
       realConnection.Close();
-    }
-
-    private void EnsureTransaction()
-    {
-      if (transaction == null)
-        throw new InvalidOperationException("No transaction is open.");
     }
 
     private void EndTransaction()
@@ -220,7 +178,7 @@ namespace DataObjects.NET
       foreach (ObjectModel.Type type in Types)
         if (type.ID == typeId)
           return type;
-      throw new InvalidOperationException(string.Format("No persistent type has TypeID {0}.", typeId));
+      return null;
     }
 
     /// <summary>
@@ -236,10 +194,6 @@ namespace DataObjects.NET
 
     internal Session(Domain domain)
     {
-      if (domain == null)
-        throw new ArgumentNullException("domain");
-      if (domain.ObjectModel == null)
-        throw new InvalidOperationException("Domain is not built.");
       this.domain = domain;
       cache = new SessionCache(domain.GlobalCache);
       realConnection = domain.InternalDriver.OpenConnection();
@@ -254,12 +208,10 @@ namespace DataObjects.NET
   {
     /// <summary>The transaction of the connection.</summary>
     internal IDbTransaction realTransaction;
-    internal IsolationLevel isolationLevel;
 
-    internal TransactionState(IDbTransaction realTransaction, IsolationLevel isolationLevel)
+    internal TransactionState(IDbTransaction realTransaction)
     {
       this.realTransaction = realTransaction;
-      this.isolationLevel = isolationLevel;
     }
   }
 }

@@ -1,7 +1,5 @@
 namespace DataObjects.NET
 {
-  using System;
-
   /// <summary>
   /// Identifies the transaction in which data was read, so cached data can be checked for validity.
   /// </summary>

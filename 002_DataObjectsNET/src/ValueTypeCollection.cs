@@ -25,15 +25,6 @@ namespace DataObjects.NET
       get { return IsLoaded ? base.Count : Persister.Count(field, culture, owner.Key); }
     }
 
-    /// <summary>Gets the item at the <paramref name="index"/>.</summary>
-    public object this[int index]
-    {
-      get {
-        EnsureLoaded();
-        return InnerList[index];
-      }
-    }
-
     /// <summary>Adds the <paramref name="item"/>.</summary>
     public int Add(object item)
     {
@@ -46,25 +37,12 @@ namespace DataObjects.NET
       List.Remove(item);
     }
 
-    /// <summary>Tests whether the collection holds an item equal to the <paramref name="item"/>.</summary>
-    public bool Contains(object item)
-    {
-      EnsureLoaded();
-      return InnerList.Contains(item);
-    }
-
-    /// <summary>Copies the items to the <paramref name="array"/> from the <paramref name="index"/> on.</summary>
+    /// <summary>Copies the items to the <paramref name="array"/>; ICollection is implemented again so that
+    /// its Count and CopyTo (LINQ uses them) read the items first.</summary>
     public void CopyTo(Array array, int index)
     {
       EnsureLoaded();
       InnerList.CopyTo(array, index);
-    }
-
-    /// <summary>Removes the item at the <paramref name="index"/>.</summary>
-    public new void RemoveAt(int index)
-    {
-      EnsureLoaded();
-      base.RemoveAt(index);
     }
 
     /// <inheritdoc/>
@@ -78,8 +56,6 @@ namespace DataObjects.NET
     protected override void OnValidate(object value)
     {
       base.OnValidate(value);
-      if (!field.ItemType.IsInstanceOfType(value))
-        throw new ArgumentException(string.Format("Item must be a {0}.", field.ItemType.FullName), "value");
       EnsureLoaded();
     }
 
@@ -100,12 +76,6 @@ namespace DataObjects.NET
     {
       Persister.Remove(field, culture, owner.Key, new Key((long)itemIds[index]));
       itemIds.RemoveAt(index);
-    }
-
-    /// <inheritdoc/>
-    protected override void OnSet(int index, object oldValue, object newValue)
-    {
-      Persister.Set(field, culture, owner.Key, new Key((long)itemIds[index]), GetColumnValues(newValue));
     }
 
     /// <inheritdoc/>

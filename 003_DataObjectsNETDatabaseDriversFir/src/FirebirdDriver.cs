@@ -31,16 +31,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     {
       // A "=" or ";" in any URL part could add or override connection-string keys, so each part is
       // checked and rejected.
-      Regex r = new Regex("[=;]");
-      System.Exception ex = new InvalidConnectionUrlException("Part of URL contains \"=\" or \";\" characters.");
-      if (r.IsMatch(ConnectionInfo.Host))
-        throw ex;
-      if (r.IsMatch(ConnectionInfo.Database))
-        throw ex;
-      if (r.IsMatch(ConnectionInfo.User))
-        throw ex;
-      if (r.IsMatch(ConnectionInfo.Password))
-        throw ex;
+      if (Regex.IsMatch(ConnectionInfo.Host + ConnectionInfo.Database + ConnectionInfo.User + ConnectionInfo.Password, "[=;]"))
+        throw new InvalidConnectionUrlException("Part of URL contains \"=\" or \";\" characters.");
 
       // The database is an alias ("employee") or the absolute path of the file on the server, so
       // host/var/x.fdb (Database "var/x.fdb") and host//var/x.fdb both give /var/x.fdb. Strings
@@ -63,14 +55,6 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// </summary>
     public override void ConfigureConnection(IDbConnection connection)
     {
-    }
-
-    /// <summary>
-    /// Creates an <see cref="FbCommand"/> on the <paramref name="connection"/>.
-    /// </summary>
-    public override IDbCommand CreateCommand(IDbConnection connection)
-    {
-      return ((FbConnection)connection).CreateCommand();
     }
 
     /// <inheritdoc/>

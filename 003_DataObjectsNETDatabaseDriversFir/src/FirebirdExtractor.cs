@@ -260,28 +260,23 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     }
 
     /// <summary>
-    /// Reads the ID and Value of every row of the system types table except the null row (ID 0);
-    /// a missing table gives an empty array.
+    /// Reads the ID and Value of every row of the system types table except the null row (ID 0).
     /// </summary>
     public override SysTypeProperties[] GetRegisteredClassTypes(Table table)
     {
-      try {
-        ArrayList types = new ArrayList();
-        using (FbCommand command = CreateCommand(
-          "select \"ID\", \"Value\" from " + Driver.Utils.QuoteIdentifier(table.Name) + " where \"ID\" <> 0"))
-        using (IDataReader reader = command.ExecuteReader()) {
-          while (reader.Read()) {
-            SysTypeProperties type = new SysTypeProperties();
-            type.ID = Convert.ToInt32(reader.GetValue(0));
-            type.Name = reader.IsDBNull(1) ? null : reader.GetString(1);
-            types.Add(type);
-          }
+      ArrayList types = new ArrayList();
+      string id = Driver.Utils.QuoteIdentifier(table.Columns[0].Name);
+      using (FbCommand command = CreateCommand("select " + id + ", " + Driver.Utils.QuoteIdentifier(table.Columns[1].Name) +
+        " from " + Driver.Utils.QuoteIdentifier(table.Name) + " where " + id + " <> 0"))
+      using (IDataReader reader = command.ExecuteReader()) {
+        while (reader.Read()) {
+          SysTypeProperties type = new SysTypeProperties();
+          type.ID = Convert.ToInt32(reader.GetValue(0));
+          type.Name = reader.IsDBNull(1) ? null : reader.GetString(1);
+          types.Add(type);
         }
-        return (SysTypeProperties[])types.ToArray(typeof(SysTypeProperties));
       }
-      catch (FbException) {
-        return new SysTypeProperties[0];
-      }
+      return (SysTypeProperties[])types.ToArray(typeof(SysTypeProperties));
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 /*
- * Answers capability queries for the Firebird driver with the limits of Firebird 3 (dialect 3,
- * 8 KB pages): identifiers of at most 31 bytes, statements of at most 10 MB, one statement per
- * command, at most 1500 values in an IN list, index keys of at most 2039 bytes and 16 columns, rows
- * of at most 64 KB. Unicode strings are stored as UNICODE_FSS (3 bytes a character).
+ * Capabilities and limits of Firebird 3 (dialect 3, 8 KB pages). Unicode strings are stored as
+ * UNICODE_FSS (3 bytes a character).
  */
 using System;
 
@@ -99,7 +97,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
     public override int IndexColumns { get { return 16; } }
 
-    public override int CharLength { get { return 10921; } }
+    public override int CharLength { get { return 10922; } }
 
     public override int AnsiCharLength { get { return 32767; } }
 

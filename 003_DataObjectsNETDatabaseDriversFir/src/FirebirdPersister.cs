@@ -720,7 +720,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// Turns query rows into identification infos, reusing cached entries, and filters duplicate
     /// IDs in memory when distinct is set.
     /// </summary>
-    public ArrayList ExecuteAndFetchDataObjects(IDbCommand command, long top, bool distinct)
+    private ArrayList ExecuteAndFetchDataObjects(IDbCommand command, long top, bool distinct)
     {
       ArrayList objects = new ArrayList();
       int fieldCount = 0;

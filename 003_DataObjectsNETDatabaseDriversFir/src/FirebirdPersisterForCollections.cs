@@ -255,9 +255,6 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		public override ArrayList LoadRange(ISchemaNode table, string ownerIdColumn, string itemIdColumn, long[] ownerIDs, ArrayList columns)
 		{
 			// id1, id2, id3, id4, ....
-			// With no owner id the "in" list would be empty, and nothing can match.
-			if (ownerIDs.Length == 0 || ownerIDs[0] == 0)
-				return new ArrayList();
 
 			sbCmd.Length = 0;
 			sbCmd.Append("Select ");

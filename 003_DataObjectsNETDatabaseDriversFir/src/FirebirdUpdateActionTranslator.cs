@@ -662,7 +662,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					columnText = columnText + " collate " + Driver.Utils.GetSqlCollationName(action.Column.SqlCollation);
 				}
 			}
-			// The column definition follows "add" without parentheses, which Firebird refuses.
+			// The column definition follows "add".
 			result[0] = result[0] + columnText + "\n";
 			return (string[])result.ToArray(typeof(string));
 		}

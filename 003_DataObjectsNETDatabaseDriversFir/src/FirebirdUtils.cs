@@ -111,14 +111,16 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		}
 
     /// <summary>
-    /// Every non-default collation gives UNICODE_FSS, the one collation of the UNICODE_FSS character
-    /// set that Char and VarChar columns carry; the default value is rejected.
+    /// Only Unicode selects UNICODE_FSS; every other non-default collation falls back to ISO8859_1,
+    /// and the default value is rejected.
     /// </summary>
     public override string GetSqlCollationName(SqlCollation sqlCollation)
     {
       if (sqlCollation == default(SqlCollation))
         throw new ArgumentException("Unknown SQL collation.", "sqlCollation");
-      return "UNICODE_FSS";
+      if (sqlCollation == SqlCollation.Unicode)
+        return "UNICODE_FSS";
+      return "ISO8859_1";
     }
 
     /// <summary>
@@ -224,20 +226,22 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// </summary>
     public override int CompareColumnTypes(DataObjects.NET.DatabaseModel.Column first, DataObjects.NET.DatabaseModel.Column second)
     {
-      if (IsBlobType(first.SqlType) && IsBlobType(second.SqlType))
+      if ((first.SqlType == SqlType.Text |
+        first.SqlType == SqlType.AnsiText |
+        first.SqlType == SqlType.VarBinary |
+        first.SqlType == SqlType.Image |
+        first.SqlType == SqlType.Binary)
+        && (second.SqlType == SqlType.Text |
+        second.SqlType == SqlType.AnsiText |
+        second.SqlType == SqlType.VarBinary |
+        second.SqlType == SqlType.Image |
+        second.SqlType == SqlType.Binary))
         return (first.SqlType != second.SqlType) ? 1 : 0;
       else if (first.SqlType == DataObjects.NET.SqlType.TimeStamp
         && (second.SqlType == DataObjects.NET.SqlType.DateTime || second.SqlType == DataObjects.NET.SqlType.TimeStamp))
         return (first.Nullable != second.Nullable) ? 1 : 0;
       else
         return 2;
-    }
-
-    private static bool IsBlobType(SqlType sqlType)
-    {
-      return sqlType == SqlType.Text || sqlType == SqlType.AnsiText || sqlType == SqlType.VarCharMax ||
-        sqlType == SqlType.AnsiVarCharMax || sqlType == SqlType.VarBinary || sqlType == SqlType.VarBinaryMax ||
-        sqlType == SqlType.Image || sqlType == SqlType.Binary;
     }
 
     /// <summary>

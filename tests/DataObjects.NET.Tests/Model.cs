@@ -58,6 +58,9 @@ namespace DataObjects.NET.Tests
     [Persistent]
     [AccessValidator(AccessType.Read, AccessCheckPoint.All, typeof(DisableValidator))]
     public string Code { get { return (string)GetProperty("Code"); } set { SetProperty("Code", value); } }
+
+    [Persistent, Translatable]
+    public string Label { get { return (string)GetProperty("Label"); } set { SetProperty("Label", value); } }
   }
 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using DataObjects.NET.Exceptions;
 using Xunit;
 
@@ -11,8 +12,11 @@ namespace DataObjects.NET.Tests
 
     public SessionDomain()
     {
-      Domain = TestDatabase.Build(TestDatabase.Create("session"), DomainUpdateMode.Recreate,
-        typeof(Person), typeof(Employee), typeof(Badge));
+      Domain = new Domain(TestDatabase.Create("session"));
+      Domain.Configuration.Cultures.Add(new Culture("En", "English", new CultureInfo("en-US")));
+      Domain.Configuration.Cultures.Add(new Culture("De", "German", new CultureInfo("de-DE")));
+      Domain.RegisterTypes(typeof(Person), typeof(Employee), typeof(Badge));
+      Domain.Build(DomainUpdateMode.Recreate);
     }
   }
 
@@ -160,6 +164,26 @@ namespace DataObjects.NET.Tests
         badge.Code = "X";
         Assert.Throws<AccessValidationException>(() => badge.Code);
         session.Commit();
+      }
+    }
+
+    [Fact]
+    public void TranslatableValuesAreKeptPerCulture()
+    {
+      Culture german = domain.Configuration.Cultures[1];
+      Key key;
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        Badge badge = (Badge)session.CreateObject(typeof(Badge));
+        badge.Label = "Hello";
+        badge.SetProperty("Label", german, "Hallo");
+        session.Commit();
+        key = badge.Key;
+      }
+      using (Session session = domain.CreateSession()) {
+        Badge badge = (Badge)session[key];
+        Assert.Equal("Hello", badge.Label);
+        Assert.Equal("Hallo", badge.GetProperty("Label", german));
       }
     }
   }

@@ -8,7 +8,6 @@ namespace DataObjects.NET.Attributes
   [Flags]
   public enum AccessType
   {
-    None = 0,
     Read = 0x1,
     Write = 0x2,
     ReadWrite = Read | Write

@@ -17,11 +17,7 @@ namespace DataObjects.NET.Attributes
       get { return value; }
     }
 
-    public CollatableAttribute()
-      : this(true)
-    {}
-
-    public CollatableAttribute(bool value)
+    public CollatableAttribute(bool value = true)
     {
       this.value = value;
     }

@@ -9,21 +9,5 @@ namespace DataObjects.NET.Attributes
   [Serializable]
   public class LoadOnDemandAttribute : DataObjectAttribute
   {
-    private bool value;
-
-    /// <summary>Gets whether the property is loaded on demand.</summary>
-    public bool LoadOnDemand
-    {
-      get { return value; }
-    }
-
-    public LoadOnDemandAttribute()
-      : this(true)
-    {}
-
-    public LoadOnDemandAttribute(bool value)
-    {
-      this.value = value;
-    }
   }
 }

@@ -5,7 +5,6 @@ namespace DataObjects.NET.Attributes
   /// </summary>
   public enum RangeBoundaryType
   {
-    Left,
-    Right
+    Left
   }
 }

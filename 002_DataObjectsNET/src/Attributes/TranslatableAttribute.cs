@@ -9,21 +9,5 @@ namespace DataObjects.NET.Attributes
   [Serializable]
   public class TranslatableAttribute : DataObjectAttribute
   {
-    private bool value;
-
-    /// <summary>Gets whether the property is translatable.</summary>
-    public bool Translatable
-    {
-      get { return value; }
-    }
-
-    public TranslatableAttribute()
-      : this(true)
-    {}
-
-    public TranslatableAttribute(bool value)
-    {
-      this.value = value;
-    }
   }
 }

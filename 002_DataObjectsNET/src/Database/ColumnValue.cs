@@ -1,4 +1,3 @@
-using System;
 using DataObjects.NET.DatabaseModel;
 
 namespace DataObjects.NET.Database
@@ -6,7 +5,6 @@ namespace DataObjects.NET.Database
   /// <summary>
   /// A value of one column.
   /// </summary>
-  [Serializable]
   public class ColumnValue
   {
     private Column column;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using DataObjects.NET.DatabaseModel;
 
@@ -7,28 +6,15 @@ namespace DataObjects.NET.Database
   /// <summary>
   /// Column to value map of an insert or an update; keeps the order of addition.
   /// </summary>
-  [Serializable]
   public class ColumnValueDictionary : IEnumerable
   {
     private ArrayList columns = new ArrayList();
     private Hashtable values = new Hashtable();
 
-    /// <summary>Gets the number of columns.</summary>
-    public int Count
-    {
-      get { return columns.Count; }
-    }
-
     /// <summary>Gets the value of the column.</summary>
     public object this[Column column]
     {
       get { return values[column]; }
-    }
-
-    /// <summary>Gets the columns in the order of addition.</summary>
-    public ICollection Columns
-    {
-      get { return columns; }
     }
 
     /// <summary>Adds the <paramref name="value"/> of the <paramref name="column"/>.</summary>

@@ -71,33 +71,21 @@ namespace DataObjects.NET.Database
       get { return ""; }
     }
 
-    /// <summary>
-    /// Sets <see cref="Info"/>.
-    /// </summary>
     protected void SetInfo(Info info)
     {
       this.info = info;
     }
 
-    /// <summary>
-    /// Sets <see cref="Utils"/>.
-    /// </summary>
     protected void SetUtils(Utils utils)
     {
       this.utils = utils;
     }
 
-    /// <summary>
-    /// Sets <see cref="NamingManager"/>.
-    /// </summary>
     protected void SetNamingManager(NamingManager namingManager)
     {
       this.namingManager = namingManager;
     }
 
-    /// <summary>
-    /// Sets <see cref="RdbmsVersion"/>.
-    /// </summary>
     protected void SetRdbmsVersion(Version rdbmsVersion)
     {
       this.rdbmsVersion = rdbmsVersion;

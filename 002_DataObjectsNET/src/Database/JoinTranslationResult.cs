@@ -1,11 +1,8 @@
-using System;
-
 namespace DataObjects.NET.Database
 {
   /// <summary>
   /// The SQL join clause a query is built with.
   /// </summary>
-  [Serializable]
   public class JoinTranslationResult
   {
     private string joinClause;

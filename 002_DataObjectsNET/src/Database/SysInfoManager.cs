@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Data;
 
@@ -9,18 +8,12 @@ namespace DataObjects.NET.Database
   /// </summary>
   public abstract class SysInfoManager : StatefulUtilityBase
   {
-    private string sysInfoTableName;
-
     /// <summary>
     /// Gets the quoted name of the system information table.
     /// </summary>
     public string SysInfoTableName
     {
-      get {
-        if (sysInfoTableName == null)
-          sysInfoTableName = Driver.Utils.QuoteIdentifier(Driver.NamingManager.GetSysInfoTableName());
-        return sysInfoTableName;
-      }
+      get { return Driver.Utils.QuoteIdentifier(Driver.NamingManager.GetSysInfoTableName()); }
     }
 
     /// <summary>

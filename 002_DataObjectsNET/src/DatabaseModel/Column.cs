@@ -22,15 +22,11 @@ namespace DataObjects.NET.DatabaseModel
     private FieldColumnSet relatedColumnSet;
 
     /// <summary>
-    /// Gets or sets the table; setting it moves the column to that table's <see cref="DatabaseModel.Table.Columns"/>.
+    /// Gets or sets the table; setting it adds the column to that table's <see cref="DatabaseModel.Table.Columns"/>.
     /// </summary>
     public Table Table {
       get { return table; }
       set {
-        if (table==value)
-          return;
-        if (table!=null)
-          table.Columns.Remove(this);
         table = value;
         if (value!=null)
           value.Columns.Add(this);
@@ -86,11 +82,10 @@ namespace DataObjects.NET.DatabaseModel
     }
 
     /// <summary>
-    /// Gets or sets the last value generated for an auto-increment column.
+    /// Gets the last value generated for an auto-increment column.
     /// </summary>
     public object LastGeneratedValue {
       get { return lastGeneratedValue; }
-      set { lastGeneratedValue = value; }
     }
 
     /// <summary>

@@ -37,14 +37,6 @@ namespace DataObjects.NET.DatabaseModel
     }
 
     /// <summary>
-    /// Removes a column.
-    /// </summary>
-    public void Remove(Column column)
-    {
-      List.Remove(column);
-    }
-
-    /// <summary>
     /// Tells whether the collection holds the column.
     /// </summary>
     public bool Contains(Column column)

@@ -37,11 +37,11 @@ namespace DataObjects.NET.DatabaseModel
     /// </summary>
     CollectedInstanceTypeID,
     /// <summary>
-    /// The name the Firebird driver uses for <see cref="InstanceID"/>.
+    /// The name the driver uses for <see cref="InstanceID"/>.
     /// </summary>
     ReferenceIdentity = InstanceID,
     /// <summary>
-    /// The name the Firebird driver uses for <see cref="InstanceTypeID"/>.
+    /// The name the driver uses for <see cref="InstanceTypeID"/>.
     /// </summary>
     ReferenceTypeInfo = InstanceTypeID
   }

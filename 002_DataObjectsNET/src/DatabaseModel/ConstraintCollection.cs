@@ -9,13 +9,6 @@ namespace DataObjects.NET.DatabaseModel
   public sealed class ConstraintCollection : MarshalByRefLockableCollectionBase
   {
     /// <summary>
-    /// Gets the constraint at the specified index.
-    /// </summary>
-    public Constraint this[int index] {
-      get { return (Constraint) List[index]; }
-    }
-
-    /// <summary>
     /// Gets the primary key, or null.
     /// </summary>
     public PrimaryKeyConstraint PrimaryKeyConstraint {

@@ -9,13 +9,6 @@ namespace DataObjects.NET.DatabaseModel
   public sealed class GeneratorCollection : MarshalByRefLockableCollectionBase
   {
     /// <summary>
-    /// Gets the generator at the specified index.
-    /// </summary>
-    public Generator this[int index] {
-      get { return (Generator) List[index]; }
-    }
-
-    /// <summary>
     /// Gets the generator with the specified name, or null.
     /// </summary>
     public Generator this[string name] {

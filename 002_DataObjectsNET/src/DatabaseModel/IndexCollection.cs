@@ -9,13 +9,6 @@ namespace DataObjects.NET.DatabaseModel
   public sealed class IndexCollection : MarshalByRefLockableCollectionBase
   {
     /// <summary>
-    /// Gets the index at the specified index.
-    /// </summary>
-    public Index this[int index] {
-      get { return (Index) List[index]; }
-    }
-
-    /// <summary>
     /// Gets the index with the specified name, or null.
     /// </summary>
     public Index this[string name] {

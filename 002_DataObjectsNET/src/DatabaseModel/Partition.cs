@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 
 namespace DataObjects.NET.DatabaseModel
 {
@@ -38,26 +37,6 @@ namespace DataObjects.NET.DatabaseModel
     /// </summary>
     public override string FullQuotedName {
       get { return table.Schema.Utils.QuoteIdentifier(table.Name, Name); }
-    }
-
-    /// <summary>
-    /// Dumps the differential name.
-    /// </summary>
-    public override void DumpMembers(TextWriter output, string indent)
-    {
-      output.WriteLine(indent + "DifferentialName: " + differentialName);
-    }
-
-    /// <summary>
-    /// Initializes a new instance of the <see cref="Partition"/> class and adds it to the table.
-    /// </summary>
-    /// <param name="differentialName">Differential name of the partition.</param>
-    /// <param name="table">Table the partition belongs to.</param>
-    public Partition(string differentialName, Table table)
-    {
-      this.differentialName = differentialName;
-      this.table = table;
-      table.partitions.Add(this);
     }
   }
 }

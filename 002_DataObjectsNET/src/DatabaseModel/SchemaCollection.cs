@@ -8,27 +8,6 @@ namespace DataObjects.NET.DatabaseModel
   [Serializable]
   public sealed class SchemaCollection : MarshalByRefLockableCollectionBase
   {
-    private Catalog catalog;
-
-    /// <summary>
-    /// Gets the schema at the specified index.
-    /// </summary>
-    public Schema this[int index] {
-      get { return (Schema) List[index]; }
-    }
-
-    /// <summary>
-    /// Gets the schema with the specified name, or null.
-    /// </summary>
-    public Schema this[string name] {
-      get {
-        foreach (Schema schema in InnerList)
-          if (schema.Name==name)
-            return schema;
-        return null;
-      }
-    }
-
     internal int Add(Schema schema)
     {
       return List.Add(schema);
@@ -48,7 +27,6 @@ namespace DataObjects.NET.DatabaseModel
     /// <param name="catalog">Catalog the collection belongs to.</param>
     public SchemaCollection(Catalog catalog)
     {
-      this.catalog = catalog;
     }
   }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using DataObjects.NET.Attributes;
 
@@ -22,7 +21,6 @@ namespace DataObjects.NET.DatabaseModel
     private ColumnCollection columns = new ColumnCollection();
     private IndexCollection indexes = new IndexCollection();
     private ConstraintCollection constraints = new ConstraintCollection();
-    internal ArrayList partitions = new ArrayList();
 
     /// <summary>
     /// Gets or sets the schema; setting it adds the table to <see cref="DatabaseModel.Schema.Tables"/>.
@@ -30,13 +28,8 @@ namespace DataObjects.NET.DatabaseModel
     public Schema Schema {
       get { return schema; }
       set {
-        if (schema==value)
-          return;
-        if (schema!=null)
-          schema.Tables.Remove(this);
         schema = value;
-        if (value!=null)
-          value.Tables.Add(this);
+        value.Tables.Add(this);
       }
     }
 
@@ -102,15 +95,10 @@ namespace DataObjects.NET.DatabaseModel
     }
 
     /// <summary>
-    /// Gets the length of the longest partition differential name (0 without partitions).
+    /// Gets the length of the longest partition differential name: 0, as no partitions are built.
     /// </summary>
     public int PartitionDiffNameMaxLength {
-      get {
-        int result = 0;
-        foreach (Partition partition in partitions)
-          result = Math.Max(result, partition.DifferentialName.Length);
-        return result;
-      }
+      get { return 0; }
     }
 
     /// <summary>

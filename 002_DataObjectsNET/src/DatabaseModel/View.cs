@@ -22,13 +22,8 @@ namespace DataObjects.NET.DatabaseModel
     public Schema Schema {
       get { return schema; }
       set {
-        if (schema==value)
-          return;
-        if (schema!=null)
-          schema.Views.Remove(this);
         schema = value;
-        if (value!=null)
-          value.Views.Add(this);
+        value.Views.Add(this);
       }
     }
 

@@ -9,13 +9,6 @@ namespace DataObjects.NET.DatabaseModel
   public sealed class ViewCollection : MarshalByRefLockableCollectionBase
   {
     /// <summary>
-    /// Gets the view at the specified index.
-    /// </summary>
-    public View this[int index] {
-      get { return (View) List[index]; }
-    }
-
-    /// <summary>
     /// Gets the view with the specified name, or null.
     /// </summary>
     public View this[string name] {
@@ -33,14 +26,6 @@ namespace DataObjects.NET.DatabaseModel
     public int Add(View view)
     {
       return List.Add(view);
-    }
-
-    /// <summary>
-    /// Removes a view.
-    /// </summary>
-    public void Remove(View view)
-    {
-      List.Remove(view);
     }
   }
 }

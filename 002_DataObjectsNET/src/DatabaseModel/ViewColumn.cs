@@ -15,18 +15,13 @@ namespace DataObjects.NET.DatabaseModel
     private FieldViewColumnSet relatedColumnSet;
 
     /// <summary>
-    /// Gets or sets the view; setting it moves the column to that view's <see cref="DatabaseModel.View.Columns"/>.
+    /// Gets or sets the view; setting it adds the column to that view's <see cref="DatabaseModel.View.Columns"/>.
     /// </summary>
     public View View {
       get { return view; }
       set {
-        if (view==value)
-          return;
-        if (view!=null)
-          view.Columns.Remove(this);
         view = value;
-        if (value!=null)
-          value.Columns.Add(this);
+        value.Columns.Add(this);
       }
     }
 

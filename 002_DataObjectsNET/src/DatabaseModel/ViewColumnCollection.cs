@@ -34,13 +34,5 @@ namespace DataObjects.NET.DatabaseModel
     {
       return List.Add(column);
     }
-
-    /// <summary>
-    /// Removes a column.
-    /// </summary>
-    public void Remove(ViewColumn column)
-    {
-      List.Remove(column);
-    }
   }
 }

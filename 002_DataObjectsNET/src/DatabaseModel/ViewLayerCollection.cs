@@ -9,13 +9,6 @@ namespace DataObjects.NET.DatabaseModel
   public sealed class ViewLayerCollection : MarshalByRefLockableCollectionBase
   {
     /// <summary>
-    /// Gets the layer at the specified index.
-    /// </summary>
-    public ViewLayer this[int index] {
-      get { return (ViewLayer) List[index]; }
-    }
-
-    /// <summary>
     /// Returns the first layer whose <see cref="ViewLayer.RelatedType"/> is <paramref name="type"/>, or null.
     /// </summary>
     public ViewLayer FindByType(ObjectModel.Type type)

@@ -20,13 +20,8 @@ namespace DataObjects.NET.DatabaseModel
     public ViewLayer Layer {
       get { return layer; }
       set {
-        if (layer==value)
-          return;
-        if (layer!=null)
-          layer.columns.Remove(this);
         layer = value;
-        if (value!=null)
-          value.columns.Add(this);
+        value.columns.Add(this);
       }
     }
 
@@ -103,14 +98,6 @@ namespace DataObjects.NET.DatabaseModel
     public int Add(ViewLayerColumn column)
     {
       return List.Add(column);
-    }
-
-    /// <summary>
-    /// Removes a column.
-    /// </summary>
-    public void Remove(ViewLayerColumn column)
-    {
-      List.Remove(column);
     }
   }
 }

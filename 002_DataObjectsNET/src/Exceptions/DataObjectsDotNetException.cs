@@ -8,7 +8,6 @@ namespace DataObjects.NET.Exceptions
   [Serializable]
   public class DataObjectsDotNetException : Exception
   {
-    public DataObjectsDotNetException() {}
     public DataObjectsDotNetException(string message): base(message) {}
     public DataObjectsDotNetException(string message, Exception innerException): base(message, innerException) {}
   }

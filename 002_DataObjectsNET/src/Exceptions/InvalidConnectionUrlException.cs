@@ -9,6 +9,5 @@ namespace DataObjects.NET.Exceptions
   public class InvalidConnectionUrlException : DataObjectsDotNetException
   {
     public InvalidConnectionUrlException(string message): base(message) {}
-    public InvalidConnectionUrlException(string message, Exception innerException): base(message, innerException) {}
   }
 }

@@ -9,6 +9,5 @@ namespace DataObjects.NET.Exceptions
   public class ObjectModelBuilderException : DataObjectsDotNetException
   {
     public ObjectModelBuilderException(string message): base(message) {}
-    public ObjectModelBuilderException(string message, Exception innerException): base(message, innerException) {}
   }
 }

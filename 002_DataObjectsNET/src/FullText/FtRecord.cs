@@ -1,12 +1,10 @@
 namespace DataObjects.NET.FullText
 {
-  using System;
   using DataObjects.NET.Attributes;
 
   /// <summary>
   /// Full-text data of an instance: the instance (<see cref="FtObject"/>) and its text per culture (<see cref="FtData"/>).
   /// </summary>
-  [Serializable]
   public abstract class FtRecord : DataObject
   {
     /// <summary>Gets or sets the instance the record belongs to.</summary>

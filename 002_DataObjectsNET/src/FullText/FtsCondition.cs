@@ -1,29 +1,15 @@
 namespace DataObjects.NET.FullText
 {
-  using System;
-
   /// <summary>
-  /// A full-text search condition of a query.
+  /// A full-text search condition of a query (declaration only: nothing in the build makes one).
   /// </summary>
-  [Serializable]
-  public class FtsCondition
+  public abstract class FtsCondition
   {
-    private Culture culture;
-    private FtsMode mode;
-    private string condition;
-
     /// <summary>Gets the culture to search in; null means all cultures.</summary>
-    public Culture Culture { get { return culture; } }
+    public abstract Culture Culture { get; }
     /// <summary>Gets the search mode.</summary>
-    public FtsMode Mode { get { return mode; } }
+    public abstract FtsMode Mode { get; }
     /// <summary>Gets the condition text.</summary>
-    public string Condition { get { return condition; } }
-
-    public FtsCondition(Culture culture, FtsMode mode, string condition)
-    {
-      this.culture = culture;
-      this.mode = mode;
-      this.condition = condition;
-    }
+    public abstract string Condition { get; }
   }
 }

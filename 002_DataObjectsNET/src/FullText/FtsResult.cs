@@ -1,11 +1,8 @@
 namespace DataObjects.NET.FullText
 {
-  using System;
-
   /// <summary>
   /// Result of a full-text search made outside the database (declaration only: no full-text driver is in the build).
   /// </summary>
-  [Serializable]
   public abstract class FtsResult
   {
     /// <summary>Returns the found ids as an SQL list or sub-select for <c>in (...)</c>.</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Runtime.Serialization;
 
 namespace DataObjects.NET.ObjectModel
@@ -71,21 +70,6 @@ namespace DataObjects.NET.ObjectModel
     }
 
     /// <summary>
-    /// The new set gets this collection's descriptor.
-    /// </summary>
-    protected override void OnSet(int index, object oldValue, object newValue)
-    {
-      ((ColumnSetBase) newValue).relationDescriptor = (FieldRelationDescriptor) databaseRelationDescriptor;
-    }
-
-    /// <inheritdoc/>
-    public override void GetObjectData(SerializationInfo info, StreamingContext context)
-    {
-      base.GetObjectData(info, context);
-      info.AddValue("DatabaseRelationDescriptor", databaseRelationDescriptor, typeof(IDatabaseRelationDescriptor));
-    }
-
-    /// <summary>
     /// Initializes a new instance of this type.
     /// </summary>
     /// <param name="databaseRelationDescriptor">The owning relation descriptor.</param>
@@ -100,7 +84,6 @@ namespace DataObjects.NET.ObjectModel
     protected ColumnSetCollectionBase(SerializationInfo info, StreamingContext context)
       : base(info, context)
     {
-      databaseRelationDescriptor = (IDatabaseRelationDescriptor) info.GetValue("DatabaseRelationDescriptor", typeof(IDatabaseRelationDescriptor));
     }
   }
 }

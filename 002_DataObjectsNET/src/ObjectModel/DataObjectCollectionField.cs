@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -9,27 +8,15 @@ namespace DataObjects.NET.ObjectModel
 	[Serializable]
 	public sealed class DataObjectCollectionField : ExternalField, ICollectionField, IPairToAllowed
 	{
-		private Field pairTo;
 		private Type itemObjectModelType;
 		private System.Type itemType;
 
-		/// <inheritdoc/>
-		public override byte FieldTypeID
-		{
-			get { return 4; }
-		}
-
 		/// <summary>
-		/// Gets or sets the field this collection is paired to, or <see langword="null"/>.
+		/// Always <see langword="null"/>: the collection is not paired.
 		/// </summary>
 		public Field PairTo
 		{
-			get { return pairTo; }
-			set
-			{
-				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
-				pairTo = value;
-			}
+			get { return null; }
 		}
 
 		/// <summary>
@@ -88,20 +75,8 @@ namespace DataObjects.NET.ObjectModel
 		{
 			base.CopyFromAncestorField();
 			DataObjectCollectionField ancestor = (DataObjectCollectionField) AncestorField;
-			pairTo = ancestor.pairTo;
 			itemObjectModelType = ancestor.itemObjectModelType;
 			itemType = ancestor.itemType;
-		}
-
-		/// <summary>
-		/// Creates a collection field.
-		/// </summary>
-		public DataObjectCollectionField()
-		{
-		}
-
-		private DataObjectCollectionField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
 		}
 	}
 }

@@ -17,24 +17,6 @@ namespace DataObjects.NET.ObjectModel
     /// Slots: 0 owner id, 1 owner type id, 2 item id, 3 item type id.
     /// </summary>
     private Column[] columns;
-    [NonSerialized]
-    private int invertRead = -1;
-
-    /// <summary>
-    /// Reads swap owner and item when the field is paired to another collection field
-    /// (as in <see cref="DataObjectCollectionFieldViewColumnSet"/>); cached once locked.
-    /// </summary>
-    private bool InvertRead
-    {
-      get {
-        if (invertRead >= 0)
-          return invertRead==1;
-        int i = (RelatedField.PairTo is DataObjectCollectionField) ? 1 : 0;
-        if (IsLocked)
-          invertRead = i;
-        return i==1;
-      }
-    }
 
     /// <summary>
     /// Gets or sets <see cref="DataObjectCollectionFieldRelationDescriptor"/> containing this instance.
@@ -58,7 +40,7 @@ namespace DataObjects.NET.ObjectModel
     /// </summary>
     public Column OwnerIdColumn
     {
-      get { return columns[InvertRead ? 2 : 0]; }
+      get { return columns[0]; }
       set { SetColumn(0, value); }
     }
 
@@ -67,7 +49,7 @@ namespace DataObjects.NET.ObjectModel
     /// </summary>
     public Column OwnerTypeIdColumn
     {
-      get { return columns[InvertRead ? 3 : 1]; }
+      get { return columns[1]; }
       set { SetColumn(1, value); }
     }
 
@@ -76,7 +58,7 @@ namespace DataObjects.NET.ObjectModel
     /// </summary>
     public Column ItemIdColumn
     {
-      get { return columns[InvertRead ? 0 : 2]; }
+      get { return columns[2]; }
       set { SetColumn(2, value); }
     }
 
@@ -85,7 +67,7 @@ namespace DataObjects.NET.ObjectModel
     /// </summary>
     public Column ItemTypeIdColumn
     {
-      get { return columns[InvertRead ? 1 : 3]; }
+      get { return columns[3]; }
       set { SetColumn(3, value); }
     }
 

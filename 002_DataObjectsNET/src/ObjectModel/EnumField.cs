@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -13,15 +12,5 @@ namespace DataObjects.NET.ObjectModel
 		/// Gets the enum value that is 0, the default of the field's columns.
 		/// </summary>
 		public abstract System.Enum ZeroValue { get; }
-
-		/// <exclude/>
-		protected EnumField()
-		{
-		}
-
-		/// <exclude/>
-		protected EnumField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
-		}
 	}
 }

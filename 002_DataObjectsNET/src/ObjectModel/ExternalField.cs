@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -15,16 +14,6 @@ namespace DataObjects.NET.ObjectModel
 		public new ExternalFieldRelationDescriptor DatabaseRelationDescriptor
 		{
 			get { return (ExternalFieldRelationDescriptor) dbRelationDescriptor; }
-		}
-
-		/// <exclude/>
-		protected ExternalField()
-		{
-		}
-
-		/// <exclude/>
-		protected ExternalField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
 		}
 	}
 }

@@ -27,7 +27,6 @@ namespace DataObjects.NET.ObjectModel
 		private bool nullable;
 		private System.Type externalType;
 		private System.Type sourceType;
-		private System.Type offlineExternalType;
 		/// <summary>
 		/// The attributes of the property (or struct member) the field is built from.
 		/// </summary>
@@ -38,9 +37,12 @@ namespace DataObjects.NET.ObjectModel
 		#region Public properties
 
 		/// <summary>
-		/// Gets the hardcoded type id of the field kind.
+		/// Gets the hardcoded type id of the field kind (0 where none is given).
 		/// </summary>
-		public abstract byte FieldTypeID { get; }
+		public virtual byte FieldTypeID
+		{
+			get { return 0; }
+		}
 
 		/// <summary>
 		/// Gets or sets the <see cref="Type"/> this field belongs to.
@@ -64,16 +66,11 @@ namespace DataObjects.NET.ObjectModel
 		}
 
 		/// <summary>
-		/// Gets or sets the field of the base type this field is inherited from.
+		/// Gets the field of the base type this field is inherited from.
 		/// </summary>
 		public Field AncestorField
 		{
 			get { return ancestorField; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				ancestorField = value;
-			}
 		}
 
 		/// <summary>
@@ -139,16 +136,11 @@ namespace DataObjects.NET.ObjectModel
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the field has a value per culture.
+		/// Gets a value indicating whether the field has a value per culture.
 		/// </summary>
 		public bool Translatable
 		{
 			get { return translatable; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				translatable = value;
-			}
 		}
 
 		/// <summary>
@@ -190,7 +182,6 @@ namespace DataObjects.NET.ObjectModel
 				externalType = value;
 				System.Type underlying = value == null ? null : System.Nullable.GetUnderlyingType(value);
 				sourceType = underlying != null ? underlying : value;
-				offlineExternalType = value;
 			}
 		}
 
@@ -207,7 +198,7 @@ namespace DataObjects.NET.ObjectModel
 		/// </summary>
 		public System.Type OfflineExternalType
 		{
-			get { return offlineExternalType; }
+			get { return externalType; }
 		}
 
 		/// <summary>
@@ -254,14 +245,6 @@ namespace DataObjects.NET.ObjectModel
 		{
 			field.containerField = this;
 			containedFields.Add(field);
-		}
-
-		/// <summary>
-		/// Adds an alias of the field.
-		/// </summary>
-		internal void AddAlias(string alias)
-		{
-			aliases.Add(alias);
 		}
 
 		/// <summary>
@@ -413,12 +396,7 @@ namespace DataObjects.NET.ObjectModel
 			foreach (Attribute a in attributes)
 			{
 				AliasAttribute alias = a as AliasAttribute;
-				if (alias != null)
-				{
-					if (!alias.Validate())
-						throw new ObjectModelBuilderException(String.Format("Invalid alias \"{0}\" of field \"{1}\".", alias.Alias, AbsoluteName));
-					aliases.Add(alias.Alias);
-				}
+				if (alias != null) aliases.Add(alias.Alias);
 				ValidatorAttribute validator = a as ValidatorAttribute;
 				if (validator != null)
 				{
@@ -437,7 +415,7 @@ namespace DataObjects.NET.ObjectModel
 				}
 			}
 			TranslatableAttribute translatableAttribute = (TranslatableAttribute) GetAttribute(typeof(TranslatableAttribute));
-			if (translatableAttribute != null) Translatable = true;
+			if (translatableAttribute != null) translatable = true;
 			NullableAttribute nullableAttribute = (NullableAttribute) GetAttribute(typeof(NullableAttribute));
 			if (nullableAttribute != null) Nullable = true;
 		}
@@ -457,7 +435,6 @@ namespace DataObjects.NET.ObjectModel
 			nullable = ancestor.nullable;
 			externalType = ancestor.externalType;
 			sourceType = ancestor.sourceType;
-			offlineExternalType = ancestor.offlineExternalType;
 			validators = new ArrayList(ancestor.validators);
 			accessValidators = ancestor.accessValidators.CloneForDescendantField(this);
 			foreach (Field f in ancestor.containedFields)
@@ -486,41 +463,6 @@ namespace DataObjects.NET.ObjectModel
 
 		#endregion
 
-		#region Serialization
-
-		/// <inheritdoc/>
-		public override void GetObjectData(SerializationInfo info, StreamingContext context)
-		{
-			base.GetObjectData(info, context);
-			info.AddValue("Type", type);
-			info.AddValue("ContainerField", containerField, typeof(Field));
-			info.AddValue("AncestorField", ancestorField, typeof(Field));
-			info.AddValue("ContainedFields", containedFields);
-			info.AddValue("Aliases", aliases.ToArray());
-			info.AddValue("Translatable", translatable);
-			info.AddValue("Collatable", collatable);
-			info.AddValue("Nullable", nullable);
-			info.AddValue("AccessValidators", accessValidators);
-			info.AddValue("Validators", validators);
-		}
-
-		/// <exclude/>
-		protected Field(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
-			type = (Type) info.GetValue("Type", typeof(Type));
-			containerField = (Field) info.GetValue("ContainerField", typeof(Field));
-			ancestorField = (Field) info.GetValue("AncestorField", typeof(Field));
-			containedFields = (ContainedFieldCollection) info.GetValue("ContainedFields", typeof(ContainedFieldCollection));
-			aliases = new List<string>((string[]) info.GetValue("Aliases", typeof(string[])));
-			translatable = info.GetBoolean("Translatable");
-			collatable = info.GetBoolean("Collatable");
-			nullable = info.GetBoolean("Nullable");
-			accessValidators = (FieldAccessValidatorCollection) info.GetValue("AccessValidators", typeof(FieldAccessValidatorCollection));
-			validators = (ArrayList) info.GetValue("Validators", typeof(ArrayList));
-		}
-
-		#endregion
-
 		#region Constructors
 
 		/// <exclude/>
@@ -528,6 +470,11 @@ namespace DataObjects.NET.ObjectModel
 		{
 			containedFields = new ContainedFieldCollection(this);
 			accessValidators = new FieldAccessValidatorCollection(this);
+		}
+
+		/// <exclude/>
+		protected Field(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
 		}
 
 		#endregion

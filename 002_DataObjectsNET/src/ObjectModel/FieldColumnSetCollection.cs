@@ -24,16 +24,6 @@ namespace DataObjects.NET.ObjectModel
     }
 
     /// <summary>
-    /// Invoked before value addition; checks its type.
-    /// </summary>
-    protected override void OnValidate(object value)
-    {
-      base.OnValidate(value);
-      if (!(value is FieldColumnSet))
-        throw new ArgumentException("The specified value is not a FieldColumnSet instance.");
-    }
-
-    /// <summary>
     /// Initializes a new instance of this type.
     /// </summary>
     /// <param name="databaseRelationDescriptor">The owning relation descriptor.</param>

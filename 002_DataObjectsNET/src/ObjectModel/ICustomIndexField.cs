@@ -1,4 +1,3 @@
-using System;
 using DataObjects.NET.DatabaseModel;
 
 namespace DataObjects.NET.ObjectModel

@@ -1,4 +1,3 @@
-using System;
 using DataObjects.NET.DatabaseModel;
 using DataObjects.NET.DatabaseModel.Builders;
 

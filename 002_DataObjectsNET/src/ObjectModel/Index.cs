@@ -24,49 +24,40 @@ namespace DataObjects.NET.ObjectModel
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the index is unique.
+		/// Gets a value indicating whether the index is unique.
 		/// </summary>
 		public bool Unique
 		{
 			get { return unique; }
-			set { unique = value; }
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the index is clustered.
+		/// Gets a value indicating whether the index is clustered.
 		/// </summary>
 		public bool Clustered
 		{
 			get { return clustered; }
-			set { clustered = value; }
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the index is a full-text index.
+		/// Gets a value indicating whether the index is a full-text index.
 		/// </summary>
 		public bool FullText
 		{
 			get { return fullText; }
-			set { fullText = value; }
 		}
 
 		/// <summary>
-		/// Gets or sets the fill factor of the index.
+		/// Gets the fill factor of the index.
 		/// </summary>
 		public int FillFactor
 		{
 			get { return fillFactor; }
-			set { fillFactor = value; }
 		}
 
 		internal override IDatabaseRelationDescriptor CreateDatabaseRelationDescriptorInstance()
 		{
 			return new IndexRelationDescriptor(this);
-		}
-
-		/// <exclude/>
-		public Index(string name) : base(name)
-		{
 		}
 	}
 }

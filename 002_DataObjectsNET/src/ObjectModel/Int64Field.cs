@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Runtime.Serialization;
 using DataObjects.NET.DatabaseModel;
 
 namespace DataObjects.NET.ObjectModel
@@ -11,22 +9,6 @@ namespace DataObjects.NET.ObjectModel
 	[Serializable]
 	public sealed class Int64Field : NumericField
 	{
-		/// <summary>
-		/// Gets the type id for this instance; the value for each standard field type is hardcoded.
-		/// </summary>
-		public override byte FieldTypeID
-		{
-			get { return 12; }
-		}
-
-		/// <summary>
-		/// Gets the associated types of the instance.
-		/// </summary>
-		public override System.Type[] GetAssociatedTypes()
-		{
-			return new System.Type[] {typeof(Int64)};
-		}
-
 		/// <summary>
 		/// Gets the <see cref="Column"/> object that defines the basic column for the instance.
 		/// </summary>
@@ -42,54 +24,14 @@ namespace DataObjects.NET.ObjectModel
 			return (Int64)0;
 		}
 
-		internal override object CreateDefaultInternalValue(Culture culture, DataObjects.NET.Offline.DataObject owner)
-		{
-			return (Int64)0;
-		}
-
 		/// <summary>
 		/// Creates the null substitute value: null for a nullable field exposed as Nullable&lt;T&gt;, else 0.
 		/// </summary>
 		public override object CreateNullSubstitution()
 		{
-			if (Nullable && ExternalType != null && ExternalType.IsGenericType && (ExternalType.GetGenericTypeDefinition() == typeof(Nullable<>)))
+			if (Nullable && ExternalType.IsGenericType && (ExternalType.GetGenericTypeDefinition() == typeof(Nullable<>)))
 				return null;
 			return (Int64)0;
-		}
-
-		/// <summary>
-		/// Reads a mark byte (0 for null) and the value.
-		/// </summary>
-		protected internal override object InternalValueFromStream(Session session, DataObject dataObject, Culture culture, BinaryReader binaryReader)
-		{
-			object result = (binaryReader.ReadByte() == 0) ? null : (object)binaryReader.ReadInt64();
-			if (this.StorageValueModifier != null)
-				result = this.StorageValueModifier.ConvertFromStorageValue(session, dataObject, this.AbsoluteName, culture, result);
-			return result;
-		}
-
-		/// <summary>
-		/// Writes a mark byte (0 for null) and the value.
-		/// </summary>
-		protected internal override void InternalValueToStream(Session session, DataObject dataObject, Culture culture, object value, BinaryWriter binaryWriter)
-		{
-			if (this.StorageValueModifier != null)
-				value = this.StorageValueModifier.ConvertToStorageValue(session, dataObject, this.AbsoluteName, culture, value);
-			binaryWriter.Write((value == null) ? (byte)0 : (byte)1);
-			if (value != null)
-				binaryWriter.Write((Int64)value);
-		}
-
-		/// <summary>
-		/// Default constructor.
-		/// </summary>
-		public Int64Field()
-		{
-		}
-
-		private Int64Field(SerializationInfo info, StreamingContext context)
-			: base(info, context)
-		{
 		}
 	}
 }

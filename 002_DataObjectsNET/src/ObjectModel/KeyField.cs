@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 using DataObjects.NET.Database;
 using DataObjects.NET.DatabaseModel;
@@ -14,12 +13,6 @@ namespace DataObjects.NET.ObjectModel
 	{
 		private Field instanceIDField;
 		private Field instanceTypeIDField;
-
-		/// <inheritdoc/>
-		public override byte FieldTypeID
-		{
-			get { return 1; }
-		}
 
 		/// <summary>
 		/// Gets the field that defines the ID column.
@@ -86,15 +79,6 @@ namespace DataObjects.NET.ObjectModel
 				"Key of type \"{0}\" is built before the key of its hosting type \"{1}\".", Type.Name, keyField.Type.Name));
 		}
 
-		/// <inheritdoc/>
-		protected internal override void CopyFromAncestorField()
-		{
-			base.CopyFromAncestorField();
-			KeyField ancestor = (KeyField) AncestorField;
-			instanceIDField = ancestor.instanceIDField;
-			instanceTypeIDField = ancestor.instanceTypeIDField;
-		}
-
 		/// <summary>
 		/// Creates a key field with an Int64 "ID" and an Int32 "TypeID" part.
 		/// </summary>
@@ -104,20 +88,6 @@ namespace DataObjects.NET.ObjectModel
 			instanceIDField.Name = "ID";
 			instanceTypeIDField = new Int32Field();
 			instanceTypeIDField.Name = "TypeID";
-		}
-
-		private KeyField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
-			instanceIDField = (Field) info.GetValue("InstanceIDField", typeof(Field));
-			instanceTypeIDField = (Field) info.GetValue("InstanceTypeIDField", typeof(Field));
-		}
-
-		/// <inheritdoc/>
-		public override void GetObjectData(SerializationInfo info, StreamingContext context)
-		{
-			base.GetObjectData(info, context);
-			info.AddValue("InstanceIDField", instanceIDField, typeof(Field));
-			info.AddValue("InstanceTypeIDField", instanceTypeIDField, typeof(Field));
 		}
 	}
 }

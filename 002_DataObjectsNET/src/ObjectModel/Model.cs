@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 
-using DataObjects.NET.DatabaseModel;
-
 namespace DataObjects.NET.ObjectModel
 {
 	/// <summary>
@@ -30,14 +28,6 @@ namespace DataObjects.NET.ObjectModel
 		public TypeCollection Types
 		{
 			get { return types; }
-		}
-
-		/// <summary>
-		/// Forwards the stage to the types.
-		/// </summary>
-		protected internal override void OnDatabaseModelBuildingStage(DatabaseModelBuildingStage stage)
-		{
-			foreach (Type t in types) t.OnDatabaseModelBuildingStage(stage);
 		}
 
 		/// <inheritdoc/>

@@ -5,8 +5,6 @@ using System.Runtime.Serialization;
 
 using DataObjects.NET.Attributes;
 using DataObjects.NET.Database;
-using DataObjects.NET.DatabaseModel;
-using DataObjects.NET.Exceptions;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -21,42 +19,27 @@ namespace DataObjects.NET.ObjectModel
 		private StorageValueModifier storageValueModifier;
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the value is loaded only when read.
+		/// Gets a value indicating whether the value is loaded only when read.
 		/// </summary>
 		public bool LoadOnDemand
 		{
 			get { return loadOnDemand; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				loadOnDemand = value;
-			}
 		}
 
 		/// <summary>
-		/// Gets or sets the value length from which a load-on-demand value is not stored inline.
+		/// Gets the value length from which a load-on-demand value is not stored inline.
 		/// </summary>
 		public int LoadOnDemandThreshold
 		{
 			get { return loadOnDemandThreshold; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				loadOnDemandThreshold = value;
-			}
 		}
 
 		/// <summary>
-		/// Gets or sets the <see cref="StorageValueModifier"/> of the field, or <see langword="null"/>.
+		/// Gets the <see cref="StorageValueModifier"/> of the field, or <see langword="null"/>.
 		/// </summary>
 		public StorageValueModifier StorageValueModifier
 		{
 			get { return storageValueModifier; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				storageValueModifier = value;
-			}
 		}
 
 		/// <summary>
@@ -105,10 +88,10 @@ namespace DataObjects.NET.ObjectModel
 		{
 			base.BuildAttributes();
 			LoadOnDemandAttribute loadOnDemandAttribute = (LoadOnDemandAttribute) GetAttribute(typeof(LoadOnDemandAttribute));
-			if (loadOnDemandAttribute != null) LoadOnDemand = true;
+			if (loadOnDemandAttribute != null) loadOnDemand = true;
 			TypeModifierAttribute typeModifierAttribute = (TypeModifierAttribute) GetAttribute(typeof(TypeModifierAttribute));
 			if (typeModifierAttribute != null)
-				StorageValueModifier = (StorageValueModifier) typeModifierAttribute.CreateAssociatedObject();
+				storageValueModifier = (StorageValueModifier) typeModifierAttribute.CreateAssociatedObject();
 		}
 
 		/// <inheritdoc/>

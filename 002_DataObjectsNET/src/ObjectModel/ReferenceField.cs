@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.Serialization;
 
 using DataObjects.NET.Attributes;
 using DataObjects.NET.Database;
@@ -15,12 +14,6 @@ namespace DataObjects.NET.ObjectModel
 	{
 		private Type referedObjectModelType;
 		private AutoFixupAction autoFixupAction = AutoFixupAction.Clear;
-
-		/// <inheritdoc/>
-		public override byte FieldTypeID
-		{
-			get { return 2; }
-		}
 
 		/// <summary>
 		/// Gets or sets the object model type of the referred objects.
@@ -108,10 +101,6 @@ namespace DataObjects.NET.ObjectModel
 		public ReferenceField()
 		{
 			Nullable = true;
-		}
-
-		private ReferenceField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.Serialization;
 
 using DataObjects.NET.Database;
 
@@ -12,12 +11,6 @@ namespace DataObjects.NET.ObjectModel
 	[Serializable]
 	public sealed class StructField : Field, IHasContainedFieldsField, IPairToAllowed
 	{
-		/// <inheritdoc/>
-		public override byte FieldTypeID
-		{
-			get { return 3; }
-		}
-
 		/// <summary>
 		/// Always <see langword="null"/>: a struct field is not paired.
 		/// </summary>
@@ -66,17 +59,6 @@ namespace DataObjects.NET.ObjectModel
 			foreach (Field field in ContainedFields)
 				SourceType.GetField(field.Name).SetValue(result, field.InternalValueFromRecord(session, dataObject, culture, record));
 			return result;
-		}
-
-		/// <summary>
-		/// Creates a struct field.
-		/// </summary>
-		public StructField()
-		{
-		}
-
-		private StructField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
 		}
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 
 using DataObjects.NET.Attributes;
-using DataObjects.NET.Core;
 using DataObjects.NET.DatabaseModel;
 using DataObjects.NET.Exceptions;
 
@@ -23,12 +22,9 @@ namespace DataObjects.NET.ObjectModel
 		private TypeCollection implementedBy = new TypeCollection();
 		private bool isInterface;
 		private bool isAbstract;
-		private bool isSealed;
 		private bool shareAncestorTable;
 		private bool shareDescendantTable;
 		private int id;
-		private PartitionedAttribute partitioning;
-		private PartitionDescriptorAttribute[] partitionDescriptors = new PartitionDescriptorAttribute[0];
 		private string[] aliases = new string[0];
 
 		/// <summary>
@@ -115,55 +111,27 @@ namespace DataObjects.NET.ObjectModel
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the type has no instances of its own.
+		/// Gets a value indicating whether the type has no instances of its own.
 		/// </summary>
 		public bool IsAbstract
 		{
 			get { return isAbstract; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				isAbstract = value;
-			}
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the type can have no persistent descendants.
-		/// </summary>
-		public bool IsSealed
-		{
-			get { return isSealed; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				isSealed = value;
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets a value indicating whether the instances are stored in the ancestor's table.
+		/// Gets a value indicating whether the instances are stored in the ancestor's table.
 		/// </summary>
 		public bool ShareAncestorTable
 		{
 			get { return shareAncestorTable; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				shareAncestorTable = value;
-			}
 		}
 
 		/// <summary>
-		/// Gets or sets a value indicating whether the descendants are stored in this type's table.
+		/// Gets a value indicating whether the descendants are stored in this type's table.
 		/// </summary>
 		public bool ShareDescendantTable
 		{
 			get { return shareDescendantTable; }
-			set
-			{
-				if (IsLocked) throw new InstanceIsLockedException("Instance is locked.");
-				shareDescendantTable = value;
-			}
 		}
 
 		/// <summary>
@@ -172,22 +140,6 @@ namespace DataObjects.NET.ObjectModel
 		public Type HostedIn
 		{
 			get { return shareAncestorTable && baseType != null ? baseType.HostedIn : this; }
-		}
-
-		/// <summary>
-		/// Gets the partitioning attribute of the type, or <see langword="null"/>.
-		/// </summary>
-		public PartitionedAttribute Partitioning
-		{
-			get { return partitioning; }
-		}
-
-		/// <summary>
-		/// Gets the partition descriptor attributes of the type.
-		/// </summary>
-		public PartitionDescriptorAttribute[] PartitionDescriptors
-		{
-			get { return partitionDescriptors; }
 		}
 
 		/// <summary>
@@ -229,14 +181,6 @@ namespace DataObjects.NET.ObjectModel
 			return new TypeRelationDescriptor(this);
 		}
 
-		/// <summary>
-		/// Forwards the stage to the fields.
-		/// </summary>
-		protected internal override void OnDatabaseModelBuildingStage(DatabaseModelBuildingStage stage)
-		{
-			foreach (Field f in fields) f.OnDatabaseModelBuildingStage(stage);
-		}
-
 		/// <inheritdoc/>
 		public override void Lock(bool recursive)
 		{
@@ -260,11 +204,8 @@ namespace DataObjects.NET.ObjectModel
 		{
 			isInterface = sourceType.IsInterface;
 			isAbstract = sourceType.IsAbstract || sourceType.IsDefined(typeof(AbstractAttribute), false);
-			isSealed = sourceType.IsSealed || sourceType.IsDefined(typeof(SealedAttribute), false);
 			shareAncestorTable = sourceType.IsDefined(typeof(ShareAncestorTableAttribute), false);
 			shareDescendantTable = sourceType.IsDefined(typeof(ShareDescendantTableAttribute), false);
-			partitioning = (PartitionedAttribute) Attribute.GetCustomAttribute(sourceType, typeof(PartitionedAttribute), false);
-			partitionDescriptors = (PartitionDescriptorAttribute[]) Attribute.GetCustomAttributes(sourceType, typeof(PartitionDescriptorAttribute), false);
 			ArrayList list = new ArrayList();
 			foreach (AliasAttribute alias in Attribute.GetCustomAttributes(sourceType, typeof(AliasAttribute), false))
 				list.Add(alias.Alias);

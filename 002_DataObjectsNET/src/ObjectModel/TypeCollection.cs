@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 
-using DataObjects.NET.Exceptions;
-
 namespace DataObjects.NET.ObjectModel
 {
 	/// <summary>
@@ -13,14 +11,6 @@ namespace DataObjects.NET.ObjectModel
 	{
 		private Hashtable bySourceType = new Hashtable();
 		private Hashtable byName = new Hashtable();
-
-		/// <summary>
-		/// Gets the <see cref="Type"/> at the specified index.
-		/// </summary>
-		public Type this[int index]
-		{
-			get { return (Type) InnerList[index]; }
-		}
 
 		/// <summary>
 		/// Gets the <see cref="Type"/> built from the specified <see cref="System.Type"/>, or <see langword="null"/>.
@@ -55,59 +45,15 @@ namespace DataObjects.NET.ObjectModel
 		}
 
 		/// <exclude/>
-		protected override void OnInsert(int index, object value)
-		{
-			Type type = (Type) value;
-			if (type.SourceType != null && bySourceType[type.SourceType] != null)
-				throw new InvalidOperationException(String.Format("Type \"{0}\" is already in the collection.", type.Name));
-		}
-
-		/// <exclude/>
 		protected override void OnInsertComplete(int index, object value)
 		{
 			// Keys: the source type, its full name, the type name and its aliases.
 			Type type = (Type) value;
-			if (type.SourceType != null)
-			{
-				bySourceType[type.SourceType] = type;
-				byName[type.SourceType.FullName] = type;
-			}
+			bySourceType[type.SourceType] = type;
+			byName[type.SourceType.FullName] = type;
 			if (byName[type.Name] == null) byName[type.Name] = type;
 			foreach (string alias in type.Aliases)
 				if (byName[alias] == null) byName[alias] = type;
-		}
-
-		/// <exclude/>
-		protected override void OnRemoveComplete(int index, object value)
-		{
-			Rehash();
-		}
-
-		/// <exclude/>
-		protected override void OnSetComplete(int index, object oldValue, object newValue)
-		{
-			Rehash();
-		}
-
-		/// <exclude/>
-		protected override void OnClearComplete()
-		{
-			Rehash();
-		}
-
-		private void Rehash()
-		{
-			bySourceType.Clear();
-			byName.Clear();
-			for (int i = 0; i < Count; i++) OnInsertComplete(i, InnerList[i]);
-		}
-
-		/// <exclude/>
-		protected override void OnValidate(object value)
-		{
-			base.OnValidate(value);
-			if (!(value is Type))
-				throw new ArgumentException("The specified value is not a Type instance.");
 		}
 	}
 }

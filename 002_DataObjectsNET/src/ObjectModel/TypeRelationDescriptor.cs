@@ -17,15 +17,6 @@ namespace DataObjects.NET.ObjectModel
 		private Type type;
 		private Table table;
 		private View view;
-		private bool isLocked;
-
-		/// <summary>
-		/// Gets the <see cref="Type"/> this descriptor belongs to.
-		/// </summary>
-		public Type Type
-		{
-			get { return type; }
-		}
 
 		/// <summary>
 		/// Gets the table that stores the instances of the type (the hosting type's table
@@ -58,27 +49,10 @@ namespace DataObjects.NET.ObjectModel
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether the descriptor is locked.
-		/// </summary>
-		public bool IsLocked
-		{
-			get { return isLocked; }
-		}
-
-		/// <summary>
-		/// Locks the descriptor.
-		/// </summary>
-		public void Lock()
-		{
-			Lock(false);
-		}
-
-		/// <summary>
-		/// Locks the descriptor.
+		/// Locks the descriptor (it holds nothing to change).
 		/// </summary>
 		public void Lock(bool recursive)
 		{
-			isLocked = true;
 		}
 
 		/// <summary>

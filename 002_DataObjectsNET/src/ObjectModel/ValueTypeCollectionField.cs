@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.Serialization;
 
 namespace DataObjects.NET.ObjectModel
 {
@@ -10,31 +9,22 @@ namespace DataObjects.NET.ObjectModel
 	[Serializable]
 	public sealed class ValueTypeCollectionField : ExternalField, ICollectionField, IHasContainedFieldsField
 	{
-		private ReferenceField ownerField;
-		private bool allowNullOwner;
 		private System.Type itemType;
 
-		/// <inheritdoc/>
-		public override byte FieldTypeID
-		{
-			get { return 5; }
-		}
-
 		/// <summary>
-		/// Gets the contained field that refers to the owner, or <see langword="null"/> when the
-		/// owner columns are made by the relation descriptor.
+		/// Always <see langword="null"/>: the owner columns are made by the relation descriptor.
 		/// </summary>
 		public ReferenceField OwnerField
 		{
-			get { return ownerField; }
+			get { return null; }
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether an item may have no owner.
+		/// Always <see langword="false"/>: every item has an owner.
 		/// </summary>
 		public bool AllowNullOwner
 		{
-			get { return allowNullOwner; }
+			get { return false; }
 		}
 
 		/// <summary>
@@ -80,19 +70,7 @@ namespace DataObjects.NET.ObjectModel
 		{
 			base.CopyFromAncestorField();
 			ValueTypeCollectionField ancestor = (ValueTypeCollectionField) AncestorField;
-			allowNullOwner = ancestor.allowNullOwner;
 			itemType = ancestor.itemType;
-		}
-
-		/// <summary>
-		/// Creates a value collection field.
-		/// </summary>
-		public ValueTypeCollectionField()
-		{
-		}
-
-		private ValueTypeCollectionField(SerializationInfo info, StreamingContext context) : base(info, context)
-		{
 		}
 	}
 }

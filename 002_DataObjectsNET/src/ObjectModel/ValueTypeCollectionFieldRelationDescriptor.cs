@@ -91,27 +91,23 @@ namespace DataObjects.NET.ObjectModel
         index.Primary = true;
         index.Columns.Add(itemIdColumn);
 
-        // Without an OwnerField the owner columns belong to this set; otherwise they are the
-        // OwnerField's reference columns, built with the contained fields below.
-        if (f.OwnerField == null) {
-          Column ownerIdColumn = new Column(nameManager.ShortenIdentifier("ID-1"), table);
-          ownerIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceID;
-          ownerIdColumn.SqlType = SqlType.Int64;
-          ownerIdColumn.Nullable = false;
-          columnSet.OwnerIdColumn = ownerIdColumn;
-          ViewColumn viewOwnerIdColumn = new ViewColumn(ownerIdColumn.Name, view);
-          viewOwnerIdColumn.Column = ownerIdColumn;
-          viewColumnSet.OwnerIdColumn = viewOwnerIdColumn;
-          if ((domain.Configuration.DatabaseOptions & DomainDatabaseOptions.StoreReferenceTypes)!=0) {
-            Column ownerTypeIdColumn = new Column(nameManager.ShortenIdentifier("ID-1$TypeId", "$TypeId".Length), table);
-            ownerTypeIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceTypeID;
-            ownerTypeIdColumn.SqlType = SqlType.Int32;
-            ownerTypeIdColumn.Nullable = false;
-            columnSet.OwnerTypeIdColumn = ownerTypeIdColumn;
-            ViewColumn viewOwnerTypeIdColumn = new ViewColumn(ownerTypeIdColumn.Name, view);
-            viewOwnerTypeIdColumn.Column = ownerTypeIdColumn;
-            viewColumnSet.OwnerTypeIdColumn = viewOwnerTypeIdColumn;
-          }
+        Column ownerIdColumn = new Column(nameManager.ShortenIdentifier("ID-1"), table);
+        ownerIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceID;
+        ownerIdColumn.SqlType = SqlType.Int64;
+        ownerIdColumn.Nullable = false;
+        columnSet.OwnerIdColumn = ownerIdColumn;
+        ViewColumn viewOwnerIdColumn = new ViewColumn(ownerIdColumn.Name, view);
+        viewOwnerIdColumn.Column = ownerIdColumn;
+        viewColumnSet.OwnerIdColumn = viewOwnerIdColumn;
+        if ((domain.Configuration.DatabaseOptions & DomainDatabaseOptions.StoreReferenceTypes)!=0) {
+          Column ownerTypeIdColumn = new Column(nameManager.ShortenIdentifier("ID-1$TypeId", "$TypeId".Length), table);
+          ownerTypeIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceTypeID;
+          ownerTypeIdColumn.SqlType = SqlType.Int32;
+          ownerTypeIdColumn.Nullable = false;
+          columnSet.OwnerTypeIdColumn = ownerTypeIdColumn;
+          ViewColumn viewOwnerTypeIdColumn = new ViewColumn(ownerTypeIdColumn.Name, view);
+          viewOwnerTypeIdColumn.Column = ownerTypeIdColumn;
+          viewColumnSet.OwnerTypeIdColumn = viewOwnerTypeIdColumn;
         }
       }
 
@@ -137,9 +133,7 @@ namespace DataObjects.NET.ObjectModel
 
     internal override void CopyRelatedObjects(FieldRelationDescriptor relationDescriptor)
     {
-      ValueTypeCollectionFieldRelationDescriptor descriptor = relationDescriptor as ValueTypeCollectionFieldRelationDescriptor;
-      if (descriptor == null)
-        throw new ArgumentException("The descriptor specified is null or not ValueTypeCollectionFieldRelationDescriptor descendant.", "relationDescriptor");
+      ValueTypeCollectionFieldRelationDescriptor descriptor = (ValueTypeCollectionFieldRelationDescriptor) relationDescriptor;
       base.CopyRelatedObjects(relationDescriptor);
       m_columnSets = descriptor.m_columnSets;
       m_viewColumnSets = descriptor.m_viewColumnSets;

@@ -5,7 +5,5 @@ namespace DataObjects.NET.Database.ExtractedInfo
   /// </summary>
   public struct PartitionProperties
   {
-    /// <summary>The name.</summary>
-    public string Name;
   }
 }

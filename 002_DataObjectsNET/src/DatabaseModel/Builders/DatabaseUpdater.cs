@@ -5,7 +5,6 @@ using System.Reflection;
 using DataObjects.NET.Database;
 using DataObjects.NET.Database.ExtractedInfo;
 using DataObjects.NET.DatabaseModel.UpdateActions;
-using DataObjects.NET.Exceptions;
 using Type = DataObjects.NET.ObjectModel.Type;
 
 namespace DataObjects.NET.DatabaseModel.Builders
@@ -67,7 +66,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
               Execute(translator.TableDeleteConstraint(new TableDeleteConstraintAction(table, constraint)));
         foreach (Table table in oldSchema.Tables)
           if (!droppedTables.Contains(table))
-            foreach (Index index in SortIndexes(table.Indexes, false))
+            foreach (Index index in table.Indexes)
               if (!keptIndexes.Contains(index))
                 Execute(translator.TableDeleteIndex(new TableDeleteIndexAction(table, index)));
         foreach (Table table in oldSchema.Tables)
@@ -95,13 +94,13 @@ namespace DataObjects.NET.DatabaseModel.Builders
             foreach (Column column in table.Columns)
               if (old.Columns[column.Name]==null)
                 Execute(translator.TableAddColumn(new TableAddColumnAction(table, column)));
-            if (old.Columns.Count!=table.Columns.Count || !SameNames(old.Columns, table.Columns))
+            if (!SameNames(old.Columns, table.Columns))
               changedTables.Add(table);
           }
         }
 
         foreach (Table table in schema.Tables)
-          foreach (Index index in SortIndexes(table.Indexes, true))
+          foreach (Index index in table.Indexes)
             if (!keptIndexes.Contains(index))
               Execute(translator.TableAddIndex(new TableAddIndexAction(table, index)));
         if (!recreate)
@@ -145,9 +144,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
     /// </summary>
     private Schema Extract(Extractor extractor)
     {
-      Catalog catalog = new Catalog(domain);
-      Schema result = new Schema(catalog, driver.DefaultSchemaName);
-      catalog.DefaultSchema = result;
+      Schema result = new Schema(new Catalog(domain), driver.DefaultSchemaName);
       extractor.Schema = result;
       ArrayList tables = new ArrayList(extractor.GetTables(true));
       tables.AddRange(extractor.GetTables(false));
@@ -161,16 +158,12 @@ namespace DataObjects.NET.DatabaseModel.Builders
           column.Size = cp.Size;
           column.FractionalSize = cp.FractionalSize;
           column.Nullable = cp.IsNullable;
-          column.SqlCollation = cp.SqlCollation;
           column.AutoIncrement = cp.AutoIncrement;
         }
         foreach (IndexProperties ip in extractor.GetAllIndexes(tp.Name)) {
           Index index = new Index(ip.Name, table);
           index.Primary = ip.IsPrimary;
           index.Unique = ip.IsUnique;
-          index.Clustered = ip.IsClustered;
-          index.FullText = ip.IsFullText;
-          index.FillFactor = ip.FillFactor;
           foreach (string name in ip.Columns)
             index.Columns.Add(table.Columns[name]);
           if (index.Primary)
@@ -182,7 +175,6 @@ namespace DataObjects.NET.DatabaseModel.Builders
         foreach (ForeignKeyConstraintProperties fp in extractor.GetAllForeignKeyConstraints(table.Name)) {
           ForeignKeyConstraint constraint = new ForeignKeyConstraint(fp.Name, table);
           constraint.OnDeleteCascade = fp.OnDeleteCascade;
-          constraint.OnUpdateCascade = fp.OnUpdateCascade;
           foreach (string name in fp.Columns)
             constraint.Columns.Add(table.Columns[name]);
           Table primaryKeyTable = result.Tables[fp.PrimaryKeyTable];
@@ -191,18 +183,10 @@ namespace DataObjects.NET.DatabaseModel.Builders
         }
       foreach (ViewProperties vp in extractor.GetAllViews())
         new View(vp.Name, result);
-      foreach (Generator generator in extractor.GetGenerators())
-        if (generator.Schema!=result)
-          new Generator(generator.Name, result).SqlType = generator.SqlType;
+      extractor.GetGenerators();
       foreach (Table table in result.Tables)
         extractor.FixIndexesAndConstraints(table);
-
-      result.SysInfoTable = result.Tables[schema.SysInfoTable.Name];
       result.SysTypesTable = result.Tables[schema.SysTypesTable.Name];
-      result.SysObjectDefsTable = result.Tables[schema.SysObjectDefsTable.Name];
-      foreach (Table table in new Table[] {result.SysInfoTable, result.SysTypesTable, result.SysObjectDefsTable})
-        if (table!=null)
-          table.IsSystemTable = true;
       return result;
     }
 
@@ -297,40 +281,16 @@ namespace DataObjects.NET.DatabaseModel.Builders
     }
 
     /// <summary>
-    /// Gives the indexes with the primary one first (<paramref name="primaryFirst"/>) or last.
-    /// </summary>
-    private static ArrayList SortIndexes(IndexCollection indexes, bool primaryFirst)
-    {
-      ArrayList result = new ArrayList();
-      foreach (Index index in indexes)
-        if (index.Primary==primaryFirst)
-          result.Add(index);
-      foreach (Index index in indexes)
-        if (index.Primary!=primaryFirst)
-          result.Add(index);
-      return result;
-    }
-
-    /// <summary>
     /// Runs the statements of one action in order in the build transaction.
     /// </summary>
     private void Execute(string[] statements)
     {
-      foreach (string statement in statements) {
-        if (statement.Trim().Length==0)
-          continue;
-        domain.LogDebugEvent(statement);
+      foreach (string statement in statements)
         using (IDbCommand command = driver.CreateCommand(connection)) {
           command.Transaction = transaction;
           command.CommandText = statement;
-          try {
-            command.ExecuteNonQuery();
-          }
-          catch (Exception e) {
-            throw new DatabaseUpdateException(string.Format("Error executing \"{0}\": {1}", statement.Trim(), e.Message), e);
-          }
+          command.ExecuteNonQuery();
         }
-      }
     }
 
     /// <summary>

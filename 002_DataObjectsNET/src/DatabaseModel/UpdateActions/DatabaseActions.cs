@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 
 namespace DataObjects.NET.DatabaseModel.UpdateActions
 {
@@ -33,12 +32,6 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   [Serializable]
   public sealed class DatabaseUpdatePropertiesAction : UpdateAction
   {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="DatabaseUpdatePropertiesAction"/> class.
-    /// </summary>
-    public DatabaseUpdatePropertiesAction()
-    {
-    }
   }
 
   /// <summary>
@@ -47,11 +40,5 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   [Serializable]
   public sealed class DatabaseFullTextEnableAction : UpdateAction
   {
-    /// <summary>
-    /// Initializes a new instance of the <see cref="DatabaseFullTextEnableAction"/> class.
-    /// </summary>
-    public DatabaseFullTextEnableAction()
-    {
-    }
   }
 }

@@ -131,13 +131,5 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     public Table Table {
       get { return table; }
     }
-
-    /// <summary>
-    /// Initializes a new instance of the <see cref="DatabaseRecycleTableAction"/> class.
-    /// </summary>
-    public DatabaseRecycleTableAction(Table table)
-    {
-      this.table = table;
-    }
   }
 }

@@ -31,9 +31,7 @@ namespace DataObjects.NET.ObjectModel.Builders
 		{
 			model = new Model(domain);
 			ArrayList sourceTypes = new ArrayList();
-			// With no registered types the model stays empty, which the database model builder refuses.
-			if (domain.RegisteredTypes.Length > 0)
-				AddSourceType(sourceTypes, typeof(DataObject));
+			// Ancestors come first, so DataObject does; no registered types leave the model empty.
 			foreach (System.Type t in domain.RegisteredTypes) AddSourceType(sourceTypes, t);
 
 			foreach (System.Type sourceType in sourceTypes)
@@ -48,16 +46,11 @@ namespace DataObjects.NET.ObjectModel.Builders
 			int id = 0;
 			foreach (Type type in model.Types)
 			{
-				if (type.BaseType != null)
-				{
-					if (type.BaseType.IsSealed)
-						throw new ObjectModelBuilderException(String.Format(
-							"Type \"{0}\" can't derive from sealed type \"{1}\".", type.Name, type.BaseType.Name));
+				if (type.BaseType == null)
+					AddSystemFields(type);
+				else
 					foreach (Field f in type.BaseType.Fields)
 						type.Fields.Add(f.CreateDescendantField(type));
-				}
-				else
-					AddSystemFields(type);
 				AddDeclaredFields(type);
 				type.ID = ++id;
 			}
@@ -70,12 +63,7 @@ namespace DataObjects.NET.ObjectModel.Builders
 		{
 			if (sourceTypes.Contains(sourceType)) return;
 			if (sourceType != typeof(DataObject))
-			{
-				if (!typeof(DataObject).IsAssignableFrom(sourceType) || sourceType.IsInterface)
-					throw new ObjectModelBuilderException(String.Format(
-						"Type \"{0}\" is not a DataObject descendant.", sourceType.FullName));
 				AddSourceType(sourceTypes, sourceType.BaseType);
-			}
 			sourceTypes.Add(sourceType);
 		}
 
@@ -145,30 +133,27 @@ namespace DataObjects.NET.ObjectModel.Builders
 			else if (typeof(DataObject).IsAssignableFrom(sourceType))
 			{
 				ReferenceField reference = new ReferenceField();
-				reference.ReferedObjectModelType = GetModelType(sourceType, owner, name);
+				reference.ReferedObjectModelType = model.Types[sourceType];
 				field = reference;
 			}
 			else if (sourceType.IsValueType && !sourceType.IsPrimitive && !sourceType.IsEnum)
 				field = new StructField();
 			else if (typeof(IEnumerable).IsAssignableFrom(sourceType))
 			{
-				PropertyTypeAttribute itemAttribute = null;
+				System.Type itemType = null;
 				foreach (Attribute a in attributes)
-					if (a is PropertyTypeAttribute) itemAttribute = (PropertyTypeAttribute) a;
-				if (itemAttribute == null || itemAttribute.Type == null)
-					throw new ObjectModelBuilderException(String.Format(
-						"Collection property \"{0}.{1}\" needs a PropertyType attribute naming its item type.", owner.Name, name));
-				if (typeof(DataObject).IsAssignableFrom(itemAttribute.Type))
+					if (a is PropertyTypeAttribute) itemType = ((PropertyTypeAttribute) a).Type;
+				if (typeof(DataObject).IsAssignableFrom(itemType))
 				{
 					DataObjectCollectionField collection = new DataObjectCollectionField();
-					collection.ItemType = itemAttribute.Type;
-					collection.ItemObjectModelType = GetModelType(itemAttribute.Type, owner, name);
+					collection.ItemType = itemType;
+					collection.ItemObjectModelType = model.Types[itemType];
 					field = collection;
 				}
 				else
 				{
 					ValueTypeCollectionField collection = new ValueTypeCollectionField();
-					collection.ItemType = itemAttribute.Type;
+					collection.ItemType = itemType;
 					field = collection;
 				}
 			}
@@ -179,15 +164,6 @@ namespace DataObjects.NET.ObjectModel.Builders
 			field.ExternalType = externalType;
 			field.attributes = attributes;
 			return field;
-		}
-
-		private Type GetModelType(System.Type sourceType, Type owner, string name)
-		{
-			Type result = model.Types[sourceType];
-			if (result == null)
-				throw new ObjectModelBuilderException(String.Format(
-					"Property \"{0}.{1}\" refers to type \"{2}\", which is not registered.", owner.Name, name, sourceType.FullName));
-			return result;
 		}
 
 		/// <summary>
