@@ -50,6 +50,28 @@ namespace DataObjects.NET.Tests
     }
 
     [Fact]
+    public void UpdateDropsARemovedTypeAndOnlyItsRows()
+    {
+      string url = TestDatabase.Create("unregister");
+      Domain domain = TestDatabase.Build(url, DomainUpdateMode.Recreate, typeof(Person), typeof(Employee), typeof(Manager));
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(System.Data.IsolationLevel.Snapshot);
+        // The manager gets id 3, the type id of Employee: only the manager's rows may go.
+        ((Employee)session.CreateObject(typeof(Employee))).Name = "Ann";
+        ((Employee)session.CreateObject(typeof(Employee))).Name = "Bob";
+        ((Manager)session.CreateObject(typeof(Manager))).Name = "Max";
+        session.Commit();
+      }
+
+      TestDatabase.Build(url, DomainUpdateMode.Perform, typeof(Person), typeof(Employee));
+      Assert.Equal(0, Convert.ToInt32(TestDatabase.Scalar("unregister",
+        "select count(*) from rdb$relation_fields where rdb$relation_name = 'Employee' and rdb$field_name = 'Level'")));
+      Assert.Equal("Ann,Bob", TestDatabase.Scalar("unregister", "select list(\"Name\") from (select \"Name\" from \"Person\" order by 1)"));
+      Assert.Equal(2, Convert.ToInt32(TestDatabase.Scalar("unregister", "select count(*) from \"DataObject\"")));
+      Assert.Equal(3, Convert.ToInt32(TestDatabase.Scalar("unregister", "select count(*) from \"SysTypes\"")));
+    }
+
+    [Fact]
     public void BuildWithoutTypesFails()
     {
       Domain domain = new Domain("firebird://SYSDBA:masterkey@localhost/tmp/dataobjects-none.fdb");
