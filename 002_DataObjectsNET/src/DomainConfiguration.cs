@@ -8,6 +8,7 @@ namespace DataObjects.NET
     private CultureCollection cultures = new CultureCollection();
     private string identifierPrefix = "";
     private DomainNamingMode namingMode = DomainNamingMode.Default;
+    private DomainDatabaseOptions databaseOptions = DomainDatabaseOptions.Default;
     private ConnectionInfo internalConnectionInfo;
 
     /// <summary>Gets the cultures; the first one added is the default culture.</summary>
@@ -16,10 +17,11 @@ namespace DataObjects.NET
       get { return cultures; }
     }
 
-    /// <summary>Gets the database options.</summary>
+    /// <summary>Gets or sets the database options.</summary>
     public DomainDatabaseOptions DatabaseOptions
     {
-      get { return DomainDatabaseOptions.Default; }
+      get { return databaseOptions; }
+      set { databaseOptions = value; }
     }
 
     /// <summary>Gets or sets the prefix of the names of schema objects.</summary>
