@@ -17,6 +17,8 @@ namespace DataObjects.NET.Tests
       Assert.Equal(4, Convert.ToInt32(TestDatabase.Scalar("recreate",
         "select count(*) from rdb$relations where rdb$view_blr is not null and rdb$system_flag = 0")));
       Assert.Equal(3, Convert.ToInt32(TestDatabase.Scalar("recreate", "select count(*) from \"SysTypes\"")));
+      Assert.StartsWith("DataObjects.NET.Tests, Version=", (string)TestDatabase.Scalar("recreate",
+        "select \"Value\" from \"SysInfo\" where \"Name\" = 'DataObjects.NET.Tests'"));
       Assert.Equal(1, Convert.ToInt32(TestDatabase.Scalar("recreate",
         "select count(*) from rdb$generators where rdb$generator_name = 'DataObject-ID$IdGenerator'")));
 
