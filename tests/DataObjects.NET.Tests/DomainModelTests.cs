@@ -11,13 +11,14 @@ namespace DataObjects.NET.Tests
 {
   public class DomainModelTests
   {
-    internal static Domain BuildModel(DomainNamingMode mode, string prefix)
+    internal static Domain BuildModel(DomainNamingMode mode, string prefix, params System.Type[] types)
     {
       Domain domain = new Domain(TestDatabase.Create("model-" + mode));
       domain.Configuration.Cultures.Add(new Culture("En", "English", new CultureInfo("en-US")));
       domain.Configuration.NamingMode = mode;
       domain.Configuration.IdentifierPrefix = prefix;
       domain.RegisterTypes(typeof(Person), typeof(Employee));
+      domain.RegisterTypes(types);
       domain.Build(DomainUpdateMode.Recreate);
       return domain;
     }
@@ -61,13 +62,30 @@ namespace DataObjects.NET.Tests
     [Fact]
     public void NamingModeAndPrefixShapeTheNames()
     {
-      Domain domain = BuildModel(DomainNamingMode.Uppercase, "App_");
+      Domain domain = BuildModel(DomainNamingMode.Uppercase, "App_", typeof(Manager));
       Schema schema = domain.DatabaseModel.DefaultSchema;
       Assert.Equal("APP_SYSINFO", domain.InternalDriver.NamingManager.GetSysInfoTableName());
       Assert.Same(schema.SysInfoTable, schema.Tables["APP_SYSINFO"]);
       Assert.Equal(new[] { "ID", "NAME", "AGE", "HEIGHT", "HOME.CITY", "HOME.ZIP", "FRIEND" }, ColumnNames(schema.Tables["APP_PERSON"]));
       Assert.Null(schema.Tables["Person"]);
       Assert.NotNull(schema.Views["APP_EMPLOYEE-VIEW"]);
+      Assert.Equal(new[] { "ID", "TITLE", "LEVEL" }, ColumnNames(schema.Tables["APP_EMPLOYEE"]));
+
+      // Objects are stored and read back under these names.
+      Key key;
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(System.Data.IsolationLevel.Snapshot);
+        Manager manager = (Manager)session.CreateObject(typeof(Manager));
+        manager.Name = "Max";
+        manager.Level = 2;
+        session.Commit();
+        key = manager.Key;
+      }
+      using (Session session = domain.CreateSession()) {
+        Manager manager = (Manager)session[key];
+        Assert.Equal("Max", manager.Name);
+        Assert.Equal((short)2, manager.Level);
+      }
     }
 
     [Fact]
