@@ -37,12 +37,7 @@ namespace DataObjects.NET.DatabaseModel
     /// Gets the quoted name qualified by the schema name; a schema without a name adds nothing.
     /// </summary>
     public override string FullQuotedName {
-      get {
-        Schema schema = table.Schema;
-        if (schema.Name==null || schema.Name=="")
-          return QuotedName;
-        return schema.Utils.QuoteIdentifier(schema.Name, Name);
-      }
+      get { return table.Schema.QuoteObjectName(Name); }
     }
 
     /// <summary>

@@ -91,6 +91,17 @@ namespace DataObjects.NET.DatabaseModel
     }
 
     /// <summary>
+    /// Quotes the name of an object of the schema, qualified by the schema name; a schema without
+    /// a name adds nothing.
+    /// </summary>
+    internal string QuoteObjectName(string name)
+    {
+      if (Name==null || Name=="")
+        return Utils.QuoteIdentifier(name);
+      return Utils.QuoteIdentifier(Name, name);
+    }
+
+    /// <summary>
     /// Gets the quoted name of the schema.
     /// </summary>
     public override string QuotedName {

@@ -146,11 +146,7 @@ namespace DataObjects.NET.DatabaseModel
     /// Gets the quoted name qualified by the schema name; a schema without a name adds nothing.
     /// </summary>
     public override string FullQuotedName {
-      get {
-        if (schema.Name==null || schema.Name=="")
-          return QuotedName;
-        return schema.Utils.QuoteIdentifier(schema.Name, Name);
-      }
+      get { return schema.QuoteObjectName(Name); }
     }
 
     /// <summary>
