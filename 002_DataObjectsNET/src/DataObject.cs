@@ -165,7 +165,7 @@ namespace DataObjects.NET
         else if (field.Name == "VersionID" && IsSystemField(field))
           field.InternalValueToRecord(session, this, null, 1, columnValues);
         else if (!IsSystemField(field) && !(field is ExternalField))
-          foreach (Culture culture in DataObjectCollection.GetCultures(field, session)) {
+          foreach (Culture culture in GetCultures(field, session)) {
             object value = field.CreateDefaultInternalValue(culture, this);
             field.InternalValueToRecord(session, this, culture, value, columnValues);
             newValues[GetValueKey(field.Name, culture)] = value;
@@ -191,7 +191,7 @@ namespace DataObjects.NET
       Hashtable newValues = new Hashtable();
       foreach (Field field in type.Fields)
         if (!IsSystemField(field) && !(field is ExternalField))
-          foreach (Culture culture in DataObjectCollection.GetCultures(field, session))
+          foreach (Culture culture in GetCultures(field, session))
             newValues[GetValueKey(field.Name, culture)] = field.InternalValueFromRecord(session, this, culture, record);
       values = newValues;
       versionID = info.VersionID;
@@ -233,6 +233,12 @@ namespace DataObjects.NET
     private static bool IsSystemField(Field field)
     {
       return field.DeclaredField.Type.SourceType == typeof(DataObject);
+    }
+
+    /// <summary>Gets the cultures a value of the <paramref name="field"/> is stored in (null alone when not translatable).</summary>
+    internal static IEnumerable GetCultures(Field field, Session session)
+    {
+      return field.Translatable ? (IEnumerable)session.Domain.Configuration.Cultures : new Culture[] { null };
     }
 
     private static string GetValueKey(string name, Culture culture)

@@ -8,21 +8,10 @@ namespace DataObjects.NET
 
   /// <summary>
   /// The value of a <see cref="DataObjectCollectionField"/>: the <see cref="DataObject"/>s its owner holds.
-  /// The items are read on first use in each transaction context; each change is written to the database at once.
   /// </summary>
-  public class DataObjectCollection : MarshalByRefCollectionBase, ICollection
+  public class DataObjectCollection : PersistentCollectionBase
   {
-    private DataObject owner;
     private DataObjectCollectionField field;
-    private Culture culture;
-    /// <summary>The transaction context in which the items were read; they are read again in another one.</summary>
-    private TransactionContext loadedIn;
-
-    /// <summary>Gets the number of items; counted in the database when the items are not read.</summary>
-    public new int Count
-    {
-      get { return IsLoaded ? base.Count : Persister.Count(field, culture, owner.Key); }
-    }
 
     /// <summary>Adds the <paramref name="item"/>.</summary>
     public int Add(DataObject item)
@@ -34,28 +23,6 @@ namespace DataObjects.NET
     public void Remove(DataObject item)
     {
       List.Remove(item);
-    }
-
-    /// <summary>Copies the items to the <paramref name="array"/>; ICollection is implemented again so that
-    /// its Count and CopyTo (LINQ uses them) read the items first.</summary>
-    public void CopyTo(Array array, int index)
-    {
-      EnsureLoaded();
-      InnerList.CopyTo(array, index);
-    }
-
-    /// <inheritdoc/>
-    public override IEnumerator GetEnumerator()
-    {
-      EnsureLoaded();
-      return base.GetEnumerator();
-    }
-
-    /// <inheritdoc/>
-    protected override void OnValidate(object value)
-    {
-      base.OnValidate(value);
-      EnsureLoaded();
     }
 
     /// <inheritdoc/>
@@ -78,25 +45,8 @@ namespace DataObjects.NET
       Persister.Remove(field, culture, owner.Key, ((DataObject)value).Key);
     }
 
-    /// <inheritdoc/>
-    protected override void OnClear()
-    {
-      Persister.Clear(field, culture, owner.Key);
-    }
-
-    /// <inheritdoc/>
-    protected override void OnClearComplete()
-    {
-      loadedIn = owner.Session.TransactionContext;
-    }
-
-    private Persister Persister
-    {
-      get { return owner.Session.Persister; }
-    }
-
     /// <summary>Tests whether the items are read in this transaction context and none of them is removed since.</summary>
-    private bool IsLoaded
+    protected override bool IsLoaded
     {
       get {
         if (loadedIn != owner.Session.TransactionContext)
@@ -109,7 +59,7 @@ namespace DataObjects.NET
     }
 
     /// <summary>Reads the items (in the order of their ids) unless they are read in this transaction context.</summary>
-    private void EnsureLoaded()
+    protected override void EnsureLoaded()
     {
       if (IsLoaded)
         return;
@@ -134,14 +84,14 @@ namespace DataObjects.NET
       Persister persister = session.Persister;
       foreach (Field field in dataObject.type.Fields)
         if (field is ICollectionField)
-          foreach (Culture culture in GetCultures(field, session))
+          foreach (Culture culture in DataObject.GetCultures(field, session))
             persister.Clear((ICollectionField)field, culture, dataObject.Key);
       foreach (ObjectModel.Type type in session.Types)
         foreach (Field field in type.Fields) {
           DataObjectCollectionField collectionField = field as DataObjectCollectionField;
           if (collectionField == null || collectionField.AncestorField != null || !collectionField.ItemType.IsInstanceOfType(dataObject))
             continue;
-          foreach (Culture culture in GetCultures(field, session)) {
+          foreach (Culture culture in DataObject.GetCultures(field, session)) {
             bool isDistinct = false;
             ArrayList records;
             using (IDbCommand command = session.Domain.InternalDriver.CreateCommand(session.InternalRealConnection)) {
@@ -162,16 +112,10 @@ namespace DataObjects.NET
         }
     }
 
-    internal static IEnumerable GetCultures(Field field, Session session)
-    {
-      return field.Translatable ? (IEnumerable)session.Domain.Configuration.Cultures : new Culture[] { null };
-    }
-
     internal DataObjectCollection(DataObject owner, DataObjectCollectionField field, Culture culture)
+      : base(owner, field, culture)
     {
-      this.owner = owner;
       this.field = field;
-      this.culture = culture;
     }
   }
 }

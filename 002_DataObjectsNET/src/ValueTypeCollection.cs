@@ -7,23 +7,12 @@ namespace DataObjects.NET
 
   /// <summary>
   /// The value of a <see cref="ValueTypeCollectionField"/>: the values (or structs) its owner holds.
-  /// The items are read on first use in each transaction context; each change is written to the database at once.
   /// </summary>
-  public class ValueTypeCollection : MarshalByRefCollectionBase, ICollection
+  public class ValueTypeCollection : PersistentCollectionBase
   {
-    private DataObject owner;
     private ValueTypeCollectionField field;
-    private Culture culture;
-    /// <summary>The transaction context in which the items were read; they are read again in another one.</summary>
-    private TransactionContext loadedIn;
     /// <summary>The item ids in the order of the items; null after an add (the database gives the new id).</summary>
     private ArrayList itemIds;
-
-    /// <summary>Gets the number of items; counted in the database when the items are not read.</summary>
-    public new int Count
-    {
-      get { return IsLoaded ? base.Count : Persister.Count(field, culture, owner.Key); }
-    }
 
     /// <summary>Adds the <paramref name="item"/>.</summary>
     public int Add(object item)
@@ -35,28 +24,6 @@ namespace DataObjects.NET
     public void Remove(object item)
     {
       List.Remove(item);
-    }
-
-    /// <summary>Copies the items to the <paramref name="array"/>; ICollection is implemented again so that
-    /// its Count and CopyTo (LINQ uses them) read the items first.</summary>
-    public void CopyTo(Array array, int index)
-    {
-      EnsureLoaded();
-      InnerList.CopyTo(array, index);
-    }
-
-    /// <inheritdoc/>
-    public override IEnumerator GetEnumerator()
-    {
-      EnsureLoaded();
-      return base.GetEnumerator();
-    }
-
-    /// <inheritdoc/>
-    protected override void OnValidate(object value)
-    {
-      base.OnValidate(value);
-      EnsureLoaded();
     }
 
     /// <inheritdoc/>
@@ -79,24 +46,14 @@ namespace DataObjects.NET
     }
 
     /// <inheritdoc/>
-    protected override void OnClear()
-    {
-      Persister.Clear(field, culture, owner.Key);
-    }
-
-    /// <inheritdoc/>
     protected override void OnClearComplete()
     {
       itemIds = new ArrayList();
-      loadedIn = owner.Session.TransactionContext;
+      base.OnClearComplete();
     }
 
-    private Persister Persister
-    {
-      get { return owner.Session.Persister; }
-    }
-
-    private bool IsLoaded
+    /// <summary>Tests whether the items are read in this transaction context and no item was added since.</summary>
+    protected override bool IsLoaded
     {
       get { return loadedIn == owner.Session.TransactionContext && itemIds != null; }
     }
@@ -127,7 +84,7 @@ namespace DataObjects.NET
     }
 
     /// <summary>Reads the items (in the order of their ids) unless they are read in this transaction context.</summary>
-    private void EnsureLoaded()
+    protected override void EnsureLoaded()
     {
       if (IsLoaded)
         return;
@@ -151,10 +108,9 @@ namespace DataObjects.NET
     }
 
     internal ValueTypeCollection(DataObject owner, ValueTypeCollectionField field, Culture culture)
+      : base(owner, field, culture)
     {
-      this.owner = owner;
       this.field = field;
-      this.culture = culture;
     }
   }
 }
