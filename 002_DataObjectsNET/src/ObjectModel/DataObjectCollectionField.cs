@@ -9,7 +9,6 @@ namespace DataObjects.NET.ObjectModel
 	public sealed class DataObjectCollectionField : ExternalField, ICollectionField, IPairToAllowed
 	{
 		private Type itemObjectModelType;
-		private System.Type itemType;
 
 		/// <summary>
 		/// Always <see langword="null"/>: the collection is not paired.
@@ -29,19 +28,6 @@ namespace DataObjects.NET.ObjectModel
 			{
 				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
 				itemObjectModelType = value;
-			}
-		}
-
-		/// <summary>
-		/// Gets or sets the item type (from <see cref="DataObjects.NET.Attributes.PropertyTypeAttribute"/>).
-		/// </summary>
-		public System.Type ItemType
-		{
-			get { return itemType; }
-			set
-			{
-				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
-				itemType = value;
 			}
 		}
 
@@ -76,7 +62,6 @@ namespace DataObjects.NET.ObjectModel
 			base.CopyFromAncestorField();
 			DataObjectCollectionField ancestor = (DataObjectCollectionField) AncestorField;
 			itemObjectModelType = ancestor.itemObjectModelType;
-			itemType = ancestor.itemType;
 		}
 	}
 }

@@ -9,8 +9,6 @@ namespace DataObjects.NET.ObjectModel
 	[Serializable]
 	public sealed class ValueTypeCollectionField : ExternalField, ICollectionField, IHasContainedFieldsField
 	{
-		private System.Type itemType;
-
 		/// <summary>
 		/// Always <see langword="null"/>: the owner columns are made by the relation descriptor.
 		/// </summary>
@@ -25,19 +23,6 @@ namespace DataObjects.NET.ObjectModel
 		public bool AllowNullOwner
 		{
 			get { return false; }
-		}
-
-		/// <summary>
-		/// Gets or sets the item type (from <see cref="DataObjects.NET.Attributes.PropertyTypeAttribute"/>).
-		/// </summary>
-		public System.Type ItemType
-		{
-			get { return itemType; }
-			set
-			{
-				if (IsLocked) throw new DataObjects.NET.Exceptions.InstanceIsLockedException("Instance is locked.");
-				itemType = value;
-			}
 		}
 
 		/// <summary>
@@ -63,14 +48,6 @@ namespace DataObjects.NET.ObjectModel
 		public string GetItemIdColumnName(Culture culture)
 		{
 			return DatabaseRelationDescriptor.ColumnSets[Translatable ? culture : null].ItemIdColumn.Name;
-		}
-
-		/// <inheritdoc/>
-		protected internal override void CopyFromAncestorField()
-		{
-			base.CopyFromAncestorField();
-			ValueTypeCollectionField ancestor = (ValueTypeCollectionField) AncestorField;
-			itemType = ancestor.itemType;
 		}
 	}
 }
