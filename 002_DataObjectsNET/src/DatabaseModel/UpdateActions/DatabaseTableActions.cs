@@ -7,23 +7,14 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Creates a table.
   /// </summary>
   [Serializable]
-  public sealed class DatabaseAddTableAction : UpdateAction
+  public sealed class DatabaseAddTableAction : TableAction
   {
-    private Table table;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
-
     /// <summary>
     /// Initializes a new instance of the <see cref="DatabaseAddTableAction"/> class.
     /// </summary>
     public DatabaseAddTableAction(Table table)
+      : base(table)
     {
-      this.table = table;
     }
   }
 
@@ -31,23 +22,14 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Makes a type table hold one row per object of its types.
   /// </summary>
   [Serializable]
-  public sealed class DatabaseFixupTableContentAction : UpdateAction
+  public sealed class DatabaseFixupTableContentAction : TableAction
   {
-    private Table table;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
-
     /// <summary>
     /// Initializes a new instance of the <see cref="DatabaseFixupTableContentAction"/> class.
     /// </summary>
     public DatabaseFixupTableContentAction(Table table)
+      : base(table)
     {
-      this.table = table;
     }
   }
 
@@ -97,23 +79,14 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Drops a table.
   /// </summary>
   [Serializable]
-  public sealed class DatabaseDeleteTableAction : UpdateAction
+  public sealed class DatabaseDeleteTableAction : TableAction
   {
-    private Table table;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
-
     /// <summary>
     /// Initializes a new instance of the <see cref="DatabaseDeleteTableAction"/> class.
     /// </summary>
     public DatabaseDeleteTableAction(Table table)
+      : base(table)
     {
-      this.table = table;
     }
   }
 
@@ -121,15 +94,14 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Moves a table out of the way instead of dropping it.
   /// </summary>
   [Serializable]
-  public sealed class DatabaseRecycleTableAction : UpdateAction
+  public sealed class DatabaseRecycleTableAction : TableAction
   {
-    private Table table;
-
     /// <summary>
-    /// Gets the table.
+    /// Initializes a new instance of the <see cref="DatabaseRecycleTableAction"/> class.
     /// </summary>
-    public Table Table {
-      get { return table; }
+    public DatabaseRecycleTableAction(Table table)
+      : base(table)
+    {
     }
   }
 }

@@ -6,17 +6,9 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Adds a column to a table.
   /// </summary>
   [Serializable]
-  public sealed class TableAddColumnAction : UpdateAction
+  public sealed class TableAddColumnAction : TableAction
   {
-    private Table table;
     private Column column;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
 
     /// <summary>
     /// Gets the column.
@@ -29,8 +21,8 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     /// Initializes a new instance of the <see cref="TableAddColumnAction"/> class.
     /// </summary>
     public TableAddColumnAction(Table table, Column column)
+      : base(table)
     {
-      this.table = table;
       this.column = column;
     }
   }
@@ -39,17 +31,9 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Drops a column of a table.
   /// </summary>
   [Serializable]
-  public sealed class TableDeleteColumnAction : UpdateAction
+  public sealed class TableDeleteColumnAction : TableAction
   {
-    private Table table;
     private Column column;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
 
     /// <summary>
     /// Gets the column.
@@ -62,8 +46,8 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     /// Initializes a new instance of the <see cref="TableDeleteColumnAction"/> class.
     /// </summary>
     public TableDeleteColumnAction(Table table, Column column)
+      : base(table)
     {
-      this.table = table;
       this.column = column;
     }
   }

@@ -6,17 +6,9 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Adds a constraint to a table.
   /// </summary>
   [Serializable]
-  public sealed class TableAddConstraintAction : UpdateAction
+  public sealed class TableAddConstraintAction : TableAction
   {
-    private Table table;
     private Constraint constraint;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
 
     /// <summary>
     /// Gets the constraint.
@@ -29,8 +21,8 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     /// Initializes a new instance of the <see cref="TableAddConstraintAction"/> class.
     /// </summary>
     public TableAddConstraintAction(Table table, Constraint constraint)
+      : base(table)
     {
-      this.table = table;
       this.constraint = constraint;
     }
   }
@@ -39,17 +31,9 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Drops a constraint of a table.
   /// </summary>
   [Serializable]
-  public sealed class TableDeleteConstraintAction : UpdateAction
+  public sealed class TableDeleteConstraintAction : TableAction
   {
-    private Table table;
     private Constraint constraint;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
 
     /// <summary>
     /// Gets the constraint.
@@ -62,8 +46,8 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     /// Initializes a new instance of the <see cref="TableDeleteConstraintAction"/> class.
     /// </summary>
     public TableDeleteConstraintAction(Table table, Constraint constraint)
+      : base(table)
     {
-      this.table = table;
       this.constraint = constraint;
     }
   }

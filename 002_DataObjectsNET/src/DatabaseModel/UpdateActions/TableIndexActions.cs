@@ -6,17 +6,9 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Creates an index (a primary index becomes the primary key).
   /// </summary>
   [Serializable]
-  public sealed class TableAddIndexAction : UpdateAction
+  public sealed class TableAddIndexAction : TableAction
   {
-    private Table table;
     private Index index;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
 
     /// <summary>
     /// Gets the index.
@@ -29,8 +21,8 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     /// Initializes a new instance of the <see cref="TableAddIndexAction"/> class.
     /// </summary>
     public TableAddIndexAction(Table table, Index index)
+      : base(table)
     {
-      this.table = table;
       this.index = index;
     }
   }
@@ -39,17 +31,9 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Drops an index.
   /// </summary>
   [Serializable]
-  public sealed class TableDeleteIndexAction : UpdateAction
+  public sealed class TableDeleteIndexAction : TableAction
   {
-    private Table table;
     private Index index;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
 
     /// <summary>
     /// Gets the index.
@@ -62,8 +46,8 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
     /// Initializes a new instance of the <see cref="TableDeleteIndexAction"/> class.
     /// </summary>
     public TableDeleteIndexAction(Table table, Index index)
+      : base(table)
     {
-      this.table = table;
       this.index = index;
     }
   }

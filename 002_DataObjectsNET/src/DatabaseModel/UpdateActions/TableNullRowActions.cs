@@ -6,23 +6,14 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Inserts the null row (ID 0) into a table.
   /// </summary>
   [Serializable]
-  public sealed class TableAddNullRowAction : UpdateAction
+  public sealed class TableAddNullRowAction : TableAction
   {
-    private Table table;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
-
     /// <summary>
     /// Initializes a new instance of the <see cref="TableAddNullRowAction"/> class.
     /// </summary>
     public TableAddNullRowAction(Table table)
+      : base(table)
     {
-      this.table = table;
     }
   }
 
@@ -30,23 +21,14 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   /// Deletes the null row (ID 0) of a table.
   /// </summary>
   [Serializable]
-  public sealed class TableDeleteNullRowAction : UpdateAction
+  public sealed class TableDeleteNullRowAction : TableAction
   {
-    private Table table;
-
-    /// <summary>
-    /// Gets the table.
-    /// </summary>
-    public Table Table {
-      get { return table; }
-    }
-
     /// <summary>
     /// Initializes a new instance of the <see cref="TableDeleteNullRowAction"/> class.
     /// </summary>
     public TableDeleteNullRowAction(Table table)
+      : base(table)
     {
-      this.table = table;
     }
   }
 }

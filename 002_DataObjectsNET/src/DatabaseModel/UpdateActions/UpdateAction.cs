@@ -10,4 +10,28 @@ namespace DataObjects.NET.DatabaseModel.UpdateActions
   public abstract class UpdateAction
   {
   }
+
+  /// <summary>
+  /// Base of the actions on one table.
+  /// </summary>
+  [Serializable]
+  public abstract class TableAction : UpdateAction
+  {
+    private Table table;
+
+    /// <summary>
+    /// Gets the table.
+    /// </summary>
+    public Table Table {
+      get { return table; }
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="TableAction"/> class.
+    /// </summary>
+    protected TableAction(Table table)
+    {
+      this.table = table;
+    }
+  }
 }
