@@ -293,10 +293,11 @@ namespace DataObjects.NET.Database.Drivers.Firebird
     /// </summary>
     public override bool GetHasNullRow(Table table)
     {
-      if (table.Columns["ID"] == null)
+      Column id = table.Columns["ID"];
+      if (id == null)
         return false;
-      using (FbCommand command = CreateCommand(
-        "select count(*) from " + Driver.Utils.QuoteIdentifier(table.Name) + " where \"ID\" = @p0", 0))
+      using (FbCommand command = CreateCommand("select count(*) from " + Driver.Utils.QuoteIdentifier(table.Name) +
+        " where " + Driver.Utils.QuoteIdentifier(id.Name) + " = @p0", 0))
         return Convert.ToInt64(command.ExecuteScalar()) > 0;
     }
 

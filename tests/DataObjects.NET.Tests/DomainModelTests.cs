@@ -13,13 +13,18 @@ namespace DataObjects.NET.Tests
   {
     internal static Domain BuildModel(DomainNamingMode mode, string prefix, params System.Type[] types)
     {
-      Domain domain = new Domain(TestDatabase.Create("model-" + mode));
+      return BuildModel(TestDatabase.Create("model-" + mode), DomainUpdateMode.Recreate, mode, prefix, types);
+    }
+
+    private static Domain BuildModel(string url, DomainUpdateMode update, DomainNamingMode mode, string prefix, params System.Type[] types)
+    {
+      Domain domain = new Domain(url);
       domain.Configuration.Cultures.Add(new Culture("En", "English", new CultureInfo("en-US")));
       domain.Configuration.NamingMode = mode;
       domain.Configuration.IdentifierPrefix = prefix;
       domain.RegisterTypes(typeof(Person), typeof(Employee));
       domain.RegisterTypes(types);
-      domain.Build(DomainUpdateMode.Recreate);
+      domain.Build(update);
       return domain;
     }
 
@@ -59,32 +64,46 @@ namespace DataObjects.NET.Tests
       Assert.Contains("Height (SingleField):", modelDump.ToString());
     }
 
-    [Fact]
-    public void NamingModeAndPrefixShapeTheNames()
+    [Theory]
+    [InlineData(DomainNamingMode.Uppercase, "App_")]
+    [InlineData(DomainNamingMode.Lowercase, "")]
+    public void NamingModeAndPrefixShapeTheNames(DomainNamingMode mode, string prefix)
     {
-      Domain domain = BuildModel(DomainNamingMode.Uppercase, "App_", typeof(Manager));
+      Func<string, string> name = s => mode == DomainNamingMode.Uppercase ? s.ToUpper() : s.ToLower();
+      string url = TestDatabase.Create("model-" + mode);
+      Domain domain = BuildModel(url, DomainUpdateMode.Recreate, mode, prefix, typeof(Manager), typeof(Tagged));
       Schema schema = domain.DatabaseModel.DefaultSchema;
-      Assert.Equal("APP_SYSINFO", domain.InternalDriver.NamingManager.GetSysInfoTableName());
-      Assert.Same(schema.SysInfoTable, schema.Tables["APP_SYSINFO"]);
-      Assert.Equal(new[] { "ID", "NAME", "AGE", "HEIGHT", "HOME.CITY", "HOME.ZIP", "FRIEND" }, ColumnNames(schema.Tables["APP_PERSON"]));
+      Assert.Equal(name(prefix + "SysInfo"), domain.InternalDriver.NamingManager.GetSysInfoTableName());
+      Assert.Same(schema.SysInfoTable, schema.Tables[name(prefix + "SysInfo")]);
+      Assert.Equal(new[] { "ID", "Name", "Age", "Height", "Home.City", "Home.Zip", "Friend" }.Select(name),
+        ColumnNames(schema.Tables[name(prefix + "Person")]));
       Assert.Null(schema.Tables["Person"]);
-      Assert.NotNull(schema.Views["APP_EMPLOYEE-VIEW"]);
-      Assert.Equal(new[] { "ID", "TITLE", "LEVEL" }, ColumnNames(schema.Tables["APP_EMPLOYEE"]));
+      Assert.NotNull(schema.Views[name(prefix + "Employee-View")]);
+      Assert.Equal(new[] { "ID", "Title", "Level" }.Select(name), ColumnNames(schema.Tables[name(prefix + "Employee")]));
 
-      // Objects are stored and read back under these names.
-      Key key;
+      // Objects and collections are stored, queried and read back under these names, also after an update build.
+      Key key, taggedKey;
       using (Session session = domain.CreateSession()) {
         session.BeginTransaction(System.Data.IsolationLevel.Snapshot);
         Manager manager = (Manager)session.CreateObject(typeof(Manager));
         manager.Name = "Max";
         manager.Level = 2;
+        ((DataObjectCollection)manager.Children).Add(manager);
+        Tagged tagged = (Tagged)session.CreateObject(typeof(Tagged));
+        tagged.Tags.Add("t");
         session.Commit();
         key = manager.Key;
+        taggedKey = tagged.Key;
       }
+      domain = BuildModel(url, DomainUpdateMode.Perform, mode, prefix, typeof(Manager), typeof(Tagged));
       using (Session session = domain.CreateSession()) {
         Manager manager = (Manager)session[key];
         Assert.Equal("Max", manager.Name);
         Assert.Equal((short)2, manager.Level);
+        Assert.Same(manager, ((DataObjectCollection)manager.Children).Cast<Manager>().Single());
+        Assert.Equal("t", ((Tagged)session[taggedKey]).Tags.Cast<string>().Single());
+        string level = domain.Utils.QuoteIdentifier(name("Level"));
+        Assert.Same(manager, session.Query(typeof(Manager), level + " = 2", "", 0).Single());
       }
     }
 

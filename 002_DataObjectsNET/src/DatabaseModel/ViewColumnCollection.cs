@@ -16,12 +16,17 @@ namespace DataObjects.NET.DatabaseModel
     }
 
     /// <summary>
-    /// Gets the column with the specified name, or null.
+    /// Gets the column with the specified name, or null. A name that no column has exactly finds the
+    /// column named so in another case: the system columns are looked up as "ID" and "TypeID", which
+    /// the naming mode may have made upper or lower case.
     /// </summary>
     public ViewColumn this[string name] {
       get {
         foreach (ViewColumn column in InnerList)
           if (column.Name==name)
+            return column;
+        foreach (ViewColumn column in InnerList)
+          if (string.Equals(column.Name, name, StringComparison.OrdinalIgnoreCase))
             return column;
         return null;
       }
