@@ -107,10 +107,14 @@ namespace DataObjects.NET
       loadedIn = owner.Session.TransactionContext;
     }
 
+    /// <summary>
+    /// Initializes a new instance of the <see cref="ValueTypeCollection"/> class; an inherited <paramref name="field"/>
+    /// is used as the declared one, whose contained fields have the columns of the shared collection table.
+    /// </summary>
     internal ValueTypeCollection(DataObject owner, ValueTypeCollectionField field, Culture culture)
-      : base(owner, field, culture)
+      : base(owner, (ValueTypeCollectionField)field.DeclaredField, culture)
     {
-      this.field = field;
+      this.field = (ValueTypeCollectionField)field.DeclaredField;
     }
   }
 }

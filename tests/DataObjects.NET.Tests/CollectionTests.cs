@@ -12,7 +12,7 @@ namespace DataObjects.NET.Tests
     public CollectionDomain()
     {
       Domain = TestDatabase.Build(TestDatabase.Create("collection"), DomainUpdateMode.Recreate,
-        typeof(Person), typeof(Employee), typeof(Tagged));
+        typeof(Person), typeof(Employee), typeof(Tagged), typeof(LocalTagged), typeof(OutletTagged));
     }
   }
 
@@ -87,6 +87,25 @@ namespace DataObjects.NET.Tests
         Assert.Equal(0, ((DataObjectCollection)((Person)session[keys[0]]).Children).Count);
         Assert.Equal(0, ((Tagged)session[keys[1]]).Tags.Count);
       }
+    }
+
+    [Fact]
+    public void InheritedValueTypeCollectionIsKeptForDescendants()
+    {
+      Key[] keys = new Key[2];
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        keys[0] = session.CreateObject(typeof(LocalTagged)).Key;
+        keys[1] = session.CreateObject(typeof(OutletTagged)).Key;
+        foreach (Key key in keys) {
+          ((Tagged)session[key]).Tags.Add("p");
+          ((Tagged)session[key]).Tags.Add("q");
+        }
+        session.Commit();
+      }
+      using (Session session = domain.CreateSession())
+        foreach (Key key in keys)
+          Assert.Equal(new[] { "p", "q" }, Sorted(((Tagged)session[key]).Tags));
     }
 
     [Fact]

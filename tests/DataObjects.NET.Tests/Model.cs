@@ -72,3 +72,17 @@ namespace DataObjects.NET.Tests
     public ValueTypeCollection Tags { get { return (ValueTypeCollection)GetProperty("Tags"); } }
   }
 }
+
+namespace DataObjects.NET.Tests
+{
+  public class LocalTagged : Tagged
+  {
+    [Persistent]
+    public string Place { get { return (string)GetProperty("Place"); } set { SetProperty("Place", value); } }
+  }
+
+  [ShareAncestorTable]
+  public class OutletTagged : LocalTagged
+  {
+  }
+}
