@@ -116,11 +116,15 @@ namespace DataObjects.NET
       versionID++;
     }
 
-    /// <summary>Deletes the instance; first its collections are cleared and it is removed from the collections that hold it.</summary>
+    /// <summary>
+    /// Deletes the instance; first the references to it whose <see cref="AutoFixupAction"/> is Clear are replaced
+    /// with null, its collections are cleared and it is removed from the collections that hold it.
+    /// </summary>
     public void Remove()
     {
       EnsureState();
       try {
+        ClearReferences();
         DataObjectCollection.RemoveCollectionRows(this);
         session.Persister.DeleteInstance(type, key, versionID);
       }
@@ -128,6 +132,29 @@ namespace DataObjects.NET
         throw SubstituteException(e);
       }
       removed = true;
+    }
+
+    /// <summary>
+    /// Sets to null every reference to the instance held by a reference field whose <see cref="AutoFixupAction"/>
+    /// is Clear (its foreign key would refuse the delete); the referring instances are found in the view of the
+    /// type declaring the field.
+    /// </summary>
+    private void ClearReferences()
+    {
+      Database.Utils utils = session.Domain.Utils;
+      foreach (ObjectModel.Type referringType in session.Types)
+        foreach (Field field in referringType.Fields) {
+          ReferenceField referenceField = field as ReferenceField;
+          if (referenceField == null || referenceField.AncestorField != null || referenceField.AutoFixupAction != AutoFixupAction.Clear ||
+            !referenceField.ReferedObjectModelType.SourceType.IsInstanceOfType(this))
+            continue;
+          foreach (Culture culture in GetCultures(field, session)) {
+            string column = referenceField.DatabaseRelationDescriptor.ViewColumnSets[culture].IdColumn.Name;
+            foreach (DataObject referring in session.Query(referringType.SourceType,
+              utils.QuoteIdentifier(referringType.Name, column) + " = ?", "", 0, key.ID))
+              referring.SetProperty(field.Name, culture, null);
+          }
+        }
     }
 
     /// <summary>Locks the row of the instance until the end of the transaction.</summary>

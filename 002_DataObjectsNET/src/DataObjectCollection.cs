@@ -98,7 +98,7 @@ namespace DataObjects.NET
               if (session.transaction != null)
                 command.Transaction = session.transaction.realTransaction;
               command.CommandText = persister.BuildQueryCommandText(collectionField, culture, false, false, "c",
-                QueryOptions.Default, 0, "", "\"c\".\"" + collectionField.GetItemIdColumnName(culture) + "\" = ?", null, "", "",
+                QueryOptions.Default, 0, "", session.Domain.Utils.QuoteIdentifier("c", collectionField.GetItemIdColumnName(culture)) + " = ?", null, "", "",
                 ref isDistinct);
               IDbDataParameter parameter = command.CreateParameter();
               parameter.Value = dataObject.Key.ID;

@@ -102,6 +102,13 @@ namespace DataObjects.NET
     /// </summary>
     public DataObject[] Query(System.Type type, string sqlCondition, string sqlOrderBy, long top)
     {
+      return Query(type, sqlCondition, sqlOrderBy, top, new object[0]);
+    }
+
+    /// <summary>Gets the instances as <see cref="Query(System.Type, string, string, long)"/> does; the
+    /// <paramref name="parameterValues"/> are the values of the "?" parameters of the condition, in their order.</summary>
+    internal DataObject[] Query(System.Type type, string sqlCondition, string sqlOrderBy, long top, params object[] parameterValues)
+    {
       ObjectModel.Type objectModelType = Types[type];
       bool isDistinct = false;
       FullText.FtsResult ftsResult = null;
@@ -112,6 +119,11 @@ namespace DataObjects.NET
         command.CommandText = persister.BuildQueryCommandText(objectModelType, false, false, objectModelType.Name,
           QueryOptions.Default, top, new JoinTranslationResult(""), sqlCondition, null, "",
           sqlOrderBy, ref isDistinct, ref ftsResult);
+        foreach (object value in parameterValues) {
+          IDbDataParameter parameter = command.CreateParameter();
+          parameter.Value = value;
+          command.Parameters.Add(parameter);
+        }
         foreach (DataObjectIdentificationInfo info in persister.ExecuteAndFetchDataObjects(command, top)) {
           DataObject dataObject = this[info.Key];
           if (dataObject != null)

@@ -116,6 +116,28 @@ namespace DataObjects.NET.Tests
     }
 
     [Fact]
+    public void DeletingAReferencedObjectClearsTheReference()
+    {
+      Key referring = CreateEmployee("Hal");
+      Key referred = CreateEmployee("Ida");
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        ((Person)session[referring]).Friend = (Person)session[referred];
+        session.Commit();
+      }
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        session[referred].Remove();
+        session.Commit();
+      }
+      using (Session session = domain.CreateSession()) {
+        Employee employee = (Employee)session[referring];
+        Assert.Null(employee.Friend);
+        Assert.Equal("Hal", employee.Name);
+      }
+    }
+
+    [Fact]
     public void RollbackAndRollbackToSavepointUndoChanges()
     {
       Key key = CreateEmployee("Fay");
