@@ -65,14 +65,14 @@ namespace DataObjects.NET
     {
       Field field = GetField(name);
       field.AccessValidators.Validate(this, AccessType.Read, AccessCheckPoint.Online, name);
-      culture = GetCulture(field, culture);
-      object value = values[GetValueKey(name, culture)];
+      culture = GetCulture(field.RootField, culture);
+      object value = GetMember(field, culture);
       if (value != null && field is ReferenceField)
         return session[(Key)value];
       if (value == null && field is DataObjectCollectionField)
-        values[GetValueKey(name, culture)] = value = new DataObjectCollection(this, (DataObjectCollectionField)field, culture);
+        values[GetValueKey(field.Name, culture)] = value = new DataObjectCollection(this, (DataObjectCollectionField)field, culture);
       if (value == null && field is ValueTypeCollectionField)
-        values[GetValueKey(name, culture)] = value = new ValueTypeCollection(this, (ValueTypeCollectionField)field, culture);
+        values[GetValueKey(field.Name, culture)] = value = new ValueTypeCollection(this, (ValueTypeCollectionField)field, culture);
       return value;
     }
 
@@ -90,7 +90,7 @@ namespace DataObjects.NET
     {
       Field field = GetField(name);
       field.AccessValidators.Validate(this, AccessType.Write, AccessCheckPoint.Online, name);
-      culture = GetCulture(field, culture);
+      culture = GetCulture(field.RootField, culture);
       foreach (object validator in field.Validators) {
         IPropertyValueCorrector corrector = validator as IPropertyValueCorrector;
         if (corrector != null)
@@ -103,6 +103,8 @@ namespace DataObjects.NET
         value = field.CreateNullSubstitution();
       if (value is DataObject)
         value = ((DataObject)value).Key;
+      value = WithMember(field, culture, value);
+      field = field.RootField;
       ColumnValueDictionary columnValues = new ColumnValueDictionary();
       type.Fields["VersionID"].InternalValueToRecord(session, this, null, versionID + 1, columnValues);
       field.InternalValueToRecord(session, this, culture, value, columnValues);
@@ -112,7 +114,7 @@ namespace DataObjects.NET
       catch (Exception e) {
         throw SubstituteException(e);
       }
-      values[GetValueKey(name, culture)] = value;
+      values[GetValueKey(field.Name, culture)] = value;
       versionID++;
     }
 
@@ -248,6 +250,31 @@ namespace DataObjects.NET
     {
       EnsureState();
       return type.Fields[name];
+    }
+
+    /// <summary>
+    /// Gets the stored value of the <paramref name="field"/>: a contained field's value is the member of its
+    /// container's stored struct.
+    /// </summary>
+    private object GetMember(Field field, Culture culture)
+    {
+      if (field.IsRootField)
+        return values[GetValueKey(field.Name, culture)];
+      object container = GetMember(field.ContainerField, culture);
+      return container.GetType().GetField(field.Name).GetValue(container);
+    }
+
+    /// <summary>
+    /// Gets the value of the <paramref name="field"/>'s root field with the member that the field stands for set to
+    /// <paramref name="value"/>, on copies of the stored structs.
+    /// </summary>
+    private object WithMember(Field field, Culture culture, object value)
+    {
+      if (field.IsRootField)
+        return value;
+      object container = System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(GetMember(field.ContainerField, culture));
+      container.GetType().GetField(field.Name).SetValue(container, value);
+      return WithMember(field.ContainerField, culture, container);
     }
 
     private Culture GetCulture(Field field, Culture culture)

@@ -17,7 +17,7 @@ namespace DataObjects.NET.Tests
     [Validator(typeof(DisallowNull))]
     public string Name { get { return (string)GetProperty("Name"); } set { SetProperty("Name", value); } }
 
-    [Persistent]
+    [Persistent, Alias("Years")]
     [Validator(typeof(LowerBoundTruncator), 0)]
     public short Age { get { return (short)GetProperty("Age"); } set { SetProperty("Age", value); } }
 

@@ -178,6 +178,29 @@ namespace DataObjects.NET.Tests
     }
 
     [Fact]
+    public void AliasAndStructMemberPathNameTheFieldsValues()
+    {
+      Key key = CreateEmployee("Jo");
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(IsolationLevel.Snapshot);
+        Employee employee = (Employee)session[key];
+        employee.SetProperty("Years", (short)15);
+        employee.Home = new Address { City = "Rome", Zip = 3 };
+        employee.SetProperty("Home.City", "Bern");
+        Assert.Equal((short)15, employee.Age);
+        Assert.Equal("Bern", employee.Home.City);
+        Assert.Equal((short)3, employee.GetProperty("Home.Zip"));
+        session.Commit();
+      }
+      using (Session session = domain.CreateSession()) {
+        Employee employee = (Employee)session[key];
+        Assert.Equal((short)15, employee.GetProperty("Years"));
+        Assert.Equal("Bern", employee.GetProperty("Home.City"));
+        Assert.Equal((short)3, employee.Home.Zip);
+      }
+    }
+
+    [Fact]
     public void AccessValidatorRefusesARead()
     {
       using (Session session = domain.CreateSession()) {
