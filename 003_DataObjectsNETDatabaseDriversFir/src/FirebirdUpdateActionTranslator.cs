@@ -85,9 +85,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// because it is the null row that TableAddNullRow inserts.
 				result.Add(
 					"Delete from "+QuoteIdentifier(table.Name)+"\n"+
-					"  where "+QuoteDoubleIdentifier(table.Name, "ID")+"<>0 and "+QuoteDoubleIdentifier(table.Name, "ID")+
+					"  where "+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+"<>0 and "+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+
 					" not in (\n"+
-					"  Select "+QuoteDoubleIdentifier(tableDataObject.Name,"ID")+" from "+QuoteIdentifier(tableDataObject.Name) + " \n"+
+					"  Select "+QuoteDoubleIdentifier(tableDataObject.Name, tableDataObject.Columns["ID"].Name)+" from "+QuoteIdentifier(tableDataObject.Name) + " \n"+
 					"    where " + declareTypes + ")"
 				);
 				// The left join with an "is null" test finds DataObject rows of the listed types
@@ -95,10 +95,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// defaults.
 				result.Add(
 					"Insert into "+QuoteIdentifier(table.Name)+
-					" ("+QuoteIdentifier("ID")+") \nSelect "+QuoteDoubleIdentifier(tableDataObject.Name,"ID")+
+					" ("+QuoteIdentifier(table.Columns["ID"].Name)+") \nSelect "+QuoteDoubleIdentifier(tableDataObject.Name, tableDataObject.Columns["ID"].Name)+
 					" from "+QuoteIdentifier(tableDataObject.Name)+" \n"+
-					"  left join "+QuoteIdentifier(table.Name)+" on "+QuoteDoubleIdentifier(tableDataObject.Name,"ID")+"="+QuoteDoubleIdentifier(table.Name,"ID")+" \n"+
-					"  where ("+QuoteDoubleIdentifier(table.Name,"ID")+" is null) and ("+declareTypes+")"
+					"  left join "+QuoteIdentifier(table.Name)+" on "+QuoteDoubleIdentifier(tableDataObject.Name, tableDataObject.Columns["ID"].Name)+"="+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+" \n"+
+					"  where ("+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+" is null) and ("+declareTypes+")"
 				);
 			}
 			return (string[])result.ToArray(typeof(string));
@@ -267,14 +267,15 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 				// Row -1 receives only its ID, so its other columns take their declared defaults;
 				// the copy joins every source row S with this single row T to read those values.
-				result.Add("Insert into " + QuoteIdentifier(tableNameNew) + " (\"ID\") values(-1)");
+				string id = QuoteIdentifier(action.NewTable.Columns["ID"].Name);
+				result.Add("Insert into " + QuoteIdentifier(tableNameNew) + " (" + id + ") values(-1)");
 				// The copy cross-joins the old table S with the one-row filter T."ID"=-1, so every
 				// old row is inserted once.
 				result.Add(
 					"Insert into " + QuoteIdentifier(tableNameNew)+" ("+preservedColumns+") "+
 						"Select "+preservedColumnsOld+" from "+QuoteIdentifier(tableName)+" S, "+
 						QuoteIdentifier(tableNameNew)+
-						" T where T.\"ID\"=-1\n"
+						" T where T." + id + "=-1\n"
 					);
 
 				// Delete table
@@ -287,7 +288,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// row -1.
 				result.Add(
 					"Insert into "+QuoteIdentifier(tableName)+" ("+preservedColumns+") "+
-						"Select "+preservedColumns+" from "+QuoteIdentifier(tableNameNew)+" where \"ID\"<>-1\n"
+						"Select "+preservedColumns+" from "+QuoteIdentifier(tableNameNew)+" where " + id + "<>-1\n"
 					);
 			
 				// Remove temporary table
@@ -834,7 +835,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		{
 			// The null row is the row with ID 0, which the fixup and view filters treat as a
 			// placeholder and skip.
-			string sqlText = string.Format("Insert into {0} ({1}) values (0)", QuoteIdentifier(action.Table.Name), QuoteIdentifier("ID"));
+			string sqlText = string.Format("Insert into {0} ({1}) values (0)", QuoteIdentifier(action.Table.Name), QuoteIdentifier(action.Table.Columns["ID"].Name));
 			return new string[] {sqlText};
 
 		}
@@ -847,7 +848,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		public override string[] TableDeleteNullRow(TableDeleteNullRowAction action)
 		{
 			// Removes only the ID 0 row.
-			string sqlText = string.Format("Delete from {0} where {1}=0", QuoteIdentifier(action.Table.Name), QuoteIdentifier("ID"));
+			string sqlText = string.Format("Delete from {0} where {1}=0", QuoteIdentifier(action.Table.Name), QuoteIdentifier(action.Table.Columns["ID"].Name));
 			return new string[] {sqlText};
 		}		
 #endregion

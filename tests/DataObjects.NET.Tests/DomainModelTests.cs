@@ -71,7 +71,22 @@ namespace DataObjects.NET.Tests
     {
       Func<string, string> name = s => mode == DomainNamingMode.Uppercase ? s.ToUpper() : s.ToLower();
       string url = TestDatabase.Create("model-" + mode);
-      Domain domain = BuildModel(url, DomainUpdateMode.Recreate, mode, prefix, typeof(Manager), typeof(Tagged));
+      Domain domain = BuildModel(url, DomainUpdateMode.Recreate, mode, prefix, typeof(Tagged));
+      Key key, taggedKey;
+      using (Session session = domain.CreateSession()) {
+        session.BeginTransaction(System.Data.IsolationLevel.Snapshot);
+        Employee employee = (Employee)session.CreateObject(typeof(Employee));
+        employee.Name = "Max";
+        ((DataObjectCollection)employee.Children).Add(employee);
+        Tagged tagged = (Tagged)session.CreateObject(typeof(Tagged));
+        tagged.Tags.Add("t");
+        session.Commit();
+        key = employee.Key;
+        taggedKey = tagged.Key;
+      }
+
+      // The update build changes the Employee table (Manager adds a column) and adds LocalTagged's table.
+      domain = BuildModel(url, DomainUpdateMode.Perform, mode, prefix, typeof(Manager), typeof(Tagged), typeof(LocalTagged));
       Schema schema = domain.DatabaseModel.DefaultSchema;
       Assert.Equal(name(prefix + "SysInfo"), domain.InternalDriver.NamingManager.GetSysInfoTableName());
       Assert.Same(schema.SysInfoTable, schema.Tables[name(prefix + "SysInfo")]);
@@ -80,28 +95,20 @@ namespace DataObjects.NET.Tests
       Assert.Null(schema.Tables["Person"]);
       Assert.NotNull(schema.Views[name(prefix + "Employee-View")]);
       Assert.Equal(new[] { "ID", "Title", "Level" }.Select(name), ColumnNames(schema.Tables[name(prefix + "Employee")]));
+      Assert.Equal(0, Convert.ToInt32(TestDatabase.Scalar("model-" + mode,
+        "select count(*) from rdb$relations where rdb$relation_name starting with '__'")));
 
-      // Objects and collections are stored, queried and read back under these names, also after an update build.
-      Key key, taggedKey;
+      // Objects and collections are read back, stored and queried under these names after the update build.
       using (Session session = domain.CreateSession()) {
+        Employee employee = (Employee)session[key];
+        Assert.Equal("Max", employee.Name);
+        Assert.Same(employee, ((DataObjectCollection)employee.Children).Cast<Employee>().Single());
+        Assert.Equal("t", ((Tagged)session[taggedKey]).Tags.Cast<string>().Single());
         session.BeginTransaction(System.Data.IsolationLevel.Snapshot);
         Manager manager = (Manager)session.CreateObject(typeof(Manager));
-        manager.Name = "Max";
         manager.Level = 2;
-        ((DataObjectCollection)manager.Children).Add(manager);
-        Tagged tagged = (Tagged)session.CreateObject(typeof(Tagged));
-        tagged.Tags.Add("t");
+        ((LocalTagged)session.CreateObject(typeof(LocalTagged))).Place = "p";
         session.Commit();
-        key = manager.Key;
-        taggedKey = tagged.Key;
-      }
-      domain = BuildModel(url, DomainUpdateMode.Perform, mode, prefix, typeof(Manager), typeof(Tagged));
-      using (Session session = domain.CreateSession()) {
-        Manager manager = (Manager)session[key];
-        Assert.Equal("Max", manager.Name);
-        Assert.Equal((short)2, manager.Level);
-        Assert.Same(manager, ((DataObjectCollection)manager.Children).Cast<Manager>().Single());
-        Assert.Equal("t", ((Tagged)session[taggedKey]).Tags.Cast<string>().Single());
         string level = domain.Utils.QuoteIdentifier(name("Level"));
         Assert.Same(manager, session.Query(typeof(Manager), level + " = 2", "", 0).Single());
       }
