@@ -81,13 +81,14 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					}
 				}
 				declareTypes += ")";
+				string tableId = QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name);
 				// Removes rows with no matching DataObject row of the listed types; ID 0 is kept
 				// because it is the null row that TableAddNullRow inserts.
 				result.Add(
 					"Delete from "+QuoteIdentifier(table.Name)+"\n"+
-					"  where "+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+"<>0 and "+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+
+					"  where "+tableId+"<>0 and "+tableId+
 					" not in (\n"+
-					"  Select "+QuoteDoubleIdentifier(tableDataObject.Name, tableDataObject.Columns["ID"].Name)+" from "+QuoteIdentifier(tableDataObject.Name) + " \n"+
+					"  Select "+tDataObject+"."+cID+" from "+QuoteIdentifier(tableDataObject.Name) + " \n"+
 					"    where " + declareTypes + ")"
 				);
 				// The left join with an "is null" test finds DataObject rows of the listed types
@@ -95,10 +96,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// defaults.
 				result.Add(
 					"Insert into "+QuoteIdentifier(table.Name)+
-					" ("+QuoteIdentifier(table.Columns["ID"].Name)+") \nSelect "+QuoteDoubleIdentifier(tableDataObject.Name, tableDataObject.Columns["ID"].Name)+
+					" ("+QuoteIdentifier(table.Columns["ID"].Name)+") \nSelect "+tDataObject+"."+cID+
 					" from "+QuoteIdentifier(tableDataObject.Name)+" \n"+
-					"  left join "+QuoteIdentifier(table.Name)+" on "+QuoteDoubleIdentifier(tableDataObject.Name, tableDataObject.Columns["ID"].Name)+"="+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+" \n"+
-					"  where ("+QuoteDoubleIdentifier(table.Name, table.Columns["ID"].Name)+" is null) and ("+declareTypes+")"
+					"  left join "+QuoteIdentifier(table.Name)+" on "+tDataObject+"."+cID+"="+tableId+" \n"+
+					"  where ("+tableId+" is null) and ("+declareTypes+")"
 				);
 			}
 			return (string[])result.ToArray(typeof(string));
