@@ -15,6 +15,7 @@ namespace DataObjects.NET
     EnableEmulatedPartitioning = 0x10,
     EnableNativePartitioning = 0x20,
     RequireOuterJoin = 0x40,
-    Default = CreateForeignKeys
+    EnableFullTextSearch = 0x80,
+    Default = CreateForeignKeys | EnableFullTextSearch
   }
 }

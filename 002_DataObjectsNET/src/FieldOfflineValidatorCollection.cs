@@ -158,7 +158,7 @@ namespace DataObjects.NET
     protected override void OnInsert(int index, Object value)
     {
       base.OnInsert(index, value);
-      if (!(value is IPropertyValueValidator))
+      if (value is Offline.IPropertyValueValidator)
         (value as Offline.IPropertyValueValidator).AttachToField(field);
     }
 

@@ -829,8 +829,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 								row.Add(reader.GetName(i), reader.GetValue(i));
 							ResultSet.Add(row);
 						}
-						else
+						else {
 							ResultSet.Add(reader[0]);
+							wantedRecords--;
+						}
 					}
 				}
 				reader.Close();

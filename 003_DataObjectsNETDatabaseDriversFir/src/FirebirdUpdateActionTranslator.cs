@@ -249,13 +249,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				{
 					Column columnOld = (Column)action.PreservedColumns[column];
 					if (column.SqlType!=SqlType.Image) {
-						string s=QuoteIdentifier(column.Name);
-						// When the new column is nullable and the old one is not, a null source
+						string s=QuoteIdentifier(columnOld.Name);
+						// When the old column is nullable and the new one is not, a null source
 						// value is replaced by the value of T, the row with ID -1 inserted below.
-						if (column.Nullable && !columnOld.Nullable) {
-							s=string.Format("coalesce(S.{0}, T.{0})", s);
-						} else if (!column.Nullable && columnOld.Nullable && columnOld.RelatedField is ReferenceField) {
-							// For a reference column that was nullable and now is not, a stored 0
+						if (!column.Nullable && columnOld.Nullable) {
+							s=string.Format("coalesce(S.{0}, T.{1})", s, QuoteIdentifier(column.Name));
+						} else if (column.Nullable && !columnOld.Nullable && column.RelatedField is ReferenceField) {
+							// For a reference column that was not nullable and now is, a stored 0
 							// becomes null.
 							s=string.Format("nullif(S.{0}, 0)",s);
 						} else {

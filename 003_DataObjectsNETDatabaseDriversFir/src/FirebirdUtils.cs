@@ -177,7 +177,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       if (properties.HasFlag(QueryParameter.Properties.Precision))
         p.Precision = value.Precision;
       if (properties.HasFlag(QueryParameter.Properties.Scale))
-        p.Scale = (byte) (value.Scale - value.Precision);
+        p.Scale = value.Scale;
       if (properties.HasFlag(QueryParameter.Properties.Size))
         p.Size = value.Size;
       if (properties.HasFlag(QueryParameter.Properties.Value))

@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Data;
 using System.Linq;
+using DataObjects.NET.Database.Drivers.Firebird;
+using FirebirdSql.Data.FirebirdClient;
 using Xunit;
 
 namespace DataObjects.NET.Tests
@@ -127,6 +129,12 @@ namespace DataObjects.NET.Tests
         Assert.Equal(new short[] { 20, 30, 40 }, all.Select(o => ((Employee)o).Age).ToArray());
         DataObject[] first = session.Query(typeof(Employee), condition, "\"Age\"", 2);
         Assert.Equal(new short[] { 20, 30 }, first.Select(o => ((Employee)o).Age).ToArray());
+        // A fetch with a top stops at it also when each row is a single value.
+        using (FbConnection connection = new FbConnection(TestDatabase.ConnectionString("collection"))) {
+          connection.Open();
+          FbCommand command = new FbCommand("select \"Title\" from \"Employee\" where \"Title\" = 'Queried'", connection);
+          Assert.Equal(2, new FirebirdPersisterForCollections(session.Persister).ExecuteAndFetchItems(command, 2).Count);
+        }
       }
     }
   }

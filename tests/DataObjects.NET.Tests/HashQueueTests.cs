@@ -25,6 +25,10 @@ namespace DataObjects.NET.Tests
       Assert.Equal("a", q.Dequeue());
       Assert.Equal("c", q.Dequeue());
       Assert.Equal(0, q.Count);
+      q.Enqueue("d");
+      q.Remove("d");
+      q.Enqueue("d");
+      Assert.Equal("d", ((HashQueue) q.Clone()).Dequeue());
     }
 
     [Fact]

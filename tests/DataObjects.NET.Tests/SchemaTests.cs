@@ -42,12 +42,17 @@ namespace DataObjects.NET.Tests
         employee.Title = "Clerk";
         session.Commit();
       }
+      // An older Person table: "Age" an integer and "Height" nullable, null in Ann's row; the update rebuilds it.
+      TestDatabase.Scalar("update", "alter table \"Person\" alter \"Age\" type integer");
+      TestDatabase.Scalar("update", "alter table \"Person\" alter \"Height\" drop not null");
+      TestDatabase.Scalar("update", "update \"Person\" set \"Height\" = null");
 
       TestDatabase.Build(url, DomainUpdateMode.Perform, typeof(Person), typeof(Employee), typeof(Manager));
       Assert.Equal(1, Convert.ToInt32(TestDatabase.Scalar("update",
         "select count(*) from rdb$relation_fields where rdb$relation_name = 'Employee' and rdb$field_name = 'Level'")));
       Assert.Equal("Clerk", TestDatabase.Scalar("update", "select \"Title\" from \"Employee\""));
       Assert.Equal("Ann", TestDatabase.Scalar("update", "select \"Name\" from \"Person\""));
+      Assert.Equal(0f, Convert.ToSingle(TestDatabase.Scalar("update", "select \"Height\" from \"Person\"")));
       Assert.Equal(4, Convert.ToInt32(TestDatabase.Scalar("update", "select count(*) from \"SysTypes\"")));
     }
 

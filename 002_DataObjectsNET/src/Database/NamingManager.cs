@@ -200,7 +200,7 @@ namespace DataObjects.NET.Database
 				}
 				// Example with prefix "do", DbName "Order" and UseNamespaces for "Shop.Sales":
 				// "doOrder-Shop-Sales". It is shortened only if longer than IdentifierLength.
-				return ShortenIdentifier(identifierPrefix + tableType.DbName + namespaceIdentifier);
+				return ShortenIdentifier(IdentifierPrefix + tableType.DbName + namespaceIdentifier);
 			}
 			// Field table
 			TypeInfo fieldType = table.RelatedField.Type;
@@ -229,7 +229,7 @@ namespace DataObjects.NET.Database
 			// The name is type part + namespace part + "-" + the field's AbsoluteDbName + culture
 			// suffix. The last cultureSuffix.Length + 4 characters are kept verbatim when
 			// shortening, so with "-En" the final 7 characters survive.
-			return ShortenIdentifier(identifierPrefix + fieldType.DbName + fieldNamespaceIdentifier + "-" + table.RelatedField.AbsoluteDbName + cultureSuffix, cultureSuffix.Length + 4);
+			return ShortenIdentifier(IdentifierPrefix + fieldType.DbName + fieldNamespaceIdentifier + "-" + table.RelatedField.AbsoluteDbName + cultureSuffix, cultureSuffix.Length + 4);
 		}
 
 		/// <summary>
@@ -241,7 +241,7 @@ namespace DataObjects.NET.Database
 		{
 			// 12 is the length of "$IdGenerator", so the marker survives shortening and the hash
 			// replaces part of the type and field names.
-			return ShortenIdentifier(identifierPrefix + field.Type.AbsoluteDbName + field.AbsoluteDbName + "$IdGenerator", 12);
+			return ShortenIdentifier(IdentifierPrefix + field.Type.AbsoluteDbName + field.AbsoluteDbName + "$IdGenerator", 12);
 		}
 
 		/// <summary>
@@ -324,7 +324,7 @@ namespace DataObjects.NET.Database
 						break;
 				}
 				// _VIEW.Length keeps "-View" at the end after shortening.
-				return ShortenIdentifier(identifierPrefix + tableType.DbName + namespaceIdentifier + _VIEW, _VIEW.Length);
+				return ShortenIdentifier(IdentifierPrefix + tableType.DbName + namespaceIdentifier + _VIEW, _VIEW.Length);
 			}
 			// Field view
 			TypeInfo fieldType = view.RelatedField.Type;
@@ -347,7 +347,7 @@ namespace DataObjects.NET.Database
 			string cultureSuffix = (view.CultureSuffix == "") ? "" : "-" + view.CultureSuffix;
 			// The culture suffix and "-View" stay together at the end. With "-En", the last 8
 			// characters are kept through shortening.
-			return ShortenIdentifier(identifierPrefix + fieldType.DbName + fieldNamespaceIdentifier + "-" + view.RelatedField.AbsoluteDbName + cultureSuffix + _VIEW, cultureSuffix.Length + _VIEW.Length);
+			return ShortenIdentifier(IdentifierPrefix + fieldType.DbName + fieldNamespaceIdentifier + "-" + view.RelatedField.AbsoluteDbName + cultureSuffix + _VIEW, cultureSuffix.Length + _VIEW.Length);
 		}
 
 		/// <summary>

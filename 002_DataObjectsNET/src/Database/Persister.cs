@@ -390,8 +390,9 @@ namespace DataObjects.NET.Database {
 		/// <param name="name">Name of the delayed savepoint to rollback transaction to.</param>
 		public void RollbackToDelayedSavepoint(string name)
 		{
-			// IndexOf finds the earliest queued entry with this name.
-			int index = delayedSavepoints.IndexOf(name);
+			// LastIndexOf finds the latest queued entry with this name, so the savepoints queued
+			// before it survive.
+			int index = delayedSavepoints.LastIndexOf(name);
 			if (index >= 0)
 			{
 				// This savepoint and every one queued after it never reached the database, so

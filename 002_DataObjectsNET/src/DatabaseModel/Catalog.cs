@@ -152,8 +152,8 @@ namespace DataObjects.NET.DatabaseModel
     /// <param name="indent">The current indentation.</param>
     public override void DumpMembers(System.IO.TextWriter output, string indent)
     {
-      // Requires DefaultSchema to be set.
-      output.WriteLine(indent + "DefaultSchema: {0}", defaultSchema.Name);
+      // An unset DefaultSchema is written as an empty name.
+      output.WriteLine(indent + "DefaultSchema: {0}", defaultSchema == null ? null : defaultSchema.Name);
       output.WriteLine(indent + "Schemas:");
       Schemas.Dump(output, indent + " " );
     }

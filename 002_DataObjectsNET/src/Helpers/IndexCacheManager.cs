@@ -297,8 +297,10 @@ namespace DataObjects.NET.Helpers
       this.enqueueOnce = enqueueOnce;
     }
 
+    // ToArray is Queue's own, so the copy keeps the cancelled copies that the cloned skip counts
+    // discard.
     private HashQueue(HashQueue source)
-      : base(source.Keys)
+      : base(source.ToArray())
     {
       elementHash = source.elementHash == null ? null : (Hashtable) source.elementHash.Clone();
       count = source.count;

@@ -144,6 +144,8 @@ namespace DataObjects.NET.ObjectModel
     /// <exception cref="InstanceIsLockedException">This instance is locked.</exception>
     public override void Remove(IColumn column)
     {
+      if (IsLocked)
+        throw new InstanceIsLockedException();
       // Every slot is checked, so a column stored in two slots is cleared from both.
       int count = columns.Length;
       for (int i = 0; i < count; i++)

@@ -147,9 +147,9 @@ namespace DataObjects.NET.ObjectModel
       NamingManager namingManager = driver.NamingManager;
 
       if (index.FullText) {
-        // A full-text index is mapped only with NativeFtsDriver and the Default option bit set.
+        // A full-text index is mapped only with NativeFtsDriver and the EnableFullTextSearch option set.
         // Otherwise Build returns and IsBuilt stays false.
-        if (!(domain.FtsDriver is NativeFtsDriver) || (domain.Configuration.DatabaseOptions & DomainDatabaseOptions.Default)==0)
+        if (!(domain.FtsDriver is NativeFtsDriver) || (domain.Configuration.DatabaseOptions & DomainDatabaseOptions.EnableFullTextSearch)==0)
           return;
       }
 

@@ -134,6 +134,8 @@ namespace DataObjects.NET.ObjectModel
     /// <exception cref="InstanceIsLockedException">This instance is locked.</exception>
     public override void Remove(IColumn column)
     {
+      if (IsLocked)
+        throw new InstanceIsLockedException();
       // Both slots are checked, so a column stored in both is cleared from both.
       if (columns[0] == column)
         columns[0] = null;

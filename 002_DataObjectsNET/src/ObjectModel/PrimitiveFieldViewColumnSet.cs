@@ -66,6 +66,8 @@ namespace DataObjects.NET.ObjectModel
     /// <exception cref="InstanceIsLockedException">This instance is locked.</exception>
     public override void Remove(IColumn column)
     {
+      if (IsLocked)
+        throw new InstanceIsLockedException();
       // Columns are compared by reference. Any other argument leaves the set unchanged.
       if (columns[0] == column)
         columns[0] = null;

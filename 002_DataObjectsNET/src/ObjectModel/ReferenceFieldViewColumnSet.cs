@@ -187,7 +187,8 @@ namespace DataObjects.NET.ObjectModel
     public override void Dump(TextWriter output, string indent)
     {
       output.WriteLine( indent + "Reference view columns:");
-      IdColumn.Dump(output, indent);
+      if(IdColumn!=null)
+        IdColumn.Dump(output, indent);
       if(TypeIdColumn!=null)
         TypeIdColumn.Dump(output, indent);
     }

@@ -150,12 +150,16 @@ namespace DataObjects.NET.ObjectModel
         /// <param name="column"><inheritdoc/></param>
         public override void Remove(IColumn column)
         {
-            // Matches by reference, not by equality. Every slot holding the column is cleared, and
-            // the column is then removed from the contained set as well.
+            if (IsLocked)
+                throw new InstanceIsLockedException();
+
+            // Matches by reference, not by equality. Every slot holding the column is cleared
+            // through SetColumn, which detaches it, and the column is then removed from the
+            // contained set as well.
             for (int i = 0, count = columns.Length; i < count; i++)
             {
                 if (object.ReferenceEquals(columns[i], column))
-                    columns[i] = null;
+                    SetColumn(i, null);
             }
 
             if (containedColumns != null)
@@ -221,7 +225,7 @@ namespace DataObjects.NET.ObjectModel
         /// <summary>
         /// <inheritdoc/>
         /// </summary>
-        public override object SyncRoot { get { return containedColumns.SyncRoot; } }
+        public override object SyncRoot { get { return containedColumns == null ? columns.SyncRoot : containedColumns.SyncRoot; } }
 
         /// <summary>
         /// <inheritdoc/>
@@ -234,8 +238,8 @@ namespace DataObjects.NET.ObjectModel
         /// <returns><inheritdoc/></returns>
         public override IEnumerator GetEnumerator()
         {
-            // The three fixed slots come first, followed by the contained columns.
-            return new SkipNullEnumerator(new IEnumerator[] { columns.GetEnumerator(), containedColumns.GetEnumerator() });
+            // The three fixed slots come first, followed by the contained columns, if assigned.
+            return new SkipNullEnumerator(new IEnumerator[] { columns.GetEnumerator(), containedColumns == null ? null : containedColumns.GetEnumerator() });
         }
 
         /// <summary>
@@ -268,7 +272,7 @@ namespace DataObjects.NET.ObjectModel
         {
             // Deep copy: the contained set and every non-null column are cloned, so the copy
             // shares no Column instances with the source. Null slots stay null.
-            containedColumns = (StructFieldColumnSet)source.containedColumns.Clone();
+            containedColumns = source.containedColumns == null ? null : (StructFieldColumnSet)source.containedColumns.Clone();
             columns = (Column[])source.columns.Clone();
             for (int i = 0, count = columns.Length; i < count; i++)
             {
@@ -282,12 +286,14 @@ namespace DataObjects.NET.ObjectModel
         {
             output.WriteLine(indent + "ValueTypeCollection columns:");
             ItemIdColumn.Dump(output, indent);
-            OwnerIdColumn.Dump(output, indent);
-            // The owner type id may be null, so it is dumped only when present. All columns are
-            // written at the same indent as the heading.
+            // The owner columns and the contained set may be null, so each is dumped only when
+            // present. All columns are written at the same indent as the heading.
+            if (OwnerIdColumn != null)
+                OwnerIdColumn.Dump(output, indent);
             if (OwnerTypeIdColumn != null)
                 OwnerTypeIdColumn.Dump(output, indent);
-            containedColumns.Dump(output, indent);
+            if (containedColumns != null)
+                containedColumns.Dump(output, indent);
         }
     }
 }

@@ -137,12 +137,15 @@ namespace DataObjects.NET.ObjectModel
         /// <param name="column"><inheritdoc/></param>
         public override void Remove(IColumn column)
         {
-            // Matches by reference. Every matching slot is cleared, and the column is then removed
-            // from the contained set too.
+            if (IsLocked)
+                throw new InstanceIsLockedException();
+
+            // Matches by reference. Every matching slot is cleared through SetColumn, which detaches
+            // it, and the column is then removed from the contained set too.
             for (int i = 0, count = columns.Length; i < count; i++)
             {
                 if (object.ReferenceEquals(columns[i], column))
-                    columns[i] = null;
+                    SetColumn(i, null);
             }
 
             if (containedColumns != null)
@@ -208,7 +211,7 @@ namespace DataObjects.NET.ObjectModel
         /// <summary>
         /// <inheritdoc/>
         /// </summary>
-        public override object SyncRoot { get { return containedColumns.SyncRoot; } }
+        public override object SyncRoot { get { return containedColumns == null ? columns.SyncRoot : containedColumns.SyncRoot; } }
 
         /// <summary>
         /// <inheritdoc/>
@@ -221,8 +224,8 @@ namespace DataObjects.NET.ObjectModel
         /// <returns><inheritdoc/></returns>
         public override IEnumerator GetEnumerator()
         {
-            // The three fixed slots come first, followed by the contained columns.
-            return new SkipNullEnumerator(new IEnumerator[] { columns.GetEnumerator(), containedColumns.GetEnumerator() });
+            // The three fixed slots come first, followed by the contained columns, if assigned.
+            return new SkipNullEnumerator(new IEnumerator[] { columns.GetEnumerator(), containedColumns == null ? null : containedColumns.GetEnumerator() });
         }
 
         #endregion
@@ -252,12 +255,14 @@ namespace DataObjects.NET.ObjectModel
         {
             output.WriteLine(indent + "ValueTypeCollection view columns:");
             ItemIdColumn.Dump(output, indent);
-            OwnerIdColumn.Dump(output, indent);
-            // The owner type id may be null, so it is dumped only when present. All columns are
-            // written at the heading's indent.
+            // The owner columns and the contained set may be null, so each is dumped only when
+            // present. All columns are written at the heading's indent.
+            if (OwnerIdColumn != null)
+                OwnerIdColumn.Dump(output, indent);
             if (OwnerTypeIdColumn != null)
                 OwnerTypeIdColumn.Dump(output, indent);
-            containedColumns.Dump(output, indent);
+            if (containedColumns != null)
+                containedColumns.Dump(output, indent);
         }
     }
 }

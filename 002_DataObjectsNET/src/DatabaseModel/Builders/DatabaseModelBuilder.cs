@@ -488,7 +488,8 @@ namespace DataObjects.NET.DatabaseModel.Builders
                   Type item_type = dcfield_cs.RelatedField.ItemObjectModelType;
                   Table item_table = item_type.IsInterface ? Root : GetPrimaryKeyTable(item_type);
                   // The owner-id and item-id columns each get a key to their type's table, plus
-                  // the matching type-id column when present. Any other case throws.
+                  // the matching type-id column when present; a null target table gets no key. Any
+                  // other column throws.
                   if (owner_table!=null && column == dcfield_cs.OwnerIdColumn) {
                     ForeignKeyConstraint constraint = new ForeignKeyConstraint(namingManager.GetForeignKeyConstraintName(column), table);
                     constraint.PrimaryKeyConstraint = owner_table.Constraints.PrimaryKeyConstraint;
@@ -507,7 +508,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     if (isEmulatedPartitioningMode)
                       if (IsEmulatedPartitioned)
                         item_table.HasNullRow = true;
-                  } else
+                  } else if (column != dcfield_cs.OwnerIdColumn && column != dcfield_cs.ItemIdColumn)
                     throw new DataObjectsDotNetException(string.Format("Internal error: can't build foreign key constraint - incorrect DataObjectCollectonField model."));
                 } else if (vcfield_cs!=null) {
                   Type owner_type = vcfield_cs.RelatedField.Type;
@@ -521,7 +522,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     if (isEmulatedPartitioningMode)
                       if (IsEmulatedPartitioned)
                         owner_table.HasNullRow = true;
-                  } else
+                  } else if (column != vcfield_cs.OwnerIdColumn)
                     throw new DataObjectsDotNetException(string.Format("Internal error: can't build foreign key constraint - incorrect ValueTypeCollectonField model."));
                 } else
                   throw new DataObjectsDotNetException(string.Format("Internal error: can't build foreign key constraint - unsupported collection type."));

@@ -105,11 +105,11 @@ namespace DataObjects.NET.Database.Drivers.MSSQL
       // A single exception instance is created and thrown for whichever field fails first. "=" and
       // ";" would start a new keyword in the connection string.
       var exc = new InvalidConnectionUrlException("Part of URL contains \"=\" or \";\" characters.");
-      // IndexOfAny is called on Host, Database, User and Password, so each of them must be
-      // non-null at this point.
+      // IndexOfAny is called on Host, User and Password, so each of them must be non-null at this
+      // point; Database may be null (an empty catalog below).
       if (ConnectionInfo.Host.IndexOfAny(brackets) >= 0)
         throw exc;
-      if (ConnectionInfo.Database.IndexOfAny(brackets) >= 0)
+      if (ConnectionInfo.Database != null && ConnectionInfo.Database.IndexOfAny(brackets) >= 0)
         throw exc;
       if (ConnectionInfo.User.IndexOfAny(brackets) >= 0)
         throw exc;

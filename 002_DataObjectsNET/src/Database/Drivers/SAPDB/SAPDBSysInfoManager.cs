@@ -22,8 +22,8 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			string result = null;
 			OdbcCommand cmd = (OdbcCommand)this.CreateCommand();
 			// rowno limits the inner result to the first matching row, so a duplicate name still
-			// yields one value. The select puts "nn" first, so index 1 is the first column of the
-			// table.
+			// yields one value. The select puts "nn" first, so index 1 is the table's "Name" and
+			// index 2 its "Value".
 			cmd.CommandText = "Select * from  (Select rowno \"nn\", * from " + bracket(Driver.Domain.DatabaseModel.SysInfoTable.Name) + 
 								" where \"Name\" = ?) where \"nn\" <= 1";
 
@@ -41,7 +41,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 				// An unknown name leaves the result null, which SetSysInfoValue reads as "insert
 				// needed".
 				if (reader.Read())
-					result = rec.GetString(1);
+					result = rec.GetString(2);
 			} 
 			catch (Exception e) 
 			{

@@ -104,9 +104,8 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     public override string[] DatabaseChangeTable(DataObjects.NET.DatabaseModel.UpdateActions.DatabaseChangeTableAction action)
     {
       ArrayList commands = new ArrayList();
-      // The table keeps its name through the rebuild: the new layout is built under a temporary
-      // name, rows are copied, the old table is dropped and the temporary one renamed back. The
-      // insert selects from this name while the old table still exists under it.
+      // The new layout is built under a temporary name, rows are copied from the old table, the
+      // old table is dropped and the temporary one renamed to the new table's name.
       string oldName = action.NewTable.Name;
       // Example: a table "Person" is rebuilt as "__tmp_Person"; a leftover table of that name from
       // an earlier failed run makes the create fail.
@@ -125,7 +124,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
           // Timestamp columns are left out of both lists, so their values are not copied; the two
           // loops must skip the same columns to keep the insert list and select list aligned.
           if (src.SqlType != SqlType.TimeStamp)
-            fieldList += ", " + QuoteIdentifier(src.Name);
+            fieldList += ", " + QuoteIdentifier(((Column)action.PreservedColumns[src]).Name);
         }
         // Drops the leading ", ". If every preserved column is a timestamp the list is empty and
         // Remove throws.
@@ -155,7 +154,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 
         //copy data
         commands.Add("Insert into " + QuoteIdentifier(tempName) + " (" + fieldList + ") " +
-          "Select " + selectFieldList + " from " + QuoteIdentifier(oldName));
+          "Select " + selectFieldList + " from " + QuoteIdentifier(action.OldTable.Name));
       }
 
       //delete old table
@@ -167,8 +166,8 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
       // Recreate sequences
       SAPDBNamingManager m = Driver.NamingManager as SAPDBNamingManager;
       // Sequences are named from table and column, so any rename means the old sequence is dropped
-      // and a new one started at the last generated value; unchanged names keep their sequence as
-      // is.
+      // and a new one started after the last generated value; unchanged names keep their sequence
+      // as is.
       foreach (Column cold in action.OldTable.Columns)
         if (cold.AutoIncrement)
         {
@@ -184,7 +183,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
             string oldSeqName = m.GetSequenceName(action.OldTable.Name, cold.Name);
             string newSeqName = m.GetSequenceName(action.NewTable.Name, cnew.Name);
             commands.Add(string.Format(DropSequenceTemplate, QuoteIdentifier(oldSeqName)));
-            commands.Add(string.Format(CreateSequenceTemplate, QuoteIdentifier(newSeqName), cold.LastGeneratedValue));
+            commands.Add(string.Format(CreateSequenceTemplate, QuoteIdentifier(newSeqName), Convert.ToInt64(cold.LastGeneratedValue) + 1));
           }
         }
 

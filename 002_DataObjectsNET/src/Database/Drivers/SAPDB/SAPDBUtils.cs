@@ -13,8 +13,8 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     /// <inheritdoc/>
     public override string GetSqlTypeName(SqlType sqlType)
     { 
-      // Maps each portable type to an SAP DB column type; unsigned types share a signed type's
-      // name, and UInt64 gets FIXED(20) because its maximum needs twenty digits.
+      // Maps each portable type to an SAP DB column type; an unsigned type above Byte gets a FIXED
+      // with the digits of its maximum (UInt64 needs twenty), so its upper half fits.
       switch (sqlType) {     
         case SqlType.Boolean:
           return "BOOLEAN";
@@ -22,11 +22,13 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
         case SqlType.Byte:
           return "FIXED(3)";
         case SqlType.Int16:
-        case SqlType.UInt16:
           return "SMALLINT";
+        case SqlType.UInt16:
+          return "FIXED(5)";
         case SqlType.Int32:
-        case SqlType.UInt32:
           return "INTEGER";
+        case SqlType.UInt32:
+          return "FIXED(10)";
         case SqlType.Int64:
           return "FIXED(19)";
         case SqlType.UInt64:
