@@ -519,8 +519,16 @@ namespace DataObjects.NET.Offline
 					{
 						// More than five removals are batched under one init, so a single Reset
 						// replaces the ItemDeleted events. With 3 removals, 3 ItemDeleted events
-						// fire; with 6, one Reset fires.
-						if (count > 5) BeginInit();
+						// fire; with 6, one Reset fires. Removals inside the init record no undo
+						// action, so one snapshot is recorded for them.
+						if (count > 5)
+						{
+							BeginInit();
+							if (!collection.Owner.IsDeserializing)
+							{
+								collection.objectSet.LastSavepoint.UndoActions.Add(new DocSnapshotUndoAction(this, false));
+							}
+						}
 						foreach (Key id in itemsToRemove)
 						{
 							Remove(id,true);
@@ -566,6 +574,17 @@ namespace DataObjects.NET.Offline
 					if (!removed.Contains(id))
 					{
 						InnerAdd(id);
+					}
+				}
+				// An unloaded source knows its keys only by its index (-1 present, null absent).
+				if (!loaded)
+				{
+					foreach (DictionaryEntry entry in implementation.itemsIndex)
+					{
+						if (!removed.Contains(entry.Key))
+						{
+							itemsIndex[entry.Key] = entry.Value;
+						}
 					}
 				}
 			}

@@ -474,7 +474,7 @@ namespace DataObjects.NET.Offline.Helpers
 			}
 			if (identifier.Length == 0)
 			{
-				throw new System.ArithmeticException("Identifier is an empty string.");
+				throw new System.ArgumentException("Identifier is an empty string.", "identifier");
 			}
 			int i = 0;
 			int length = identifier.Length;

@@ -56,7 +56,9 @@ namespace DataObjects.NET.Offline.Internals
                         Query q = Session.CreateQuery(query);
                         DataObjects.NET.QueryResult qr = q.Execute();
                         FillDescriptor fd = fillExpression == null ? new FillDescriptor() : new FillDescriptor(Domain.ObjectModel, fillExpression);
-                        return InnerCreateObjectSet(qr.GetKeys(), fd);
+                        QueryResult result = InnerCreateObjectSet(qr.GetKeys(), fd);
+                        controller.Commit();
+                        return result;
                     }
                     catch (Exception e) {
                         if (controller.Rollback(e, true))
