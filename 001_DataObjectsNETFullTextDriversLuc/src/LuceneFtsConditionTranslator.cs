@@ -43,7 +43,7 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 					break;
 
 				case FtsMode.ContainsPhrase:
-					typeIdCondition += string.Format(format, ftsCondition.Condition);
+					typeIdCondition += string.Format(format, QueryParser.Escape(ftsCondition.Condition));
 					break;
 
 				case FtsMode.LikeExpression:

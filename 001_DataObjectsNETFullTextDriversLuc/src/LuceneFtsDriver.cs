@@ -328,9 +328,10 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 					}
 				}
 				FtsResultEntry[] result = null;
-				// Holds the IDs already taken. Only the first hit for an ID fills its slot; the
-				// stored value is never read.
+				// Holds the IDs already taken. Only the first hit for an ID fills the next slot, and
+				// the array is then cut to the slots filled; the stored value is never read.
 				Hashtable set = new Hashtable();
+				int count = 0;
 				if (hits != null) {
 					result = new FtsResultEntry[hits.Length()];
 					for (int i = 0; i < hits.Length(); i++) {
@@ -340,8 +341,9 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 						long iD = long.Parse(document.GetValues("ID")[0]);
 						if (!set.Contains(iD)) {
 							set[iD] = set;
-							result[i].ID = iD;
-							result[i].Rank = hits.Score(i);
+							result[count].ID = iD;
+							result[count].Rank = hits.Score(i);
+							count++;
 						}
 					}
 				}
@@ -352,10 +354,16 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 						long iD = long.Parse(document.GetValues("ID")[0]);
 						if (!set.Contains(iD)) {
 							set[iD] = set;
-							result[i].ID = iD;
-							result[i].Rank = topDocs.scoreDocs[i].score;
+							result[count].ID = iD;
+							result[count].Rank = topDocs.scoreDocs[i].score;
+							count++;
 						}
 					}
+				}
+				if (count < result.Length) {
+					FtsResultEntry[] taken = new FtsResultEntry[count];
+					Array.Copy(result, taken, count);
+					result = taken;
 				}
 				FtsResult result2 = new FtsResult(result);
 				return result2;

@@ -346,8 +346,8 @@ where TABLE_NAME = :TableName
                       // NUMBER and FLOAT get their precision appended because dbTypes tells them
                       // apart by it. NUMBER with precision 19 and scale 0 becomes "NUMBER(19,0)"
                       // and maps to Int64; FLOAT with precision 126 becomes "FLOAT(126)" and maps
-                      // to Double.
-                      if (sDataType == "NUMBER")
+                      // to Double. NUMBER without precision stays bare and maps to Unknown.
+                      if (sDataType == "NUMBER" && reader["DATA_PRECISION"] != DBNull.Value)
                           sDataType += "(" + Convert.ToInt32(reader["DATA_PRECISION"]) + "," + Convert.ToInt32(reader["DATA_SCALE"]) + ")";
                       if (sDataType == "FLOAT")
                         sDataType += "(" + Convert.ToInt32(reader["DATA_PRECISION"]) + ")";
@@ -460,7 +460,7 @@ where TABLE_NAME = :TableName
             using(OracleCommand command = (OracleCommand) CreateCommand()) {
               command.BindByName = true;
                 command.CommandText =
-                    "Select COLUMN_NAME from ALL_IND_COLUMNS where TABLE_NAME = :TableName and INDEX_NAME = :IndexName" + AddOwner(" AND ", "INDEX_OWNER");
+                    "Select COLUMN_NAME from ALL_IND_COLUMNS where TABLE_NAME = :TableName and INDEX_NAME = :IndexName" + AddOwner(" AND ", "INDEX_OWNER") + " order by COLUMN_POSITION";
 
                 command.Parameters.Add("TableName", OracleDbType.Varchar2, TableName.Length).Value = TableName;
                 command.Parameters.Add("IndexName", OracleDbType.Varchar2, IndexName.Length).Value = IndexName;
@@ -487,7 +487,7 @@ where TABLE_NAME = :TableName
 
                     command.BindByName = true;
                     command.CommandText =
-                        "Select COLUMN_NAME from ALL_IND_COLUMNS where TABLE_NAME = :TableName and INDEX_NAME = :IndexName" + AddOwner(" AND ", "INDEX_OWNER");
+                        "Select COLUMN_NAME from ALL_IND_COLUMNS where TABLE_NAME = :TableName and INDEX_NAME = :IndexName" + AddOwner(" AND ", "INDEX_OWNER") + " order by COLUMN_POSITION";
                     command.Parameters.Add("TableName", OracleDbType.Varchar2, TableName.Length).Value = TableName;
                     command.Parameters.Add("IndexName", OracleDbType.Varchar2, realIndexName.Length).Value =
                         realIndexName;
@@ -532,12 +532,12 @@ where TABLE_NAME = :TableName
             From ALL_CONSTRAINTS AC1, 
                  ALL_CONSTRAINTS AC2 
            Where AC1.TABLE_NAME = :TableName
-             and AC2.CONSTRAINT_NAME = AC1.R_CONSTRAINT_NAME
-             and AC1.CONSTRAINT_TYPE='R' and AC1.STATUS='ENABLED'";
+             and AC2.CONSTRAINT_NAME = AC1.R_CONSTRAINT_NAME and AC2.OWNER = AC1.R_OWNER
+             and AC1.CONSTRAINT_TYPE='R' and AC1.STATUS='ENABLED'" + AddOwner(" and ", "AC1.OWNER");
            command2.CommandText=@"
           Select COLUMN_NAME ColumnName
             From ALL_CONS_COLUMNS
-           Where CONSTRAINT_NAME = :ConstraintName";
+           Where CONSTRAINT_NAME = :ConstraintName" + AddOwner(" and ", "OWNER") + " order by POSITION";
            command.Parameters.Add("TableName", OracleDbType.Varchar2, tableName.Length).Value = tableName;
 
           using (IDataReader reader = command.ExecuteReader())

@@ -947,7 +947,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       if ((options & QueryOptions.LockUpgradable) != 0)
         exp = "Lock table " + viewName + " in share mode";
       if ((options & QueryOptions.LockExclusive) != 0)
-        exp = "Lock table " + viewName + " in row share mode";
+        exp = "Lock table " + viewName + " in exclusive mode";
       if ((options & QueryOptions.LockForAudit) != 0)
         exp = "Lock table " + viewName + " in row exclusive mode";
       // LockNoWait alone produces nothing, since the suffix is appended only when a statement was
@@ -1060,7 +1060,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1130,7 +1130,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }

@@ -575,7 +575,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
 
       if (isCountOnly)
       {
-        selectClause = "count(" + distinctFirst + "*)";
+        selectClause = "count(" + (isDistinct ? distinctFirst + sqlItemId : "*") + ")";
       }
       else if(idOnly)
       {
@@ -607,6 +607,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       if (!forSubQuery)
         sbCmd.Append("\n Open :refcursor for ");
 
+      int selectStart = sbCmd.Length;
       sbCmd.Append(" Select ");
       sbCmd.Append((!isCountOnly && (options & QueryOptions.ForceOptimizer) == 0 && sqlOrderBy.Length <= 0) 
         ? (
@@ -638,6 +639,10 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       }
 
 
+      // order by clause
+      if (orderByPresent)
+        sbCmd.Append("\n  order by " + sqlOrderBy);
+
       if (appendDistinctFirst && top > 0)
       {
         if(sqlOrderBy == "")
@@ -652,15 +657,13 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
         }
         else
         {
-          string prefix = sbCmd.ToString();
-          sbCmd.Length = 0;
-          sbCmd.Append("Select * from (" + prefix + ") where ROWNUM<=" + top);
+          // Oracle assigns ROWNUM before ORDER BY, so the sorted select is wrapped and capped
+          // outside, leaving the block text around it.
+          string prefix = sbCmd.ToString(selectStart, sbCmd.Length - selectStart);
+          sbCmd.Length = selectStart;
+          sbCmd.Append(" Select * from (" + prefix + ") where ROWNUM<=" + top);
         }
       }
-
-      // order by clause
-      if (orderByPresent)
-        sbCmd.Append("\n  order by " + sqlOrderBy);
 
       if (!forSubQuery)
       {
@@ -773,8 +776,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
           }
           else
           {
-            // cnt drops only for multi-column rows that are kept, so skipped duplicates do not use
-            // up the cap. Example: top 2 over keys (1,5), (1,5), (1,6) keeps both distinct rows.
+            // cnt drops for every row kept, so skipped duplicates do not use up the cap. Example:
+            // top 2 over keys (1,5), (1,5), (1,6) keeps both distinct rows.
             long cnt = top;
             while (reader.Read() && cnt > 0)
             {
@@ -811,7 +814,10 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 res.Add(columnValues);
               }
               else
+              {
                 res.Add(reader[0]);
+                cnt--;
+              }
             }
           }
           reader.Close();

@@ -273,7 +273,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 }
                 columnsOld = columnsOld.Remove(0, 2);
                 commands.Add("Insert into " + QuoteIdentifier(tmpTableName) + " (" + quluumns + ") Select " + columnsOld
-                    + " from " + QuoteIdentifier(newTableName));
+                    + " from " + QuoteIdentifier(oldTableName));
             }
 
             // Dropping old table
