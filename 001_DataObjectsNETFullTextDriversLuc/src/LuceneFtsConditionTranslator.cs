@@ -31,7 +31,7 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 			QueryParser qp = new QueryParser(defaultField, analyzer.Analyzer);
 			
 			// With no requested type, no TypeID filter is added and every indexed type can match.
-			string typeIdCondition = ftsCondition.RequestedType == null ? "" : "TypeID:("+ BuildTypeIdList(ftsCondition.RequestedType)+") AND ";
+			string queryText = ftsCondition.RequestedType == null ? "" : "TypeID:("+ BuildTypeIdList(ftsCondition.RequestedType)+") AND ";
 			switch (ftsCondition.Mode) {
 				case FtsMode.Condition:
 					// Condition mode passes the caller's text to the parser as raw Lucene syntax,
@@ -39,18 +39,18 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 					if (ftsCondition.Culture != session.Culture) {
 						throw new InvalidOperationException("Culture can't be specified for \"FtsMode.Condition\" queries on Lucene.");
 					}
-					typeIdCondition += "(" + ftsCondition.Condition + ")";
+					queryText += "(" + ftsCondition.Condition + ")";
 					break;
 
 				case FtsMode.ContainsPhrase:
-					typeIdCondition += string.Format(format, QueryParser.Escape(ftsCondition.Condition));
+					queryText += string.Format(format, QueryParser.Escape(ftsCondition.Condition));
 					break;
 
 				case FtsMode.LikeExpression:
 					throw new InvalidOperationException("FtsMode.LikeExpression isn't supported by Lucene driver.");
 			}
 
-			return qp.Parse(typeIdCondition);
+			return qp.Parse(queryText);
 		}
 		
 		/// <summary>

@@ -330,7 +330,7 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 				FtsResultEntry[] result = null;
 				// Holds the IDs already taken. Only the first hit for an ID fills the next slot, and
 				// the array is then cut to the slots filled; the stored value is never read.
-				Hashtable set = new Hashtable();
+				Hashtable takenIds = new Hashtable();
 				int count = 0;
 				if (hits != null) {
 					result = new FtsResultEntry[hits.Length()];
@@ -338,10 +338,10 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 						Document document = hits.Doc(i);
 						// Each indexed document must hold a stored "ID" field that parses as a
 						// long, or this throws.
-						long iD = long.Parse(document.GetValues("ID")[0]);
-						if (!set.Contains(iD)) {
-							set[iD] = set;
-							result[count].ID = iD;
+						long id = long.Parse(document.GetValues("ID")[0]);
+						if (!takenIds.Contains(id)) {
+							takenIds[id] = takenIds;
+							result[count].ID = id;
 							result[count].Rank = hits.Score(i);
 							count++;
 						}
@@ -351,10 +351,10 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 					result = new FtsResultEntry[topDocs.scoreDocs.Length];
 					for (int i = 0; i < topDocs.scoreDocs.Length; i++) {
 						Document document = searcher.Doc(topDocs.scoreDocs[i].doc);
-						long iD = long.Parse(document.GetValues("ID")[0]);
-						if (!set.Contains(iD)) {
-							set[iD] = set;
-							result[count].ID = iD;
+						long id = long.Parse(document.GetValues("ID")[0]);
+						if (!takenIds.Contains(id)) {
+							takenIds[id] = takenIds;
+							result[count].ID = id;
 							result[count].Rank = topDocs.scoreDocs[i].score;
 							count++;
 						}
@@ -365,8 +365,7 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 					Array.Copy(result, taken, count);
 					result = taken;
 				}
-				FtsResult result2 = new FtsResult(result);
-				return result2;
+				return new FtsResult(result);
 			}
 			finally {
 				// The searcher is closed on every path, including failed translation or search.
@@ -425,17 +424,17 @@ namespace DataObjects.NET.FullText.Drivers.Lucene
 			// Writes an empty index so that searches find a valid directory before anything is
 			// indexed; failures here are swallowed.
 			if (!System.IO.Directory.Exists(path)) {
-				global::Lucene.Net.Index.IndexWriter IndexWriter = null;
+				global::Lucene.Net.Index.IndexWriter indexWriter = null;
 				try {
 					try {
-						IndexWriter = new global::Lucene.Net.Index.IndexWriter(path, Analyzers.Analyzer, true);
+						indexWriter = new global::Lucene.Net.Index.IndexWriter(path, Analyzers.Analyzer, true);
 					}
 					catch  {}
 				}
 				finally {
-					if (IndexWriter != null) {
+					if (indexWriter != null) {
 						try {
-							IndexWriter.Close();
+							indexWriter.Close();
 						}
 						catch  {}
 					}
