@@ -332,11 +332,11 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
           return null;
         // Column 0 of cAll is the ID column, so this value and the zero check are both the stored
         // ID; columns 1 and 2 are TypeID and VersionID.
-        long typeId = (long)reader.GetDecimal(0);
-        if (0 == typeId)
+        long storedId = (long)reader.GetDecimal(0);
+        if (0 == storedId)
           return null;
         return new DataObjectInstantiationInfo(
-          typeId, (int) reader.GetDecimal(1), (int) reader.GetDecimal(2), 
+          storedId, (int) reader.GetDecimal(1), (int) reader.GetDecimal(2), 
           reader[3] as byte[], 
           reader[4] as byte[], 
           Session.TransactionContext);
@@ -1019,10 +1019,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 h.Add(id, null);
               }
 
-              // In the select lists built above column 1 holds VersionID, so this value is the
-              // version even though the variable is named typeId.
-              int typeId = (int)reader.GetDecimal(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              // In the select lists built above column 1 holds VersionID.
+              int versionId = (int)reader.GetDecimal(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 // With only ID and VersionID available, validation info is built; with all five
@@ -1030,11 +1029,11 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 // FastLoadData.
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1050,17 +1049,17 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 h.Add(id, null);
               }
 
-              int typeId = (int)reader.GetDouble(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              int versionId = (int)reader.GetDouble(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1091,17 +1090,17 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               else
                 count--;
 
-              int typeId = (int)reader.GetDecimal(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              int versionId = (int)reader.GetDecimal(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1120,17 +1119,17 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               else
                 count--;
 
-              int typeId = (int)reader.GetDouble(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              int versionId = (int)reader.GetDouble(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
