@@ -805,7 +805,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       string qAlias = "\"" + aliasName + "\"";
       // Full select list in the order ID, VersionID, TypeID, Permissions, FastLoadData, unlike
       // cAll; ExecuteAndFetchDataObjects reads columns 1 and 2 in this order.
-      string cId = qAlias + "." + cID + ",  " + qAlias + "." + cVersionId + ",  " + qAlias + "." + cTypeId + ",  " + qAlias + "." + cPermissions + ",  " + qAlias + "." + cFastLoadData;
+      string cSystemColumns = qAlias + "." + cID + ",  " + qAlias + "." + cVersionId + ",  " + qAlias + "." + cTypeId + ",  " + qAlias + "." + cPermissions + ",  " + qAlias + "." + cFastLoadData;
       string cIdVersionId = qAlias + "." + cID + ",  " + qAlias + "." + cVersionId;
       string hints = "";
       if (ftsCondition != null)
@@ -874,7 +874,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
             ? "distinct " + cIdVersionId
             : ( loadOnDemand
                 ?  cIdVersionId
-                : cId
+                : cSystemColumns
               ) + hints
           );
 
@@ -986,7 +986,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       ArrayList result = new ArrayList();
       int fieldCount = 0;
       TransactionContext tc = Session.TransactionContext;
-      Hashtable h = new Hashtable();
+      Hashtable seenIds = new Hashtable();
 
       OracleParameter p = new OracleParameter();
       p.ParameterName = "refcursor";
@@ -1014,9 +1014,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               // any info is built for it.
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
               }
 
               // In the select lists built above column 1 holds VersionID.
@@ -1044,9 +1044,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               long id = (long)reader.GetDouble(0);
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
               }
 
               int versionId = (int)reader.GetDouble(1);
@@ -1082,9 +1082,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               long id = (long)reader.GetDecimal(0);
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
                 count--;
               }
               else
@@ -1111,9 +1111,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               long id = (long)reader.GetDouble(0);
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
                 count--;
               }
               else
