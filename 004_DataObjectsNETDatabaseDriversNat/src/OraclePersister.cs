@@ -1196,7 +1196,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       // Build common strings
 
       Type t = base.Driver.Domain.ObjectModel.Types[typeof(DataObject)];
-      tDataObject = "\"" + t.RelatedTable.Name + "]";
+      tDataObject = "\"" + t.RelatedTable.Name + "\"";
       cID = "\"" + t.Fields["ID"].RelatedColumns[0].Name + "\"";
       cTypeId = "\"" + t.Fields["TypeID"].RelatedColumns[0].Name + "\"";
       cVersionId = "\"" + t.Fields["VersionID"].RelatedColumns[0].Name + "\"";
