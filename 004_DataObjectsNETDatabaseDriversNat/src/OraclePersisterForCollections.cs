@@ -198,8 +198,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       this.sbCmd.Length = 0;
       this.sbCmd.Append("Select ");
       // This owner-then-item column pair is also reused as the order by list.
-      string cmdOwnerIdColumn = "\"" + ownerIdColumn + "\", \"" + itemIdColumn + "\"";
-      this.sbCmd.Append(cmdOwnerIdColumn);
+      string ownerAndItemIdColumns = "\"" + ownerIdColumn + "\", \"" + itemIdColumn + "\"";
+      this.sbCmd.Append(ownerAndItemIdColumns);
 
       int numColumns = columns == null ? 0 : columns.Count;
       for (int i = 0; i < numColumns; i++)
@@ -225,7 +225,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
         this.sbCmd.Append(ownerIDs[i].ToString());
       }
       // the order by clause ensures that data come back in the correct order
-      this.sbCmd.Append(") order by " + cmdOwnerIdColumn);
+      this.sbCmd.Append(") order by " + ownerAndItemIdColumns);
 
 
       base.EnsureCommandValid(this.cmd);
@@ -330,8 +330,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
 
       for (int i = 0; i < count; i++)
       {
-        var criteria = (ColumnValue)columnValues[i];
-        var parameter = (OracleParameter)utils.CreateParameter(criteria);
+        var columnValue = (ColumnValue)columnValues[i];
+        var parameter = (OracleParameter)utils.CreateParameter(columnValue);
         // Parameters are named P0, P1, … after the list index, matching the column order above.
         parameter.ParameterName = "P" + i.ToString();
         sbCmd.Append(", :" + parameter.ParameterName);
@@ -383,8 +383,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
 
       for (int i = 0; i < count; i++)
       {
-        var criteria = (ColumnValue)columnValues[i];
-        var parameter = (OracleParameter)utils.CreateParameter(criteria);
+        var columnValue = (ColumnValue)columnValues[i];
+        var parameter = (OracleParameter)utils.CreateParameter(columnValue);
         parameter.ParameterName = "P" + i.ToString();
         sbCmd.Append(", :" + parameter.ParameterName);
         cmd.Parameters.Add(parameter);
@@ -436,8 +436,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
 
       for (int i = 0; i < count; i++)
       {
-        var criteria = (ColumnValue)columnValues[i];
-        var parameter = (OracleParameter)utils.CreateParameter(criteria);
+        var columnValue = (ColumnValue)columnValues[i];
+        var parameter = (OracleParameter)utils.CreateParameter(columnValue);
         parameter.ParameterName = "P" + i.ToString();
         sbCmd.Append(", :" + parameter.ParameterName);
         cmd.Parameters.Add(parameter);
@@ -485,10 +485,10 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       {
         if (i > 0)
           sbCmd.Append(", ");
-        var criteria = (ColumnValue)columnValues[i];
-        var parameter = (OracleParameter)utils.CreateParameter(criteria);
+        var columnValue = (ColumnValue)columnValues[i];
+        var parameter = (OracleParameter)utils.CreateParameter(columnValue);
         parameter.ParameterName = "P" + i.ToString();
-        sbCmd.Append("\"" + criteria.Column.Name + "\"=:" + parameter.ParameterName);
+        sbCmd.Append("\"" + columnValue.Column.Name + "\"=:" + parameter.ParameterName);
         cmd.Parameters.Add(parameter);
       }
 
@@ -566,7 +566,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       isDistinct = isDistinctItems && (isCountOnly || isDistinctOwners && !orderByPresent);
       // A positive top is applied in SQL unless DistinctItems was requested but SQL DISTINCT is
       // off, because a ROWNUM cap there would count rows before duplicates are removed.
-      bool appendDistinctFirst = top > 0 && (isDistinct || !isDistinctItems);
+      bool useLimit = top > 0 && (isDistinct || !isDistinctItems);
 
       string sqlItemId = alias + ".\"" + itemIdColumn + "\"";
       string columnNames = alias + ".\"" + ownerIdColumn + "\", " + sqlItemId;
@@ -611,7 +611,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       sbCmd.Append(" Select ");
       sbCmd.Append((!isCountOnly && (options & QueryOptions.ForceOptimizer) == 0 && sqlOrderBy.Length <= 0) 
         ? (
-        (appendDistinctFirst && top > 0)
+        (useLimit && top > 0)
         ? "/*+first_rows(" + top + ")*/"
         : ""
         ) 
@@ -643,7 +643,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       if (orderByPresent)
         sbCmd.Append("\n  order by " + sqlOrderBy);
 
-      if (appendDistinctFirst && top > 0)
+      if (useLimit && top > 0)
       {
         if(sqlOrderBy == "")
         {
@@ -659,9 +659,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
         {
           // Oracle assigns ROWNUM before ORDER BY, so the sorted select is wrapped and capped
           // outside, leaving the block text around it.
-          string prefix = sbCmd.ToString(selectStart, sbCmd.Length - selectStart);
+          string innerSelect = sbCmd.ToString(selectStart, sbCmd.Length - selectStart);
           sbCmd.Length = selectStart;
-          sbCmd.Append(" Select * from (" + prefix + ") where ROWNUM<=" + top);
+          sbCmd.Append(" Select * from (" + innerSelect + ") where ROWNUM<=" + top);
         }
       }
 
@@ -719,16 +719,16 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       // Query text built as a block starts with "Begin", so a ref cursor output is needed to read
       // its rows.
       bool beginBlock = command.CommandText.Substring(0, 5)=="Begin";
-      OracleParameter swapnetParams = null;
+      OracleParameter refCursorParameter = null;
       if (beginBlock)
       {
         // Output RefCursor parameter bound to :refcursor; the reader then returns the rows of the
         // cursor the block opens.
-        swapnetParams = new OracleParameter();
-        swapnetParams.ParameterName = "refcursor";
-        swapnetParams.OracleDbType = OracleDbType.RefCursor;
-        swapnetParams.Direction = System.Data.ParameterDirection.Output;
-        command.Parameters.Add(swapnetParams);
+        refCursorParameter = new OracleParameter();
+        refCursorParameter.ParameterName = "refcursor";
+        refCursorParameter.OracleDbType = OracleDbType.RefCursor;
+        refCursorParameter.Direction = System.Data.ParameterDirection.Output;
+        command.Parameters.Add(refCursorParameter);
       }
 
       try
@@ -828,7 +828,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
         // Removing the cursor parameter in finally restores the shared command's parameter list
         // even when execution throws.
         if(beginBlock)
-          command.Parameters.Remove(swapnetParams);
+          command.Parameters.Remove(refCursorParameter);
       }
 
       return res;
@@ -888,14 +888,14 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
     public override IDataReader ExecuteReader(System.Data.IDbCommand command)
     {
       bool beginBlock = command.CommandText.Substring(0, 5)=="Begin";
-      OracleParameter swapnetParams = null;
+      OracleParameter refCursorParameter = null;
       if (beginBlock)
       {
-        swapnetParams = new OracleParameter();
-        swapnetParams.ParameterName = "refcursor";
-        swapnetParams.OracleDbType = OracleDbType.RefCursor;
-        swapnetParams.Direction = System.Data.ParameterDirection.Output;
-        command.Parameters.Add(swapnetParams);
+        refCursorParameter = new OracleParameter();
+        refCursorParameter.ParameterName = "refcursor";
+        refCursorParameter.OracleDbType = OracleDbType.RefCursor;
+        refCursorParameter.Direction = System.Data.ParameterDirection.Output;
+        command.Parameters.Add(refCursorParameter);
       }
       try
       {
@@ -904,7 +904,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       finally
       {
         if(beginBlock)
-          command.Parameters.Remove(swapnetParams);
+          command.Parameters.Remove(refCursorParameter);
       }
     }
 
@@ -914,14 +914,14 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
     public override object ExecuteScalar(System.Data.IDbCommand command)
     {
       bool beginBlock = command.CommandText.Substring(0, 5)=="Begin";
-      OracleParameter swapnetParams = null;
+      OracleParameter refCursorParameter = null;
       if (beginBlock)
       {
-        swapnetParams = new OracleParameter();
-        swapnetParams.ParameterName = "refcursor";
-        swapnetParams.OracleDbType = OracleDbType.RefCursor;
-        swapnetParams.Direction = System.Data.ParameterDirection.Output;
-        command.Parameters.Add(swapnetParams);
+        refCursorParameter = new OracleParameter();
+        refCursorParameter.ParameterName = "refcursor";
+        refCursorParameter.OracleDbType = OracleDbType.RefCursor;
+        refCursorParameter.Direction = System.Data.ParameterDirection.Output;
+        command.Parameters.Add(refCursorParameter);
       }
       try
       {
@@ -930,7 +930,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       finally
       {
         if(beginBlock)
-          command.Parameters.Remove(swapnetParams);
+          command.Parameters.Remove(refCursorParameter);
       }
     }
 
