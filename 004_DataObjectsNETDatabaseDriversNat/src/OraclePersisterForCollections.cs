@@ -602,7 +602,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       if (!forSubQuery)
         sbCmd.Append("Begin ");
 
-      sbCmd.Append(OraclePersister.TranslateQueryOptionsToHints(options, "" + table.FullQuotedName + ""));
+      sbCmd.Append(OraclePersister.TranslateQueryOptionsToHints(options, table.FullQuotedName));
 
       if (!forSubQuery)
         sbCmd.Append("\n Open :refcursor for ");
@@ -954,8 +954,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       utils = (OracleUtils)this.Driver.Utils;
 
       var ourType = this.Session.Types[typeof(DataObject)];
-      this.cID = ((ObjectModel.Node)ourType.Fields["ID"]).Name;
-      this.cTypeId = ((ObjectModel.Node)ourType.Fields["TypeID"]).Name;
+      this.cID = ourType.Fields["ID"].Name;
+      this.cTypeId = ourType.Fields["TypeID"].Name;
     }
   }
 }
