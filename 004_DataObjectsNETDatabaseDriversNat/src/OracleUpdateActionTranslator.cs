@@ -237,17 +237,17 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
             {
                 // Target column list of the copy; Timestamp columns are skipped here and in the
                 // source list below, so both lists keep the same order and count.
-                string quluumns = "";
+                string columnsNew = "";
 
                 foreach (Column column in action.PreservedColumns.Keys)
                 {
                     if (column.SqlType != SqlType.Timestamp)
-                        quluumns += ", " + QuoteIdentifier(column.Name);
+                        columnsNew += ", " + QuoteIdentifier(column.Name);
                 }
 
                 // At least one preserved column that is not a Timestamp must exist, or Remove on
                 // the empty string throws.
-                quluumns = quluumns.Remove(0, 2); // First remove 2 char
+                columnsNew = columnsNew.Remove(0, 2); // First remove 2 char
 
                 // Do not allow nulls for New columns
                 string columnsOld = "";
@@ -256,23 +256,23 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                     Column columnNew = (Column)action.PreservedColumns[columnOld];
                     if (columnOld.SqlType != SqlType.Timestamp)
                     {
-                        string colmn = QuoteIdentifier(columnOld.Name);
+                        string columnOldExpression = QuoteIdentifier(columnOld.Name);
                         string defaultValue = GetColumnDefault(columnNew);
                         // A column that becomes non-null maps NULLs to the new column's default
                         // through nvl; a reference column that becomes nullable maps 0, the
                         // null-row ID, to NULL.
                         if (columnOld.Nullable && !columnNew.Nullable)
-                            colmn = string.Format("nvl({0},{1})", colmn, defaultValue);
+                            columnOldExpression = string.Format("nvl({0},{1})", columnOldExpression, defaultValue);
                         else if (!columnOld.Nullable && columnNew.Nullable)
                         {
                             if (columnNew.RelatedField is ReferenceField)
-                                colmn = string.Format("case when {0}=0 then null else {0} end", colmn);
+                                columnOldExpression = string.Format("case when {0}=0 then null else {0} end", columnOldExpression);
                         }
-                        columnsOld += ", " + colmn;
+                        columnsOld += ", " + columnOldExpression;
                     }
                 }
                 columnsOld = columnsOld.Remove(0, 2);
-                commands.Add("Insert into " + QuoteIdentifier(tmpTableName) + " (" + quluumns + ") Select " + columnsOld
+                commands.Add("Insert into " + QuoteIdentifier(tmpTableName) + " (" + columnsNew + ") Select " + columnsOld
                     + " from " + QuoteIdentifier(oldTableName));
             }
 
@@ -531,24 +531,24 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
             // nullability rules as DatabaseAddTableSqlText but without the autoincrement flag.
             sql += "Alter table " + QuoteIdentifier(action.Table.Name) + " add ";
 
-            string colomns = QuoteIdentifier(action.Column.Name) + " " + Driver.Utils.GetSqlTypeName(action.Column.SqlType);
+            string columnDefinition = QuoteIdentifier(action.Column.Name) + " " + Driver.Utils.GetSqlTypeName(action.Column.SqlType);
             if ((action.Column.Size != 0)
                 && (action.Column.SqlType != SqlType.Double)
                 && (action.Column.SqlType != SqlType.Binary)
                 && (action.Column.SqlType != SqlType.VarBinary)
                 && (action.Column.SqlType != SqlType.Image))
             {
-                colomns += "(" + action.Column.Size.ToString();
-                colomns += ")";
+                columnDefinition += "(" + action.Column.Size.ToString();
+                columnDefinition += ")";
             }
 
             if (action.Column.Nullable)
             {
-                colomns += " default Null";
+                columnDefinition += " default Null";
             }
             else
             {
-                colomns += " default " + GetColumnDefault(action.Column);
+                columnDefinition += " default " + GetColumnDefault(action.Column);
             }
 
             // Not null
@@ -557,16 +557,16 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 || action.Column.SqlType == SqlType.Text)
             {
                 if (!action.Column.Nullable)
-                    colomns += " not Null";
+                    columnDefinition += " not Null";
             }
             else if (!action.Column.Nullable)
             {
-                colomns += " not Null";
+                columnDefinition += " not Null";
             }
             else
-                colomns += " Null";
+                columnDefinition += " Null";
 
-            sql += "( " + colomns + " )";
+            sql += "( " + columnDefinition + " )";
 
             string[] commands = new string[] { sql };
             return commands;
@@ -597,8 +597,8 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
             // Full-text indexes produce no commands in this driver.
             if (action.Index.FullText)
             {
-                ArrayList commands2 = new ArrayList();
-                return (string[])commands2.ToArray(typeof(string));
+                ArrayList emptyCommands = new ArrayList();
+                return (string[])emptyCommands.ToArray(typeof(string));
             }
 
             // A primary index becomes a primary-key constraint inside "Alter table ... add ( ...
