@@ -451,7 +451,7 @@ where TABLE_NAME = :TableName
 
       /// <summary>
       /// Returns the column names of one index. If the name as given finds none, it retries once
-      /// with the table and index names joined by realIndexName, and returns whatever that finds,
+      /// with the table and index names joined by GetRealIndexName, and returns whatever that finds,
       /// possibly an empty list.
       /// </summary>
       private ArrayList GetIndexColumns(string TableName, string IndexName) {
@@ -483,7 +483,7 @@ where TABLE_NAME = :TableName
                 using(OracleCommand command = (OracleCommand) CreateCommand()) {
 
                     // Example: table T and index IX give the lookup name T-IX.
-                    string realIndexName = OracleExtractor.realIndexName(TableName, IndexName);
+                    string realIndexName = GetRealIndexName(TableName, IndexName);
 
                     command.BindByName = true;
                     command.CommandText =
@@ -551,21 +551,21 @@ where TABLE_NAME = :TableName
               newRecord.OnDeleteCascade = "CASCADE" == reader.GetString(reader.GetOrdinal("DeleteRule"));
               newRecord.OnUpdateCascade = false;
 
-              ArrayList foreignKeyCollumnsArrayList = new ArrayList();
+              ArrayList foreignKeyColumnsArrayList = new ArrayList();
               // command2 serves both column lookups, so its parameters are cleared before each
               // binding; the single ConstraintName parameter is replaced rather than accumulated.
               command2.Parameters.Clear();
               command2.Parameters.Add("ConstraintName", OracleDbType.Varchar2, newRecord.Name.Length).Value = newRecord.Name;
               using(IDataReader reader2 = command2.ExecuteReader()) {
                   while(reader2.Read()) {
-                      foreignKeyCollumnsArrayList.Add(reader2.GetString(
+                      foreignKeyColumnsArrayList.Add(reader2.GetString(
                                                           reader2.GetOrdinal("ColumnName")));
                   }
                   reader2.Close();
               }
-              newRecord.Columns = (string[]) foreignKeyCollumnsArrayList.ToArray(typeof (string));
+              newRecord.Columns = (string[]) foreignKeyColumnsArrayList.ToArray(typeof (string));
 
-              ArrayList primaryKeyCollumnsArrayList = new ArrayList();
+              ArrayList primaryKeyColumnsArrayList = new ArrayList();
               newRecord.PrimaryKeyTable = reader.GetString(reader.GetOrdinal("PrimaryKeyTable"));
               string sPrimaryKeyName = reader.GetString(reader.GetOrdinal("PrimaryKeyName"));
               command2.Parameters.Clear();
@@ -574,12 +574,12 @@ where TABLE_NAME = :TableName
               {
                 while (reader2.Read())
                 {
-                  primaryKeyCollumnsArrayList.Add(reader2.GetString(reader2.GetOrdinal("ColumnName")));
+                  primaryKeyColumnsArrayList.Add(reader2.GetString(reader2.GetOrdinal("ColumnName")));
                 }
                 reader2.Close();
               }
 
-              newRecord.PrimaryKeyTableColumns = (string[]) primaryKeyCollumnsArrayList.ToArray(typeof (string));
+              newRecord.PrimaryKeyTableColumns = (string[]) primaryKeyColumnsArrayList.ToArray(typeof (string));
 
               foreignKeyConstraintProperties.Add(newRecord);
             }
@@ -669,7 +669,7 @@ where TABLE_NAME = :TableName
       /// Composes the fallback index name that GetIndexColumns tries when the plain name finds no
       /// columns.
       /// </summary>
-      private static string realIndexName(string tableName, string indexName) {
+      private static string GetRealIndexName(string tableName, string indexName) {
           return tableName + "-" + indexName;
       }
     }
