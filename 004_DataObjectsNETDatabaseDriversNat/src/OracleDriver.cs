@@ -71,10 +71,10 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       // The timeout is added only when the parameter is present. For example, "30" adds "Connect
       // Timeout=30;", while "abc" or "-1" throws.
       int timeout = -1;
-      string st = ConnectionInfo.Params["ConnectionTimeout"];
-      if (st != null) {
+      string timeoutText = ConnectionInfo.Params["ConnectionTimeout"];
+      if (timeoutText != null) {
         try {
-          timeout = int.Parse(st);
+          timeout = int.Parse(timeoutText);
         }
         catch (System.Exception e) {
           throw new InvalidConnectionUrlException("URL contains invalid ConnectionTimeout specification.", e);
@@ -86,7 +86,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
 
       string dba = ConnectionInfo.Params["DBA"];
       if (dba != null)
-        connectionstring += "DBA Privilege=" + dba.ToString() + ";";
+        connectionstring += "DBA Privilege=" + dba + ";";
 
       string connectionStringSuffix = ConnectionInfo.Params["ConnectionStringSuffix"];
       if (connectionStringSuffix != null) {

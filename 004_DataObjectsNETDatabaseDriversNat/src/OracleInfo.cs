@@ -160,9 +160,9 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
 
 		public override bool AutomaticallyAssignsTransactionToCommand { get { return true; } }
 
-		public override double DoubleMinValue { get {return (double)float.MinValue;} }
+		public override double DoubleMinValue { get {return float.MinValue;} }
 		
-		public override double DoubleMaxValue { get {return (double)float.MaxValue;} }
+		public override double DoubleMaxValue { get {return float.MaxValue;} }
 		
 		/// <summary>
 		/// The version is read once here, so this instance keeps the value the driver reported at
