@@ -332,11 +332,11 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
           return null;
         // Column 0 of cAll is the ID column, so this value and the zero check are both the stored
         // ID; columns 1 and 2 are TypeID and VersionID.
-        long typeId = (long)reader.GetDecimal(0);
-        if (0 == typeId)
+        long storedId = (long)reader.GetDecimal(0);
+        if (0 == storedId)
           return null;
         return new DataObjectInstantiationInfo(
-          typeId, (int) reader.GetDecimal(1), (int) reader.GetDecimal(2), 
+          storedId, (int) reader.GetDecimal(1), (int) reader.GetDecimal(2), 
           reader[3] as byte[], 
           reader[4] as byte[], 
           Session.TransactionContext);
@@ -805,7 +805,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       string qAlias = "\"" + aliasName + "\"";
       // Full select list in the order ID, VersionID, TypeID, Permissions, FastLoadData, unlike
       // cAll; ExecuteAndFetchDataObjects reads columns 1 and 2 in this order.
-      string cId = qAlias + "." + cID + ",  " + qAlias + "." + cVersionId + ",  " + qAlias + "." + cTypeId + ",  " + qAlias + "." + cPermissions + ",  " + qAlias + "." + cFastLoadData;
+      string cSystemColumns = qAlias + "." + cID + ",  " + qAlias + "." + cVersionId + ",  " + qAlias + "." + cTypeId + ",  " + qAlias + "." + cPermissions + ",  " + qAlias + "." + cFastLoadData;
       string cIdVersionId = qAlias + "." + cID + ",  " + qAlias + "." + cVersionId;
       string hints = "";
       if (ftsCondition != null)
@@ -874,7 +874,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
             ? "distinct " + cIdVersionId
             : ( loadOnDemand
                 ?  cIdVersionId
-                : cId
+                : cSystemColumns
               ) + hints
           );
 
@@ -986,7 +986,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       ArrayList result = new ArrayList();
       int fieldCount = 0;
       TransactionContext tc = Session.TransactionContext;
-      Hashtable h = new Hashtable();
+      Hashtable seenIds = new Hashtable();
 
       OracleParameter p = new OracleParameter();
       p.ParameterName = "refcursor";
@@ -1014,15 +1014,14 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               // any info is built for it.
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
               }
 
-              // In the select lists built above column 1 holds VersionID, so this value is the
-              // version even though the variable is named typeId.
-              int typeId = (int)reader.GetDecimal(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              // In the select lists built above column 1 holds VersionID.
+              int versionId = (int)reader.GetDecimal(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 // With only ID and VersionID available, validation info is built; with all five
@@ -1030,11 +1029,11 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
                 // FastLoadData.
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1045,22 +1044,22 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               long id = (long)reader.GetDouble(0);
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
               }
 
-              int typeId = (int)reader.GetDouble(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              int versionId = (int)reader.GetDouble(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1083,25 +1082,25 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               long id = (long)reader.GetDecimal(0);
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
                 count--;
               }
               else
                 count--;
 
-              int typeId = (int)reader.GetDecimal(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              int versionId = (int)reader.GetDecimal(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDecimal(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1112,25 +1111,25 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
               long id = (long)reader.GetDouble(0);
               if (distinct)
               {
-                if (h.ContainsKey(id))
+                if (seenIds.ContainsKey(id))
                   continue;
-                h.Add(id, null);
+                seenIds.Add(id, null);
                 count--;
               }
               else
                 count--;
 
-              int typeId = (int)reader.GetDouble(1);
-              DataObjectIdentificationInfo info = IsObjectCached(Session, id, typeId, tc);
+              int versionId = (int)reader.GetDouble(1);
+              DataObjectIdentificationInfo info = IsObjectCached(Session, id, versionId, tc);
               if (info == null)
               {
                 if (fieldCount < 5)
                 {
-                  info = new DataObjectValidationInfo(id, typeId, tc);
+                  info = new DataObjectValidationInfo(id, versionId, tc);
                 }
                 else
                 {
-                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), typeId, reader[3] as byte[], reader[4] as byte[], tc);
+                  info = new DataObjectInstantiationInfo(id, (int)reader.GetDouble(2), versionId, reader[3] as byte[], reader[4] as byte[], tc);
                 }
                 TryCacheIdentificationInfo(Session, info);
               }
@@ -1197,7 +1196,7 @@ namespace DataObjects.NET.Database.Drivers.NativeOracle
       // Build common strings
 
       Type t = base.Driver.Domain.ObjectModel.Types[typeof(DataObject)];
-      tDataObject = "\"" + t.RelatedTable.Name + "]";
+      tDataObject = "\"" + t.RelatedTable.Name + "\"";
       cID = "\"" + t.Fields["ID"].RelatedColumns[0].Name + "\"";
       cTypeId = "\"" + t.Fields["TypeID"].RelatedColumns[0].Name + "\"";
       cVersionId = "\"" + t.Fields["VersionID"].RelatedColumns[0].Name + "\"";
