@@ -129,15 +129,15 @@ namespace DataObjects.NET
         throw new ArgumentNullException("Sesion must not be null.");
 
       Key key = Parse(s);
-      DataObject info = session[key];
-      if(info == null)
+      DataObject dataObject = session[key];
+      if(dataObject == null)
         throw new InvalidOperationException("The specified string does not corresponds to any valid DataObject key.");
-      int type = info.Key.TypeID;
+      int objectTypeId = dataObject.Key.TypeID;
       // A key without a type takes the type of the stored object. A key with a type must match
       // that object's type.
       if (key.typeId == 0)
-        key.typeId = type;
-      else if (type != key.typeId)
+        key.typeId = objectTypeId;
+      else if (objectTypeId != key.typeId)
         throw new InvalidOperationException("Invalid type id.");
       return key;
     }
@@ -189,16 +189,16 @@ namespace DataObjects.NET
         if (parsed)
         {
           // A null session gives false here, while Parse(s, session) throws for it.
-          DataObject info = session == null ? null : session[result];
-          if (info == null)
+          DataObject dataObject = session == null ? null : session[result];
+          if (dataObject == null)
           {
             result = Empty;
             return false;
           }
-          int type = info.Key.TypeID;
+          int objectTypeId = dataObject.Key.TypeID;
           if (result.typeId == 0)
-            result.typeId = type;
-          else if (type != result.typeId)
+            result.typeId = objectTypeId;
+          else if (objectTypeId != result.typeId)
           {
             result = Empty;
             return false;
