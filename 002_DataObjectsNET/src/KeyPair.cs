@@ -44,9 +44,9 @@ namespace DataObjects.NET
 			if (!(obj is KeyPair)) 
 				return false; 
 
-			KeyPair kpO = (KeyPair)obj; 
+			KeyPair other = (KeyPair)obj; 
 			// Key.Equals compares ids only, so pairs whose keys differ only in type id are equal.
-			if (L.Equals(kpO.L) && R.Equals(kpO.R))
+			if (L.Equals(other.L) && R.Equals(other.R))
 				return true; 
 			return false; 
 		}	
