@@ -220,11 +220,11 @@ namespace DataObjects.NET.Helpers
       object entry = elementHash[key];
       if (entry != null) {
         if (entry != Processed) {
-          EnqueueCounter newCounter = (EnqueueCounter) entry;
-          newCounter.SkipCount += newCounter.EnqueueCount;
-          count -= newCounter.EnqueueCount;
-          newCounter.EnqueueCount = 0;
-          elementHash[key] = newCounter;
+          EnqueueCounter counter = (EnqueueCounter) entry;
+          counter.SkipCount += counter.EnqueueCount;
+          count -= counter.EnqueueCount;
+          counter.EnqueueCount = 0;
+          elementHash[key] = counter;
           return;
         }
         // Dropping the Processed marker lets the item be enqueued again even when enqueueOnce is
@@ -401,13 +401,13 @@ namespace DataObjects.NET.Helpers
           if (!baseEnumerator.MoveNext())
             return false;
           obj = baseEnumerator.Current;
-          object item = skipCounters[obj];
+          object localSkipCount = skipCounters[obj];
           // The first time an item appears, its skip count is read from the queue's own counter;
           // later copies use the local remainder.
-          if (item == null)
+          if (localSkipCount == null)
             skipCount = ((EnqueueCounter) hashQueue.elementHash[obj]).SkipCount;
           else
-            skipCount = (int) item;
+            skipCount = (int) localSkipCount;
           // Follows the same rule as Dequeue: the oldest copies of an item are hidden until its
           // skip count is used up.
           if (skipCount <= 0)
