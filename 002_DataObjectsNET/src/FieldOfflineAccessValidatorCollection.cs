@@ -154,12 +154,12 @@ namespace DataObjects.NET
 		protected override void OnValidate(object value)
 		{
 			base.OnValidate(value);
-			IPropertyAccessValidator a = value as IPropertyAccessValidator;
+			IPropertyAccessValidator validator = value as IPropertyAccessValidator;
 			// Only the offline IPropertyAccessValidator is accepted; the field's offline
 			// applicability check then decides whether it may belong to this field.
-			if (a == null)
+			if (validator == null)
 				throw new ArgumentException("The specified value is not an DataObjects.NET.Offline.IPropertyAccessValidator instance.");
-			field.CheckOfflineAccessValidatorApplicability(a);
+			field.CheckOfflineAccessValidatorApplicability(validator);
 		}
 		/// <exclude/>
 		protected override void OnInsert(int index, object value)
@@ -197,9 +197,9 @@ namespace DataObjects.NET
 		/// <exclude/>
 		public override void DumpItem(object item, System.IO.TextWriter output, string indent)
 		{
-			IPropertyAccessValidator i = (IPropertyAccessValidator)item;
+			IPropertyAccessValidator validator = (IPropertyAccessValidator)item;
 			// One line per validator, using its ToString.
-			output.WriteLine(indent + "{0}", i.ToString());
+			output.WriteLine(indent + "{0}", validator.ToString());
 		}
 		#endregion
 	}
