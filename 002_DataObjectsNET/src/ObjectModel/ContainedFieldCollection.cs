@@ -107,50 +107,50 @@ namespace DataObjects.NET.ObjectModel
 		private void AddFieldToLookups(string pfx, Field f, int index)
 		{
 			int containedFieldCount = f.ContainedFields.Count;
-			string temporary  = pfx  + f.Name;
+			string key = pfx + f.Name;
 			// Any repeated key in either table, whether from a name or an alias, raises
 			// ObjectModelBuilderException.
 			if (index >= 0) 
 			{
-				if(indexByName[temporary] != null) 
+				if(indexByName[key] != null) 
 				{
 					throw new ObjectModelBuilderException(String.Format(
-						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", temporary, f.Type.Name, f.AbsoluteName));
+						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 				}
-				indexByName[temporary] = index;
+				indexByName[key] = index;
 				foreach (string alias in f.Aliases)
 				{
-					temporary = pfx + alias;
-					if(indexByName[temporary] != null)
+					key = pfx + alias;
+					if(indexByName[key] != null)
 					{
 						throw new ObjectModelBuilderException(String.Format(
-							"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", temporary, f.Type.Name, f.AbsoluteName));
+							"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 					}
-					indexByName[temporary] = index;
+					indexByName[key] = index;
 				}
 			}
-			temporary = pfx + f.Name;
-			if(objectByName[temporary] != null)
+			key = pfx + f.Name;
+			if(objectByName[key] != null)
 			{
 				throw new ObjectModelBuilderException(String.Format(
-					"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", temporary, f.Type.Name, f.AbsoluteName));
+					"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 			}
-			objectByName[temporary] = f;
+			objectByName[key] = f;
 			// Nested fields are registered under the parent's real name.
 			for (int i=0; i<containedFieldCount; i++)
-				AddFieldToLookups(temporary + ".", f.ContainedFields[i], -1);
+				AddFieldToLookups(key + ".", f.ContainedFields[i], -1);
 			foreach (string alias in f.Aliases)
 			{
-				temporary = pfx + alias;
-				if(objectByName[temporary] != null) 
+				key = pfx + alias;
+				if(objectByName[key] != null) 
 				{
 					throw new ObjectModelBuilderException(String.Format(
-						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", temporary, f.Type.Name, f.AbsoluteName));
+						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 				}
-				objectByName[temporary] = f;
+				objectByName[key] = f;
 				// And again under each alias of the parent.
 				for (int i=0; i<containedFieldCount; i++)
-					AddFieldToLookups(temporary + ".", f.ContainedFields[i], -1);
+					AddFieldToLookups(key + ".", f.ContainedFields[i], -1);
 			}
 		}
 

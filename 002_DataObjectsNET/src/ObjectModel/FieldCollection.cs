@@ -105,48 +105,48 @@ namespace DataObjects.NET.ObjectModel
 		private void AddFieldToLookups(string pfx, Field f, int index)
 		{
 			int containedFieldCount = f.ContainedFields.Count;
-			string s = pfx  + f.Name;
+			string key = pfx + f.Name;
 			if (index >= 0) 
 			{
 				// Any repeated key, whether from a name or an alias, raises
 				// ObjectModelBuilderException.
-				if(indexByName[s] != null) 
+				if(indexByName[key] != null) 
 				{
 					throw new ObjectModelBuilderException(String.Format(
-						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", s, f.Type.Name, f.AbsoluteName));
+						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 				}
-				indexByName[s] = index;
-				foreach (string a in f.Aliases) 
+				indexByName[key] = index;
+				foreach (string alias in f.Aliases) 
 				{
-					s = pfx + a;
-					if(indexByName[s] != null)
+					key = pfx + alias;
+					if(indexByName[key] != null)
 					{
 						throw new ObjectModelBuilderException(String.Format(
-							"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", s, f.Type.Name, f.AbsoluteName));
+							"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 					}
-					indexByName[s] = index;
+					indexByName[key] = index;
 				}
 			}
-			s = pfx + f.Name;
-			if(objectByName[s] != null)
+			key = pfx + f.Name;
+			if(objectByName[key] != null)
 			{
 				throw new ObjectModelBuilderException(String.Format(
-					"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", s, f.Type.Name, f.AbsoluteName));
+					"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 			}
-			objectByName[s] = f;
+			objectByName[key] = f;
 			for (int i=0; i<containedFieldCount; i++)
-				AddFieldToLookups(s + ".", f.ContainedFields[i], -1);
-			foreach (string a in f.Aliases) 
+				AddFieldToLookups(key + ".", f.ContainedFields[i], -1);
+			foreach (string alias in f.Aliases) 
 			{
-				s = pfx + a;
-				if(objectByName[s] != null) 
+				key = pfx + alias;
+				if(objectByName[key] != null) 
 				{
 					throw new ObjectModelBuilderException(String.Format(
-						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", s, f.Type.Name, f.AbsoluteName));
+						"Name or alias \"{0}\" for field \"{1}.{2}\" conflicts with another name or alias.", key, f.Type.Name, f.AbsoluteName));
 				}
-				objectByName[s] = f;
+				objectByName[key] = f;
 				for (int i=0; i<containedFieldCount; i++)
-					AddFieldToLookups(s + ".", f.ContainedFields[i], -1);
+					AddFieldToLookups(key + ".", f.ContainedFields[i], -1);
 			}
 		}
 
