@@ -21,7 +21,7 @@ namespace DataObjects.NET.ObjectModel
 
 		internal override object CreateDefaultInternalValue(Culture culture, DataObject owner)
 		{
-			return (Int32)0;
+			return 0;
 		}
 
 		/// <summary>
@@ -31,7 +31,7 @@ namespace DataObjects.NET.ObjectModel
 		{
 			if (Nullable && ExternalType.IsGenericType && (ExternalType.GetGenericTypeDefinition() == typeof(Nullable<>)))
 				return null;
-			return (Int32)0;
+			return 0;
 		}
 	}
 }
