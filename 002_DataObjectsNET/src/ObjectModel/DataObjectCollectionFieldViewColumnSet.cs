@@ -50,12 +50,12 @@ namespace DataObjects.NET.ObjectModel
           return invertRead==1;
         // Reads are inverted when the paired field is itself a DataObjectCollectionField, so both
         // ends of the relation are collections.
-        int i = (RelatedField.PairTo is DataObjectCollectionField) ? 1 : 0;
+        int invert = (RelatedField.PairTo is DataObjectCollectionField) ? 1 : 0;
         // An unlocked instance may still change, so the answer is recomputed on every read until
         // the instance is locked.
         if (IsLocked)
-          this.invertRead = i;
-        return i==1;
+          this.invertRead = invert;
+        return invert==1;
       }
     }
 
