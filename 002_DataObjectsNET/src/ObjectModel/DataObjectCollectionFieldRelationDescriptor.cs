@@ -360,18 +360,18 @@ namespace DataObjects.NET.ObjectModel
 
     internal override void CopyRelatedObjects(FieldRelationDescriptor relationDescriptor)
     {
-      DataObjectCollectionFieldRelationDescriptor codfRelation =
+      DataObjectCollectionFieldRelationDescriptor collectionDescriptor =
         relationDescriptor as DataObjectCollectionFieldRelationDescriptor;
 
       // A collection paired to a reference field gets no link table of its own. The type table
       // declaring the reference serves as one: the reference column holds the owner, and the row's
       // own "ID" and "TypeID" are the item.
-      if (codfRelation == null)
+      if (collectionDescriptor == null)
       {
-        ReferenceFieldRelationDescriptor rfRelation =
+        ReferenceFieldRelationDescriptor referenceDescriptor =
           relationDescriptor as ReferenceFieldRelationDescriptor;
 
-        if (rfRelation != null)
+        if (referenceDescriptor != null)
         {
           Domain domain = Field.Type.Model.Domain;
 
@@ -382,7 +382,7 @@ namespace DataObjects.NET.ObjectModel
           // This field's Translatable picks the list, and the reference descriptor needs a column
           // set for every culture in it.
           IList cultures = Field.Translatable ? domain.Configuration.Cultures : NullCultureList;
-          TypeRelationDescriptor typeRelationDescriptor = rfRelation.Field.Type.DatabaseRelationDescriptor;
+          TypeRelationDescriptor typeRelationDescriptor = referenceDescriptor.Field.Type.DatabaseRelationDescriptor;
           Table table = typeRelationDescriptor.Table;
           View view = typeRelationDescriptor.View;
           // The type's existing table and view are added rather than new ones, so this descriptor
@@ -398,7 +398,7 @@ namespace DataObjects.NET.ObjectModel
           foreach (Culture cu in cultures)
           {
             ReferenceFieldColumnSet referenceFieldColumnSet =
-              rfRelation.ColumnSets[cu];
+              referenceDescriptor.ColumnSets[cu];
 
             DataObjectCollectionFieldColumnSet columnSet = new DataObjectCollectionFieldColumnSet(cu);
             columnSet.OwnerIdColumn = referenceFieldColumnSet.IdColumn;
@@ -408,7 +408,7 @@ namespace DataObjects.NET.ObjectModel
             ColumnSets.Add(columnSet);
 
             ReferenceFieldViewColumnSet referenceFieldViewColumnSet =
-              rfRelation.ViewColumnSets[cu];
+              referenceDescriptor.ViewColumnSets[cu];
 
             DataObjectCollectionFieldViewColumnSet viewColumnSet = new DataObjectCollectionFieldViewColumnSet(cu);
             viewColumnSet.OwnerIdColumn = referenceFieldViewColumnSet.IdColumn;
@@ -439,9 +439,9 @@ namespace DataObjects.NET.ObjectModel
       int c, n;
       // Each culture gets a new set owned by this descriptor, while the Column objects in it stay
       // shared with the source.
-      for (c = 0, n = codfRelation.m_columnSets.Count; c < n; c++)
+      for (c = 0, n = collectionDescriptor.m_columnSets.Count; c < n; c++)
       {
-        srcCS = (DataObjectCollectionFieldColumnSet)codfRelation.m_columnSets[c];
+        srcCS = (DataObjectCollectionFieldColumnSet)collectionDescriptor.m_columnSets[c];
         cloneCS = new DataObjectCollectionFieldColumnSet(srcCS.Culture);
         cloneCS.OwnerIdColumn = srcCS.OwnerIdColumn;
         cloneCS.OwnerTypeIdColumn = srcCS.OwnerTypeIdColumn;
@@ -453,9 +453,9 @@ namespace DataObjects.NET.ObjectModel
       DataObjectCollectionFieldViewColumnSet srcVS;
       DataObjectCollectionFieldViewColumnSet cloneVS;
 
-      for (c = 0, n = codfRelation.m_viewColumnSets.Count; c < n; c++)
+      for (c = 0, n = collectionDescriptor.m_viewColumnSets.Count; c < n; c++)
       {
-        srcVS = (DataObjectCollectionFieldViewColumnSet)codfRelation.m_viewColumnSets[c];
+        srcVS = (DataObjectCollectionFieldViewColumnSet)collectionDescriptor.m_viewColumnSets[c];
         cloneVS = new DataObjectCollectionFieldViewColumnSet(srcVS.Culture);
         cloneVS.OwnerIdColumn = srcVS.OwnerIdColumn;
         cloneVS.OwnerTypeIdColumn = srcVS.OwnerTypeIdColumn;

@@ -125,9 +125,9 @@ namespace DataObjects.NET.ObjectModel
     internal Column[] BuildReferenceFieldColumn(Culture cu, ReferenceField field)
     {
       Culture tableCulture = field.Translatable || field.Collatable ? cu : null;
-      ReferenceFieldColumnSet rfcs = field.DatabaseRelationDescriptor.ColumnSets[tableCulture];
-      Column idColumn = rfcs.IdColumn;
-      Column typeIdColumn = rfcs.TypeIdColumn;
+      ReferenceFieldColumnSet columnSet = field.DatabaseRelationDescriptor.ColumnSets[tableCulture];
+      Column idColumn = columnSet.IdColumn;
+      Column typeIdColumn = columnSet.TypeIdColumn;
       
       // The type-id column follows the id column when the domain stores it.
       return typeIdColumn!=null
