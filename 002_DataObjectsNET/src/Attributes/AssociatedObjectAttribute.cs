@@ -57,11 +57,11 @@ namespace DataObjects.NET.Attributes
             BindingFlags.NonPublic | BindingFlags.CreateInstance,
           null, null, constructorArgumentsToUse);
       }
-      catch (TargetInvocationException exceptionToThrow)
+      catch (TargetInvocationException e)
       {
         // Unwraps the reflection wrapper so callers see the exception the constructor itself
         // threw.
-        throw exceptionToThrow.InnerException;
+        throw e.InnerException;
       }
     }
     

@@ -9,17 +9,17 @@ namespace DataObjects.NET.Attributes
   [Serializable]
   public class CollatableAttribute : DataObjectAttribute
   {
-    private bool value;
+    private bool collatable;
 
     /// <summary>Gets whether the property is collatable.</summary>
     public bool Collatable
     {
-      get { return value; }
+      get { return collatable; }
     }
 
     public CollatableAttribute(bool value = true)
     {
-      this.value = value;
+      this.collatable = value;
     }
   }
 }
