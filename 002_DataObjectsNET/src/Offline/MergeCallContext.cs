@@ -80,21 +80,21 @@ namespace DataObjects.NET.Offline
             if (bindingLists == null)
                 bindingLists = new HybridDictionary();
 
-            ArrayList list1;
+            ArrayList delayedEvents;
             if (!bindingLists.Contains(list)) {
-                list1 = new ArrayList();
-                bindingLists.Add(list, list1);
+                delayedEvents = new ArrayList();
+                bindingLists.Add(list, delayedEvents);
             }
             else {
-                list1 = bindingLists[list] as ArrayList;
-                if ((list1.Count == 1) && (((ListChangedEventDescriptor) list1[0]).EventType == System.ComponentModel.ListChangedType.Reset))
+                delayedEvents = bindingLists[list] as ArrayList;
+                if ((delayedEvents.Count == 1) && (((ListChangedEventDescriptor) delayedEvents[0]).EventType == System.ComponentModel.ListChangedType.Reset))
                     return; // Reset should be raised for forcing list to reset internal cashes. The others don't matter.
                 // A new Reset replaces everything held so far, leaving that Reset as the only
                 // event.
                 if (descriptor.EventType == System.ComponentModel.ListChangedType.Reset)
-                    list1.Clear();
+                    delayedEvents.Clear();
             }
-            list1.Add(descriptor);
+            delayedEvents.Add(descriptor);
         }
 
         /// <summary>

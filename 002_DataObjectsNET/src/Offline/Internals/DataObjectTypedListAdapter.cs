@@ -59,12 +59,12 @@ namespace DataObjects.NET.Offline.Internals
 
         bool IList.Contains(object value)
         {
-            DataObject key = value as DataObject;
-            if (key == null)
+            DataObject other = value as DataObject;
+            if (other == null)
                 return false;
             // Items are matched by key, not by reference, so a different instance with the same
             // key counts as contained.
-            return key.Key == dataObject.Key;
+            return other.Key == dataObject.Key;
         }
 
         void IList.Clear()
@@ -106,7 +106,7 @@ namespace DataObjects.NET.Offline.Internals
 
         #endregion
 
-        #region ITypeList ?
+        #region ITypedList members
 
         string ITypedList.GetListName(PropertyDescriptor[] listAccessors)
         {
