@@ -283,20 +283,20 @@ namespace DataObjects.NET.Offline
 		/// otherwise, <see langword="false"/>.</returns>
 		public bool Contains(Key value, bool skipRemoteCall)
 		{
-			bool result = !itemsIndex.ContainsKey(value);
+			bool notIndexed = !itemsIndex.ContainsKey(value);
 			if (!skipRemoteCall)
 			{
 				// A database check is made only while the collection is unloaded and both keys
 				// have positive IDs. The answer is cached in itemsIndex as -1 (present) or null
 				// (absent), so repeated calls skip the database.
-				if (result && !loaded && value.ID > 0)
+				if (notIndexed && !loaded && value.ID > 0)
 				{
 					if (collection.Owner.Key.ID > 0)
 					{
 						string cultureName = collection.Culture == null ? null : collection.Culture.Name;
 
-						bool s = collection.objectSet.CheckContainment(collection.Owner.Key, collection.Field.Name, cultureName, value);
-						itemsIndex[value] = s ? (object)-1 : null;
+						bool contains = collection.objectSet.CheckContainment(collection.Owner.Key, collection.Field.Name, cultureName, value);
+						itemsIndex[value] = contains ? (object)-1 : null;
 					}
 				}
 			}
@@ -389,15 +389,15 @@ namespace DataObjects.NET.Offline
 			int index = -1;
 			if (loaded)
 			{
-				object o = itemsIndex[value];
+				object storedIndex = itemsIndex[value];
 
-				if (o != null)
+				if (storedIndex != null)
 				{
-					index = (int)o;
+					index = (int)storedIndex;
 
 					// RemoveAt shifts every later item, so the whole index is rebuilt. Each
 					// removal therefore costs O(n).
-					items.RemoveAt((int)index);
+					items.RemoveAt(index);
 
 					// Rebuild 'itemsIndex'
 					itemsIndex.Clear();
