@@ -119,12 +119,10 @@ namespace DataObjects.NET.Offline
                     }
                 }
 
-                ObjectModel.Type type;
                 ArrayList fieldList;
                 ArrayList preloadFieldNames;
                 Culture defaultCulture = session.Domain.Configuration.Cultures.DefaultCulture;
-                foreach (ObjectModel.Type key in hsDataObjects.Keys) {
-                    type = key as ObjectModel.Type;
+                foreach (ObjectModel.Type type in hsDataObjects.Keys) {
                     fieldList = (ArrayList) hsFieldLists[type.Name];
                     if (fieldList != null) {
                         dataObjectList = (ArrayList) hsDataObjects[type];
