@@ -133,9 +133,8 @@ namespace DataObjects.NET.Offline.Helpers
 							}
 							if (text[i] == '\'')
 							{
-								int next = i + 1;
-								i = next;
-								if (next >= length || text[i] != '\'')
+								i++;
+								if (i >= length || text[i] != '\'')
 								{
 									break;
 								}
@@ -156,9 +155,8 @@ namespace DataObjects.NET.Offline.Helpers
 								}
 								if (text[i] == '"')
 								{
-									int next = i + 1;
-									i = next;
-									if (next >= length || text[i] != '"')
+									i++;
+									if (i >= length || text[i] != '"')
 									{
 										break;
 									}
