@@ -134,8 +134,8 @@ namespace DataObjects.NET.DatabaseModel.Builders
     {
       // Catalog.DataObjectIdGenerator looks this generator up as Configuration.IdentifierPrefix +
       // "IdGenerator". Both prefixes must match, or the lookup returns null.
-      Generator g = new Generator(prefix + "IdGenerator", catalog.DefaultSchema);
-      g.SqlType = SqlType.Int64;
+      Generator generator = new Generator(prefix + "IdGenerator", catalog.DefaultSchema);
+      generator.SqlType = SqlType.Int64;
     }
 
     private void BuildSystemTables()
@@ -279,10 +279,10 @@ namespace DataObjects.NET.DatabaseModel.Builders
             // is listed under B and A, and B is listed nowhere.
             if (!type.IsAbstract || !type.ShareDescendantTable)
             for (Type ancestor = type.BaseType; ancestor!=null && ancestor.ShareDescendantTable; ancestor = ancestor.BaseType) {
-              ArrayList list1 = (ArrayList) result[ancestor];
-              if (list1==null)
-                result[ancestor] = list1 = new ArrayList();
-              list1.Add(type);
+              ArrayList descendants = (ArrayList) result[ancestor];
+              if (descendants==null)
+                result[ancestor] = descendants = new ArrayList();
+              descendants.Add(type);
             }
           }
           else
@@ -385,13 +385,13 @@ namespace DataObjects.NET.DatabaseModel.Builders
                 continue;
               if (reference.Nullable)
                 continue;
-              Type reference_interface = reference.ReferedObjectModelType;
-              if (reference_interface.IsInterface)
-                reference_interface = domain.Types[typeof (DataObject)];
+              Type referenced_type = reference.ReferedObjectModelType;
+              if (referenced_type.IsInterface)
+                referenced_type = domain.Types[typeof (DataObject)];
               constraints_for_null_row_required = true;
-              reference_interface.DatabaseRelationDescriptor.Table.HasNullRow = true;
-              foreach (Type reference_implementor in reference_interface.BaseTypes)
-                reference_implementor.DatabaseRelationDescriptor.Table.HasNullRow = true;
+              referenced_type.DatabaseRelationDescriptor.Table.HasNullRow = true;
+              foreach (Type referenced_ancestor in referenced_type.BaseTypes)
+                referenced_ancestor.DatabaseRelationDescriptor.Table.HasNullRow = true;
             }
           }
 
@@ -401,7 +401,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
         schema.SysTypesTable.HasNullRow = true;
 
       foreach (Table table in schema.Tables) {
-        bool IsEmulatedPartitioned = table.EmulatedPartitioned;
+        bool isEmulatedPartitioned = table.EmulatedPartitioned;
 
         if (table.RelatedType != null)
         {
@@ -411,9 +411,9 @@ namespace DataObjects.NET.DatabaseModel.Builders
           if (column_type!=null && column_type.RelatedField!=null &&
             column_type.RelatedField.DeclaredField.Type.SourceType == typeof(DataObject))
           {
-            ForeignKeyConstraint systypeConstraint_constraint = new ForeignKeyConstraint(namingManager.GetForeignKeyConstraintName(column_type), table);
-            systypeConstraint_constraint.PrimaryKeyConstraint = schema.SysTypesTable.Constraints.PrimaryKeyConstraint;
-            systypeConstraint_constraint.Columns.Add(column_type);
+            ForeignKeyConstraint systype_constraint = new ForeignKeyConstraint(namingManager.GetForeignKeyConstraintName(column_type), table);
+            systype_constraint.PrimaryKeyConstraint = schema.SysTypesTable.Constraints.PrimaryKeyConstraint;
+            systype_constraint.Columns.Add(column_type);
           }
 
           // Links ID (and TypeID, if present) to the nearest ancestor table that is neither shared
@@ -433,7 +433,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
               // Under emulated partitioning, any table referenced from a partitioned table gets a
               // null row. The same rule is repeated for each foreign key below.
               if (isEmulatedPartitioningMode)
-                if (IsEmulatedPartitioned)
+                if (isEmulatedPartitioned)
                   ancestor_table.HasNullRow = true;
             }
           }
@@ -441,11 +441,11 @@ namespace DataObjects.NET.DatabaseModel.Builders
 
         // Reference and collection foreign keys are built only when versionizing is off.
         if ((domain.Configuration.DatabaseOptions & DomainDatabaseOptions.EnableVersionizing) == 0) {
-          // Root is the target for interface-typed references. It is null under emulated
+          // root is the target for interface-typed references. It is null under emulated
           // partitioning when DataObject's table is partitioned, and then no such key is built.
-          Table Root = domain.Types[typeof (DataObject)].DatabaseRelationDescriptor.Table;
-          if (isEmulatedPartitioningMode && Root.EmulatedPartitioned)
-            Root = null;
+          Table root = domain.Types[typeof (DataObject)].DatabaseRelationDescriptor.Table;
+          if (isEmulatedPartitioningMode && root.EmulatedPartitioned)
+            root = null;
           foreach (Column column in table.Columns) {
             switch (column.ContentDescription) {
               case ColumnContentDescription.ReferencedInstanceID:
@@ -459,7 +459,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     break;
                   Type referenced_type = field.ReferedObjectModelType;
                   // GetPrimaryKeyTable may return null, and then no constraint is created.
-                  Table referenced_table = referenced_type.IsInterface ? Root : GetPrimaryKeyTable(referenced_type);
+                  Table referenced_table = referenced_type.IsInterface ? root : GetPrimaryKeyTable(referenced_type);
                   if (referenced_table != null) {
                     ForeignKeyConstraint constraint = new ForeignKeyConstraint(namingManager.GetForeignKeyConstraintName(field_cset.IdColumn), table);
                     constraint.PrimaryKeyConstraint = referenced_table.Constraints.PrimaryKeyConstraint;
@@ -467,7 +467,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     if (field_cset.TypeIdColumn != null)
                       constraint.Columns.Add(field_cset.TypeIdColumn);
                     if (isEmulatedPartitioningMode)
-                      if (IsEmulatedPartitioned)
+                      if (isEmulatedPartitioned)
                         referenced_table.HasNullRow = true;
                   }
                 }
@@ -484,9 +484,9 @@ namespace DataObjects.NET.DatabaseModel.Builders
                 ValueTypeCollectionFieldColumnSet vcfield_cs = column_set as ValueTypeCollectionFieldColumnSet;
                 if (dcfield_cs!=null) {
                   Type owner_type = dcfield_cs.RelatedField.Type;
-                  Table owner_table = owner_type.IsInterface ? Root : GetPrimaryKeyTable(owner_type);
+                  Table owner_table = owner_type.IsInterface ? root : GetPrimaryKeyTable(owner_type);
                   Type item_type = dcfield_cs.RelatedField.ItemObjectModelType;
-                  Table item_table = item_type.IsInterface ? Root : GetPrimaryKeyTable(item_type);
+                  Table item_table = item_type.IsInterface ? root : GetPrimaryKeyTable(item_type);
                   // The owner-id and item-id columns each get a key to their type's table, plus
                   // the matching type-id column when present; a null target table gets no key. Any
                   // other column throws.
@@ -497,7 +497,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     if (dcfield_cs.OwnerTypeIdColumn!=null)
                       constraint.Columns.Add(dcfield_cs.OwnerTypeIdColumn);
                     if (isEmulatedPartitioningMode)
-                      if (IsEmulatedPartitioned)
+                      if (isEmulatedPartitioned)
                         owner_table.HasNullRow = true;
                   } else if (item_table!=null && column == dcfield_cs.ItemIdColumn) {
                     ForeignKeyConstraint constraint = new ForeignKeyConstraint(namingManager.GetForeignKeyConstraintName(column), table);
@@ -506,13 +506,13 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     if (dcfield_cs.ItemTypeIdColumn!=null)
                       constraint.Columns.Add(dcfield_cs.ItemTypeIdColumn);
                     if (isEmulatedPartitioningMode)
-                      if (IsEmulatedPartitioned)
+                      if (isEmulatedPartitioned)
                         item_table.HasNullRow = true;
                   } else if (column != dcfield_cs.OwnerIdColumn && column != dcfield_cs.ItemIdColumn)
                     throw new DataObjectsDotNetException(string.Format("Internal error: can't build foreign key constraint - incorrect DataObjectCollectonField model."));
                 } else if (vcfield_cs!=null) {
                   Type owner_type = vcfield_cs.RelatedField.Type;
-                  Table owner_table = owner_type.IsInterface ? Root : GetPrimaryKeyTable(owner_type);
+                  Table owner_table = owner_type.IsInterface ? root : GetPrimaryKeyTable(owner_type);
                   if (owner_table!=null && column==vcfield_cs.OwnerIdColumn) {
                     ForeignKeyConstraint constraint = new ForeignKeyConstraint(namingManager.GetForeignKeyConstraintName(column), table);
                     constraint.PrimaryKeyConstraint = owner_table.Constraints.PrimaryKeyConstraint;
@@ -520,7 +520,7 @@ namespace DataObjects.NET.DatabaseModel.Builders
                     if (vcfield_cs.OwnerTypeIdColumn!=null)
                       constraint.Columns.Add(vcfield_cs.OwnerTypeIdColumn);
                     if (isEmulatedPartitioningMode)
-                      if (IsEmulatedPartitioned)
+                      if (isEmulatedPartitioned)
                         owner_table.HasNullRow = true;
                   } else if (column != vcfield_cs.OwnerIdColumn)
                     throw new DataObjectsDotNetException(string.Format("Internal error: can't build foreign key constraint - incorrect ValueTypeCollectonField model."));
