@@ -154,10 +154,10 @@ namespace DataObjects.NET.DatabaseModel
 			// Non-validators are rejected first; the field's applicability check then decides
 			// whether this validator may belong to it.
 			base.OnValidate(value);
-			IPropertyAccessValidator a = value as IPropertyAccessValidator;
-			if (a == null)
+			IPropertyAccessValidator validator = value as IPropertyAccessValidator;
+			if (validator == null)
 				throw new ArgumentException("The specified value is not an IPropertyAccessValidator instance.");
-			field.CheckAccessValidatorApplicability(a);
+			field.CheckAccessValidatorApplicability(validator);
 		}
 		/// <exclude/>
 		protected override void OnInsert(int index, object value)
@@ -206,9 +206,9 @@ namespace DataObjects.NET.DatabaseModel
 		/// <exclude/>
 		public override void DumpItem(object item, System.IO.TextWriter output, string indent)
 		{
-			IPropertyAccessValidator i = (IPropertyAccessValidator)item;
+			IPropertyAccessValidator validator = (IPropertyAccessValidator)item;
 			// One line per validator, using its ToString.
-			output.WriteLine(indent + "{0}", i.ToString());
+			output.WriteLine(indent + "{0}", validator.ToString());
 		}
 		#endregion
 	}
