@@ -302,10 +302,10 @@ namespace DataObjects.NET.DatabaseModel.Builders
             else {
               if (!implementor.IsAbstract)
                 list.Add(implementor);
-              ArrayList cds = (ArrayList) result[implementor];
-              if (cds!=null)
-                foreach (Type cd in cds)
-                  list.Add(cd);
+              ArrayList descendants = (ArrayList) result[implementor];
+              if (descendants!=null)
+                foreach (Type descendant in descendants)
+                  list.Add(descendant);
             }
         }
         implementors = new Hashtable(result.Count);
