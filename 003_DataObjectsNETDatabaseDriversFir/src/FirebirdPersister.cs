@@ -135,7 +135,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       // The shared command is checked before its timeout is set, the same as in the other methods
       // that use it.
       EnsureCommandValid(cmd);
-      ((IDbCommand) cmd).CommandTimeout = commandTimeout;
+      cmd.CommandTimeout = commandTimeout;
     }
 
     /// <inheritdoc/>
@@ -409,7 +409,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       int c = 0;
       while (++t < tableCount)
       {
-        // Firstly clear sql collections
+        // Clears sql collections
         cmd.Parameters.Clear();
         sbCols.Length = 0;
         sbVals.Length = 0;
@@ -458,7 +458,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
         // reads 2, then stops at 3. The test 3<3 then ends the loop.
         while (c-- < columnCount)
         {
-          // Secondly clear sql collections
+          // Clears sql collections
           sbVals.Length = 0;
           sbCmd.Length = 0;
           cmd.Parameters.Clear();
@@ -477,7 +477,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
           // Removes the trailing ", " from the last "col"= ? pair.
           sbVals.Length -=2;
 
-          // Firstly creates the command's body
+          // Creates the command's body
           sbCmd.Append("Update \"" + cvTable.Name + "\"");
           sbCmd.Append(" set " + sbVals.ToString());
           sbCmd.Append(" where " + cID + "= ?");
@@ -539,11 +539,11 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
         Table table = tables[t];
         if (!simpleDelete || table.RelatedType.BaseType==null) {
-          // Secondly clear sql collections
+          // Clears sql collections
           sbCmd.Length = 0;
           cmd.Parameters.Clear();
 
-          // Firstly creates the command's body
+          // Creates the command's body
           sbCmd.Append("Delete from \"" + table.Name + "\"");
           sbCmd.Append(" where " + cID + "= ?");
           cmd.Parameters.Add(new FbParameter("@ID", id));
@@ -618,12 +618,12 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       string hints = "";
 
       if (ftsCondition!=null) {
-        Type ftType = (Session.Domain.Types[typeof(FtRecord).FullName] as Type);
+        Type ftType = Session.Domain.Types[typeof(FtRecord).FullName];
         Field ftData = ftType.Fields["FtData"];
         Culture culture = ftsCondition.Culture;
         // Picks the FtData column for the condition's culture, or the first column when no culture
         // is given.
-        Column dftcol = RelatedColumn(ftData, culture==null ? 0 : culture.Index);
+        Column ftDataColumn = RelatedColumn(ftData, culture==null ? 0 : culture.Index);
         // Non-native drivers have already run the search, so their matching IDs become an IN list
         // added to the WHERE condition.
         if (!(Driver.Domain.FtsDriver is NativeFtsDriver)) {
@@ -633,7 +633,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
           sqlCondition += " ("+tAlias+'.'+cID+" in ("+reqValuesSql+"))";
         }
         else if (ftsCondition.Mode == FtsMode.Like) {
-          string sqlLike = utils.QuoteDoubleIdentifier(ftType.RelatedTable.Name, dftcol.Name)+" like "+utils.QuoteString(ftsCondition.Condition);
+          string sqlLike = utils.QuoteDoubleIdentifier(ftType.RelatedTable.Name, ftDataColumn.Name)+" like "+utils.QuoteString(ftsCondition.Condition);
           // With no culture, every culture column is tested against the pattern, e.g. with three
           // cultures: col0 like p or col1 like p or col2 like p.
           if (culture==null) {
@@ -698,9 +698,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
     internal static string TranslateQueryOptionsToHints(QueryOptions options)
     {
-      string sqlCondition = "";
+      string hints = "";
 
-      return sqlCondition;
+      return hints;
     }
 
     #region IPersister query methods
