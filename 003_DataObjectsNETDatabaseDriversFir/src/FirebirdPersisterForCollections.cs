@@ -260,8 +260,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			sbCmd.Append("Select ");
 			// The same owner and item pair is reused in the order by, so rows come back grouped by
 			// owner, then by item.
-			string sc = "\"" + ownerIdColumn + "\", \"" + itemIdColumn + "\"";
-			sbCmd.Append(sc);
+			string idColumns = "\"" + ownerIdColumn + "\", \"" + itemIdColumn + "\"";
+			sbCmd.Append(idColumns);
 
 			for (int i = 0, j = (columns != null) ? columns.Count : 0; i < j; i++)
 				sbCmd.Append(", \"" + (columns[i] as string) + "\"");
@@ -278,7 +278,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			// Removes the ", " left after the last id.
 			sbCmd.Length -= 2;
 
-			sbCmd.Append(") order by " + sc);
+			sbCmd.Append(") order by " + idColumns);
 
 			EnsureCommandValid(cmd);
 			cmd.Parameters.Clear();
@@ -416,10 +416,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			sbCmd.Append(")");
 			cmd.CommandText = sbCmd.ToString();
 
-			int count2 = cmd.ExecuteNonQuery();
+			int rowCount = cmd.ExecuteNonQuery();
 			// Any affected-row count other than 1 is reported as the item having been added by
 			// another transaction.
-			if (count2!=1)
+			if (rowCount!=1)
 				throw new PersisterException("Specified item is already added by another transaction.");
 		}
 		
@@ -440,10 +440,10 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 			// Generating an id
 
-			string id = ((FirebirdNamingManager) Driver.NamingManager).GetGeneratorName( table.Name, itemIdColumn );
+			string generatorName = ((FirebirdNamingManager) Driver.NamingManager).GetGeneratorName( table.Name, itemIdColumn );
 			// gen_id with step 1 advances the table's Firebird generator and returns the new
 			// value; rdb$database has one row, so exactly one value comes back.
-			cmd.CommandText = String.Format("Select gen_id(\"{0}\", 1) from rdb$database", id);
+			cmd.CommandText = String.Format("Select gen_id(\"{0}\", 1) from rdb$database", generatorName);
 			long itemId = Convert.ToInt64(cmd.ExecuteScalar());
 
 			// A zero from the generator is treated as a failed key fetch and nothing is inserted.
@@ -479,8 +479,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			sbCmd.Append(")");
 			cmd.CommandText = sbCmd.ToString();
 
-			int count2 = cmd.ExecuteNonQuery();
-			if (count2 != 1)
+			int rowCount = cmd.ExecuteNonQuery();
+			if (rowCount != 1)
 				throw new PersisterException("Error on inserting the item.");
 
 			// Returns the generator value used as the new row's item id.
@@ -508,8 +508,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 			// Generating an id
 
-			string id = ((FirebirdNamingManager) Driver.NamingManager).GetGeneratorName( table.Name, itemIdColumn );
-			cmd.CommandText = String.Format("Select gen_id(\"{0}\", 1) from rdb$database", id);
+			string generatorName = ((FirebirdNamingManager) Driver.NamingManager).GetGeneratorName( table.Name, itemIdColumn );
+			cmd.CommandText = String.Format("Select gen_id(\"{0}\", 1) from rdb$database", generatorName);
 			long itemId = Convert.ToInt64(cmd.ExecuteScalar());
 
 			if (itemId == 0)
@@ -540,8 +540,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			sbCmd.Append(")");
 			cmd.CommandText = sbCmd.ToString();
 
-			int count2 = cmd.ExecuteNonQuery();
-			if (count2 != 1)
+			int rowCount = cmd.ExecuteNonQuery();
+			if (rowCount != 1)
 				throw new PersisterException("Error on inserting the item.");
 
 			return itemId;
@@ -588,9 +588,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			cmd.Parameters.Add(new FbParameter("@ItemID", itemId));
 			cmd.CommandText = sbCmd.ToString();
 
-			int count2 = cmd.ExecuteNonQuery();
+			int rowCount = cmd.ExecuteNonQuery();
 			// Zero affected rows means the owner/item row no longer exists.
-			if (count2 != 1)
+			if (rowCount != 1)
 				throw new PersisterException("Item is already removed by another transaction.");
 		}
 
@@ -644,7 +644,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			if (ftsCondition != null)
 				throw new InvalidSqlException("Full-text search condition can't be used with QueryResultType.Values option.");
 
-			string sAn = "\"" + aliasName + "\"";
+			string tAlias = "\"" + aliasName + "\"";
 
 			bool distinct = ((QueryOptions.Distinct & options) != 0);
 			bool count = ((QueryOptions.Count & options) != 0);
@@ -661,8 +661,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 			// sorted and distinct must not be at once
 
-			string itemIdFull = sAn + ".\"" + itemIdColumn + "\"";
-			string group = sAn + ".\"" + ownerIdColumn + "\", " + itemIdFull;
+			string itemIdFull = tAlias + ".\"" + itemIdColumn + "\"";
+			string idColumns = tAlias + ".\"" + ownerIdColumn + "\", " + itemIdFull;
 			string first = (!hasTop) ? String.Empty : "first " + top.ToString() + " ";
 			string dist = (!isDistinct) ? String.Empty : "distinct ";
 
@@ -677,20 +677,20 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// The column list is built in sbCmd and copied to a string before sbCmd is reset
 				// for the full statement.
 				sbCmd.Length = 0;
-				sbCmd.Append(group);
+				sbCmd.Append(idColumns);
 
 				// Extra value columns are added only when neither DISTINCT nor
 				// SkipNonExistentReferences is in effect, so in those cases only the owner and
 				// item id pair is selected.
 				if (!isDistinct && !skipNonExistentReferences && columns != null && columns.Count > 0)
 					for (int i = 0, j = columns.Count; i < j; i++)
-						sbCmd.Append(", " + sAn + ".\"" + (columns[i] as string) + "\"");
+						sbCmd.Append(", " + tAlias + ".\"" + (columns[i] as string) + "\"");
 
 				columnList = first + dist + sbCmd.ToString();
 			}
 
 			sbCmd.Length = 0;
-			sbCmd.Append("Select " + columnList + " from " + table.FullQuotedName + " " + sAn);
+			sbCmd.Append("Select " + columnList + " from " + table.FullQuotedName + " " + tAlias);
 
 			// Hints from the query options are appended right after the table alias.
 			sbCmd.Append(FirebirdPersister.TranslateQueryOptionsToHints(options));
@@ -744,7 +744,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			// Holds dictionaries for multi-column rows and bare values for single-column rows.
 			ArrayList ResultSet = new ArrayList();
 
-			bool bH;
+			bool isCollectionField;
 			Hashtable distinctHash = null;
 			string columnID = cID;
 			string columnTypeID = cTypeId;
@@ -757,20 +757,20 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 				distinctHash = new Hashtable();
 
-				// Only ColleationField query should be affected
+				// Only CollectionField query should be affected
 				ICollectionField cField = field.RootField as ICollectionField;
 				// For a collection field the duplicate key is its owner id and item id columns for
 				// the given culture; for any other field it is the ID column alone, paired with 0.
 				if (cField != null) {
 					columnID = cField.GetOwnerIdColumnName(fieldCulture);
 					columnTypeID = cField.GetItemIdColumnName(fieldCulture);
-					bH = true;
+					isCollectionField = true;
 				}
 				else
-					bH = false;
+					isCollectionField = false;
 			}
 			else
-				bH = false;
+				isCollectionField = false;
 
 			// top 0 means read every row; otherwise reading stops once top rows are counted.
 			using( IDataReader reader = command.ExecuteReader() ) {
@@ -782,14 +782,14 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 						if (fieldCount > 1) {
 							if (distinct) { // Another one piece of Distinct emulation
 								long id = Convert.ToInt64(reader[columnID]);
-								long typeid = bH ? Convert.ToInt64(reader[columnTypeID]) : 0;
+								long typeid = isCollectionField ? Convert.ToInt64(reader[columnTypeID]) : 0;
 
-								Int64Pair x2 = new Int64Pair(id, typeid);
+								Int64Pair key = new Int64Pair(id, typeid);
 								// A row whose id pair was already seen is skipped and not added to
 								// the result.
-								if (distinctHash.ContainsKey(x2))
+								if (distinctHash.ContainsKey(key))
 									continue;
-								distinctHash.Add(x2, null);
+								distinctHash.Add(key, null);
 							}
 
 							// Keys are the column names from the reader, in the order the columns
@@ -810,12 +810,12 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 						if (fieldCount > 1) {
 							if (distinct) { // Another bit of Distinct emulation
 								long id = Convert.ToInt64(reader[columnID]);
-								long typeid = bH ? Convert.ToInt64(reader[columnTypeID]) : 0;
+								long typeid = isCollectionField ? Convert.ToInt64(reader[columnTypeID]) : 0;
 
-								Int64Pair x2 = new Int64Pair(id, typeid);
-								if (distinctHash.ContainsKey(x2))
+								Int64Pair key = new Int64Pair(id, typeid);
+								if (distinctHash.ContainsKey(key))
 									continue;
-								distinctHash.Add(x2, null);
+								distinctHash.Add(key, null);
 
 								// Only rows actually kept count toward the top limit, so skipped
 								// duplicates do not use it up.
@@ -894,8 +894,8 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 					return false;
 				if (!(obj is Int64Pair))
 					return false;
-				Int64Pair i = (Int64Pair)obj;
-				if (First == i.First && Second == i.Second)
+				Int64Pair other = (Int64Pair)obj;
+				if (First == other.First && Second == other.Second)
 					return true;
 				return false;
 			}
