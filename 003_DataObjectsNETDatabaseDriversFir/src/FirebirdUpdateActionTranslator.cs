@@ -223,13 +223,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			string tableName = action.NewTable.Name;
 
 			// Preserve data of the table
-			string tableNameNew = Driver.NamingManager.ShortenIdentifier("__tmp_" + tableName);
+			string tempTableName = Driver.NamingManager.ShortenIdentifier("__tmp_" + tableName);
 
 			// With no preserved columns the result is empty and nothing at all is changed.
 			if (action.PreservedColumns.Keys.Count!=0) {
 				// The temporary copy has the new table's layout and no generators of its own,
 				// which is why the later drop uses the name-only overload.
-				result.AddRange(DatabaseAddTableSqlText(action.NewTable, tableNameNew, false));
+				result.AddRange(DatabaseAddTableSqlText(action.NewTable, tempTableName, false));
 
 				string preservedColumns="";
 				string preservedColumnsOld="";
@@ -249,19 +249,19 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				{
 					Column columnOld = (Column)action.PreservedColumns[column];
 					if (column.SqlType!=SqlType.Image) {
-						string s=QuoteIdentifier(columnOld.Name);
+						string source=QuoteIdentifier(columnOld.Name);
 						// When the old column is nullable and the new one is not, a null source
 						// value is replaced by the value of T, the row with ID -1 inserted below.
 						if (!column.Nullable && columnOld.Nullable) {
-							s=string.Format("coalesce(S.{0}, T.{1})", s, QuoteIdentifier(column.Name));
+							source=string.Format("coalesce(S.{0}, T.{1})", source, QuoteIdentifier(column.Name));
 						} else if (column.Nullable && !columnOld.Nullable && column.RelatedField is ReferenceField) {
 							// For a reference column that was not nullable and now is, a stored 0
 							// becomes null.
-							s=string.Format("nullif(S.{0}, 0)",s);
+							source=string.Format("nullif(S.{0}, 0)",source);
 						} else {
-							s="S." + s;
+							source="S." + source;
 						}
-						preservedColumnsOld = preservedColumnsOld + ", " + s;
+						preservedColumnsOld = preservedColumnsOld + ", " + source;
 					}
 				}
 				preservedColumnsOld = preservedColumnsOld.Remove(0,2);
@@ -269,13 +269,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// Row -1 receives only its ID, so its other columns take their declared defaults;
 				// the copy joins every source row S with this single row T to read those values.
 				string id = QuoteIdentifier(action.NewTable.Columns["ID"].Name);
-				result.Add("Insert into " + QuoteIdentifier(tableNameNew) + " (" + id + ") values(-1)");
+				result.Add("Insert into " + QuoteIdentifier(tempTableName) + " (" + id + ") values(-1)");
 				// The copy cross-joins the old table S with the one-row filter T."ID"=-1, so every
 				// old row is inserted once.
 				result.Add(
-					"Insert into " + QuoteIdentifier(tableNameNew)+" ("+preservedColumns+") "+
+					"Insert into " + QuoteIdentifier(tempTableName)+" ("+preservedColumns+") "+
 						"Select "+preservedColumnsOld+" from "+QuoteIdentifier(tableName)+" S, "+
-						QuoteIdentifier(tableNameNew)+
+						QuoteIdentifier(tempTableName)+
 						" T where T." + id + "=-1\n"
 					);
 
@@ -289,11 +289,11 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				// row -1.
 				result.Add(
 					"Insert into "+QuoteIdentifier(tableName)+" ("+preservedColumns+") "+
-						"Select "+preservedColumns+" from "+QuoteIdentifier(tableNameNew)+" where " + id + "<>-1\n"
+						"Select "+preservedColumns+" from "+QuoteIdentifier(tempTableName)+" where " + id + "<>-1\n"
 					);
 			
 				// Remove temporary table
-				result.AddRange(DatabaseDeleteTableSqlText(tableNameNew));
+				result.AddRange(DatabaseDeleteTableSqlText(tempTableName));
 
 				// Correcting generators
 				FirebirdNamingManager namingManager = Driver.NamingManager as FirebirdNamingManager;
@@ -430,7 +430,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		{
 			// The view text is built as "(column names) as Select ...", and that text is placed
 			// after "Create view" at the end.
-			ViewColumnCollection colls = action.View.Columns;
+			ViewColumnCollection viewColumns = action.View.Columns;
 			string result = "";
 			string joinOperator ="\n  inner join ";
 			// With the RequireOuterJoin option, rows of the main table are kept even when a joined
@@ -458,13 +458,13 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				}
 				
 				string cols="";
-				string cols2="";
-				for (int i=0; i<colls.Count; i++) {
-					cols = cols + ", "+QuoteIdentifier(colls[i].Name);
-					cols2 = cols2 + ", "+QuoteDoubleIdentifier(colls[i].Column.Table.Name, colls[i].Column.Name);
+				string qualifiedCols="";
+				for (int i=0; i<viewColumns.Count; i++) {
+					cols = cols + ", "+QuoteIdentifier(viewColumns[i].Name);
+					qualifiedCols = qualifiedCols + ", "+QuoteDoubleIdentifier(viewColumns[i].Column.Table.Name, viewColumns[i].Column.Name);
 				}
 				cols = cols.Remove(0,2);
-				cols2 = cols2.Remove(0,2);
+				qualifiedCols = qualifiedCols.Remove(0,2);
 
 				ArrayList viewTables = new ArrayList();
 				Table viewRelatedTable=null;
@@ -478,7 +478,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 				// The view's column names come from the view columns, and the selected expressions
 				// are qualified as "table"."column".
-				result=string.Format("({0}) as Select {1} from {2}", cols, cols2, QuoteIdentifier(viewRelatedTable.Name));
+				result=string.Format("({0}) as Select {1} from {2}", cols, qualifiedCols, QuoteIdentifier(viewRelatedTable.Name));
 				viewTables.Add(viewRelatedTable.Name);
 
 				// The ID<>0 filter that hides null rows is added only when the main table and
@@ -486,14 +486,14 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				bool haveNullRow=viewRelatedTable.HasNullRow;
 				// Each other table is joined once, on its ReferenceIdentity column matching the
 				// main table's.
-				for (int i=0; i<colls.Count; i++) {
-					if (viewRelatedTable.Name!=colls[i].Column.Table.Name) {
-						if (!viewTables.Contains(colls[i].Column.Table.Name)) {
-							result = result + joinOperator + QuoteIdentifier(colls[i].Column.Table.Name)+
+				for (int i=0; i<viewColumns.Count; i++) {
+					if (viewRelatedTable.Name!=viewColumns[i].Column.Table.Name) {
+						if (!viewTables.Contains(viewColumns[i].Column.Table.Name)) {
+							result = result + joinOperator + QuoteIdentifier(viewColumns[i].Column.Table.Name)+
 								" on " + QuoteDoubleIdentifier(viewRelatedTable.Name, GetTableIDColumn(viewRelatedTable).Name) +
-								"="+QuoteDoubleIdentifier(colls[i].Column.Table.Name, GetTableIDColumn(colls[i].Column.Table).Name);
-							haveNullRow &= colls[i].Column.Table.HasNullRow;
-							viewTables.Add(colls[i].Column.Table.Name);
+								"="+QuoteDoubleIdentifier(viewColumns[i].Column.Table.Name, GetTableIDColumn(viewColumns[i].Column.Table).Name);
+							haveNullRow &= viewColumns[i].Column.Table.HasNullRow;
+							viewTables.Add(viewColumns[i].Column.Table.Name);
 						}
 					}
 				}
@@ -510,7 +510,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			} else {
 				string prefix="";
 				string cols="";
-				string cols2="";
+				string qualifiedCols="";
 				// Each layer is built like a plain view, and its Select text is appended to result
 				// after the prefix.
 				foreach (ViewLayer layer in action.View.Layers) {
@@ -527,17 +527,16 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 						}
 						declareTypes += ")";
 					}
-					ViewLayer vLayer=layer;
 					// cols is reset for every layer, so the view's column names come from the last
 					// layer.
 					cols="";
-					cols2="";
-					for (int i=0; i<vLayer.Count; i++) {
-						cols = cols + ", "+QuoteIdentifier(vLayer[i].Name);
-						cols2 = cols2 + ", "+QuoteDoubleIdentifier(vLayer[i].Column.Table.Name, vLayer[i].Column.Name);
+					qualifiedCols="";
+					for (int i=0; i<layer.Count; i++) {
+						cols = cols + ", "+QuoteIdentifier(layer[i].Name);
+						qualifiedCols = qualifiedCols + ", "+QuoteDoubleIdentifier(layer[i].Column.Table.Name, layer[i].Column.Name);
 					}
 					cols = cols.Remove(0,2);
-					cols2 = cols2.Remove(0,2);
+					qualifiedCols = qualifiedCols.Remove(0,2);
 
 					ArrayList viewTables = new ArrayList();
 
@@ -552,17 +551,17 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 
 					// prefix is empty for the first layer and "Union" afterwards, so the layers
 					// form one union query.
-					result+=string.Format("{0} Select {1} from {2} ", prefix, cols2, QuoteIdentifier(viewRelatedTable.Name) );
+					result+=string.Format("{0} Select {1} from {2} ", prefix, qualifiedCols, QuoteIdentifier(viewRelatedTable.Name) );
 					viewTables.Add(viewRelatedTable.Name);
 
 					bool haveNullRow=viewRelatedTable.HasNullRow;
-					for (int i=0; i<vLayer.Count; i++) {
-						if (!viewTables.Contains(vLayer[i].Column.Table.Name)) {
-							result = result + joinOperator + QuoteIdentifier(vLayer[i].Column.Table.Name)+
+					for (int i=0; i<layer.Count; i++) {
+						if (!viewTables.Contains(layer[i].Column.Table.Name)) {
+							result = result + joinOperator + QuoteIdentifier(layer[i].Column.Table.Name)+
 								" on " + QuoteDoubleIdentifier(viewRelatedTable.Name, GetTableIDColumn(viewRelatedTable).Name) +
-								"="+QuoteDoubleIdentifier(vLayer[i].Column.Table.Name, GetTableIDColumn(vLayer[i].Column.Table).Name);
-							haveNullRow &= vLayer[i].Column.Table.HasNullRow;
-							viewTables.Add(vLayer[i].Column.Table.Name);
+								"="+QuoteDoubleIdentifier(layer[i].Column.Table.Name, GetTableIDColumn(layer[i].Column.Table).Name);
+							haveNullRow &= layer[i].Column.Table.HasNullRow;
+							viewTables.Add(layer[i].Column.Table.Name);
 						}
 					}
 					// The null row filter and the type filter follow the same rules as for the
@@ -854,7 +853,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		}		
 #endregion
 
-		#region RegisterNerTypes overrads
+		#region RegisterNewTypes overloads
 		/// <summary>
 		/// Translate RegisterNewTypes action.
 		/// </summary>
@@ -866,18 +865,18 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			// The first and second columns of the SysTypes table are taken as the type ID and the
 			// type name.
 			Table tableSysTypes = Driver.Domain.DatabaseModel.SysTypesTable;
-			string cTypeID = tableSysTypes.Columns[0].Name;
-			string cTypeName = tableSysTypes.Columns[1].Name;
+			string typeIdColumn = tableSysTypes.Columns[0].Name;
+			string typeNameColumn = tableSysTypes.Columns[1].Name;
 
-			foreach(string strName in action.TypeIDByName.Keys)
+			foreach(string typeName in action.TypeIDByName.Keys)
 			{
-				int typeId = (int) action.TypeIDByName[strName];
+				int typeId = (int) action.TypeIDByName[typeName];
 				
 				// Single quotes in a type name are doubled for the SQL literal, so A'B is written
 				// as 'A''B'.
 				scripts.Add("Insert into " + QuoteIdentifier(tableSysTypes.Name) +
-					" (" + QuoteIdentifier(cTypeID) + ", " + QuoteIdentifier(cTypeName) + ") values (" +
-					typeId.ToString() + ", '" + strName.Replace("'", "''") + "')");
+					" (" + QuoteIdentifier(typeIdColumn) + ", " + QuoteIdentifier(typeNameColumn) + ") values (" +
+					typeId.ToString() + ", '" + typeName.Replace("'", "''") + "')");
 			}
 
 			return (string[])scripts.ToArray(typeof(string));
@@ -904,17 +903,17 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			result.Add("Commit retain");
 
 			// Builds the type ID list used below; IDs 3 and 8 give " (3, 8) ".
-			string s = "";
-			foreach (int i in action.TypeIDByName.Values) {
-				s=s+", "+i;
+			string typeIdList = "";
+			foreach (int typeId in action.TypeIDByName.Values) {
+				typeIdList=typeIdList+", "+typeId;
 			}
-			s=s.Remove(0,2);
-			s=" ("+s+") ";
+			typeIdList=typeIdList.Remove(0,2);
+			typeIdList=" ("+typeIdList+") ";
 
 			// Relies on the DataObject names cached by Init.
 			result.Add(
 				"Insert into " + tempTable +" Select distinct "+
-					tDataObject+"."+cID+" as ID from "+tDataObject+" where "+tDataObject+"."+cTypeId+" in "+s
+					tDataObject+"."+cID+" as ID from "+tDataObject+" where "+tDataObject+"."+cTypeId+" in "+typeIdList
 			);
 			// In every non-system table, rows are deleted when a ReferenceIdentity column matches a
 			// removed object's ID or a ReferenceTypeInfo column a removed type ID.
@@ -927,7 +926,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 							) {
 							result.Add(
 								"Delete from "+QuoteIdentifier(table.Name)+" where "+QuoteIdentifier(c.Name)+
-								(c.ContentDescription==ColumnContentDescription.ReferenceTypeInfo ? " in "+s : " = Any(Select \"ID\" from "+tempTable+")")
+								(c.ContentDescription==ColumnContentDescription.ReferenceTypeInfo ? " in "+typeIdList : " = Any(Select \"ID\" from "+tempTable+")")
 							);
 						}
 					}
@@ -935,7 +934,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 			}
 			// The SysTypes rows are deleted only after the object rows are gone.
 			result.Add(
-				"Delete from "+tSysTypes+" where "+cSysTypeID+" in "+s
+				"Delete from "+tSysTypes+" where "+cSysTypeID+" in "+typeIdList
 			);
 			// The temporary table is dropped as the last step.
 			result.Add(
@@ -1016,9 +1015,9 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 		/// <summary>
 		/// Produces "table"."column" for column references that must name their table.
 		/// </summary>
-		private static string QuoteDoubleIdentifier(string t, string c)
+		private static string QuoteDoubleIdentifier(string table, string column)
 		{
-			return (new StringBuilder()).Append("\"").Append(t).Append("\".\"").Append(c).Append("\"").ToString();
+			return (new StringBuilder()).Append("\"").Append(table).Append("\".\"").Append(column).Append("\"").ToString();
 		}
 
 		/// <summary>
@@ -1041,11 +1040,11 @@ namespace DataObjects.NET.Database.Drivers.Firebird
 				return sDefault;
 			} else if (c.RelatedField is EnumField) {
 				EnumField field = c.RelatedField as EnumField;
-				System.Enum v = field.ZeroValue;
+				System.Enum zeroValue = field.ZeroValue;
 				if (IsStringType(c.SqlType)) {
-					return Driver.Utils.QuoteString(v.ToString());
+					return Driver.Utils.QuoteString(zeroValue.ToString());
 				} else {
-					return System.Enum.Format(v.GetType(), v, "d");
+					return System.Enum.Format(zeroValue.GetType(), zeroValue, "d");
 				}
 			}
 			return sDefault;
