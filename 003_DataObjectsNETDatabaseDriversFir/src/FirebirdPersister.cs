@@ -259,7 +259,7 @@ namespace DataObjects.NET.Database.Drivers.Firebird
       long[] ids = new long[instanceKeys.Length];
       for (int i = 0; i < ids.Length; i++)
         ids[i] = instanceKeys[i].ID;
-      ArrayList systemColumns = new ArrayList();
+      ArrayList instanceColumnsList = new ArrayList();
 
       // An empty ids array returns an empty list without touching the database.
       if (ids.Length == 0) // Already fetched
@@ -301,18 +301,18 @@ namespace DataObjects.NET.Database.Drivers.Firebird
           // ORDER BY, so that order need not follow ids.
           while (reader.Read()) {
             int fieldCount = reader.FieldCount;
-            IDictionary systemInformation = null;
+            IDictionary instanceColumns = null;
             if (fieldCount > 10)
-              systemInformation = new Hashtable(fieldCount);
+              instanceColumns = new Hashtable(fieldCount);
             else
-              systemInformation = new ListDictionary();
+              instanceColumns = new ListDictionary();
             for (int i = 0; i < fieldCount; i++) {
-              systemInformation.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetValue(i)));
+              instanceColumns.Add(reader.GetName(i), utils.ConvertFromStorageValue(reader.GetValue(i)));
             }
-            systemColumns.Add(systemInformation);
+            instanceColumnsList.Add(instanceColumns);
           }
           reader.Close();
-          return (IDictionary[]) systemColumns.ToArray(typeof(IDictionary));
+          return (IDictionary[]) instanceColumnsList.ToArray(typeof(IDictionary));
         }
       }
     }
