@@ -28,7 +28,7 @@ namespace DataObjects.NET.Database
 		/// Appended to every view name and kept through shortening, so view names end differently
 		/// from the matching table names.
 		/// </summary>
-		private const string _VIEW = "-View";
+		private const string ViewSuffix = "-View";
 
 		/// <summary>
 		/// One MD5 instance, created in the constructor, hashes every name this manager shortens.
@@ -247,7 +247,7 @@ namespace DataObjects.NET.Database
 		/// <summary>
 		/// Gets quoted <see cref="DataObjects.NET.DatabaseModel.Partition">Partition's</see> name.
 		/// </summary>
-		/// <param name="Partition">Partition to process name for.</param>
+		/// <param name="partition">Partition to process name for.</param>
 		/// <returns><see cref="DataObjects.NET.DatabaseModel.Partition">Partition</see> name.</returns>
 		public virtual string GetPartitionName(DatabaseModel.Partition partition) 
 		{
@@ -306,25 +306,25 @@ namespace DataObjects.NET.Database
 			// ending.
 			if (view.RelatedType != null) {
 				// Type view
-				TypeInfo tableType = view.RelatedType;
+				TypeInfo viewType = view.RelatedType;
 				string namespaceIdentifier = "";
 				switch (this.SchemaObjectsNamingMode) {
 					case DomainNamingMode.Default:
-						namespaceIdentifier = Driver.Domain.GetNamespaceSynonym(tableType.SourceType.Namespace);
+						namespaceIdentifier = Driver.Domain.GetNamespaceSynonym(viewType.SourceType.Namespace);
 						if (namespaceIdentifier == null)
 							namespaceIdentifier = "";
 						break;
 					case DomainNamingMode.UseNamespaces:
-						namespaceIdentifier = "-" + tableType.SourceType.Namespace.Replace('.', '-');
+						namespaceIdentifier = "-" + viewType.SourceType.Namespace.Replace('.', '-');
 						break;
 					case DomainNamingMode.UseNamespaceHashes:
-						namespaceIdentifier = "-" + tableType.SourceType.Namespace.GetHashCode().ToString("x").Substring(0, hashSize);
+						namespaceIdentifier = "-" + viewType.SourceType.Namespace.GetHashCode().ToString("x").Substring(0, hashSize);
 						break;
 					case DomainNamingMode.UseOnlyTypeNames:
 						break;
 				}
-				// _VIEW.Length keeps "-View" at the end after shortening.
-				return ShortenIdentifier(IdentifierPrefix + tableType.DbName + namespaceIdentifier + _VIEW, _VIEW.Length);
+				// ViewSuffix.Length keeps "-View" at the end after shortening.
+				return ShortenIdentifier(IdentifierPrefix + viewType.DbName + namespaceIdentifier + ViewSuffix, ViewSuffix.Length);
 			}
 			// Field view
 			TypeInfo fieldType = view.RelatedField.Type;
@@ -347,7 +347,7 @@ namespace DataObjects.NET.Database
 			string cultureSuffix = (view.CultureSuffix == "") ? "" : "-" + view.CultureSuffix;
 			// The culture suffix and "-View" stay together at the end. With "-En", the last 8
 			// characters are kept through shortening.
-			return ShortenIdentifier(IdentifierPrefix + fieldType.DbName + fieldNamespaceIdentifier + "-" + view.RelatedField.AbsoluteDbName + cultureSuffix + _VIEW, cultureSuffix.Length + _VIEW.Length);
+			return ShortenIdentifier(IdentifierPrefix + fieldType.DbName + fieldNamespaceIdentifier + "-" + view.RelatedField.AbsoluteDbName + cultureSuffix + ViewSuffix, cultureSuffix.Length + ViewSuffix.Length);
 		}
 
 		/// <summary>
@@ -547,9 +547,7 @@ namespace DataObjects.NET.Database
 			string suffixPart = source.Substring(source.Length - suffixLength, suffixLength);
 			// The hash covers the whole source, so long names that differ only in their dropped
 			// middle still differ unless their hashes collide.
-			string result = prefixPart + hash + suffixPart;
-			
-			return result;
+			return prefixPart + hash + suffixPart;
 		}
 
 		internal protected virtual string ComputeHash(string source) {
