@@ -91,9 +91,9 @@ namespace DataObjects.NET.Database
         command.Connection = Connection;
       // This needs a session. Session is null for instances built from a connection, so calling
       // this there throws NullReferenceException.
-      var tr = Session.transaction;
-      if (tr != null && tr.realTransaction != null && !ReferenceEquals(tr.realTransaction, command.Transaction))
-        command.Transaction = tr.realTransaction;
+      var sessionTransaction = Session.transaction;
+      if (sessionTransaction != null && sessionTransaction.realTransaction != null && !ReferenceEquals(sessionTransaction.realTransaction, command.Transaction))
+        command.Transaction = sessionTransaction.realTransaction;
     }
 
     // Constructors

@@ -22,9 +22,9 @@ namespace DataObjects.NET.Database.ExtractedInfo
     public int CompareTo(object obj)
     {
       if (obj is TableProperties) {
-        TableProperties options = (TableProperties) obj;
+        TableProperties other = (TableProperties) obj;
         // Ordering uses Name only and ignores NamedParameters. A null Name throws.
-        return Name.CompareTo(options.Name);
+        return Name.CompareTo(other.Name);
       }
       // Null and any non-TableProperties argument throw ArgumentException.
       throw new ArgumentException("Object is not TableProperties", "obj");
