@@ -27,7 +27,7 @@ namespace DataObjects.NET.Database.Drivers.MSSQL
 
 
     /// <summary>
-    /// Shortly populates <see cref="Driver.VersionInfo"/>.
+    /// Shortly populates <see cref="Driver.RdbmsVersion"/>.
     /// </summary>
     public override void DetectRdbmsVersion()
     {
@@ -101,19 +101,19 @@ namespace DataObjects.NET.Database.Drivers.MSSQL
     public override IDbConnection CreateConnection()
     {
       // Check for prohibited letters
-      var brackets = new[] { '=', ';' };
+      var prohibitedChars = new[] { '=', ';' };
       // A single exception instance is created and thrown for whichever field fails first. "=" and
       // ";" would start a new keyword in the connection string.
       var exc = new InvalidConnectionUrlException("Part of URL contains \"=\" or \";\" characters.");
       // IndexOfAny is called on Host, User and Password, so each of them must be non-null at this
       // point; Database may be null (an empty catalog below).
-      if (ConnectionInfo.Host.IndexOfAny(brackets) >= 0)
+      if (ConnectionInfo.Host.IndexOfAny(prohibitedChars) >= 0)
         throw exc;
-      if (ConnectionInfo.Database != null && ConnectionInfo.Database.IndexOfAny(brackets) >= 0)
+      if (ConnectionInfo.Database != null && ConnectionInfo.Database.IndexOfAny(prohibitedChars) >= 0)
         throw exc;
-      if (ConnectionInfo.User.IndexOfAny(brackets) >= 0)
+      if (ConnectionInfo.User.IndexOfAny(prohibitedChars) >= 0)
         throw exc;
-      if (ConnectionInfo.Password.IndexOfAny(brackets) >= 0)
+      if (ConnectionInfo.Password.IndexOfAny(prohibitedChars) >= 0)
         throw exc;
 
       // Composing connection string

@@ -64,12 +64,12 @@ namespace DataObjects.NET.Database.Drivers.MSSQL {
 			// MSSQLVersion, or this cast throws InvalidCastException.
 			get { 
 				MSSQLVersion version = (MSSQLVersion)RdbmsVersion;
-				MSSQLEngineEdition editorClass = version.EngineEdition;
+				MSSQLEngineEdition engineEdition = version.EngineEdition;
 				// Before major version 9, only the Standard and Enterprise engine editions
 				// qualify. From 9 on, every edition except Express qualifies, judged by Edition
 				// rather than EngineEdition.
 				if (version.ProductVersion.Major < 9)
-					return editorClass == MSSQLEngineEdition.Standard || editorClass == MSSQLEngineEdition.Enterprise;
+					return engineEdition == MSSQLEngineEdition.Standard || engineEdition == MSSQLEngineEdition.Enterprise;
 				else
 					return version.Edition!=MSSQLEdition.ExpressEdition;
 			}

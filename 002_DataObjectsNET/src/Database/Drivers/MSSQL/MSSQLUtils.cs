@@ -196,11 +196,11 @@ namespace DataObjects.NET.Database.Drivers.MSSQL
       ADO.SqlParameter result = new ADO.SqlParameter();
       // Only the properties flagged as changed are copied. The rest keep the SqlParameter
       // defaults.
-      QueryParameter.Properties isChanged = value.ChangedProperties;
+      QueryParameter.Properties changedProperties = value.ChangedProperties;
       result.ParameterName = value.ParameterName;
-      if ((isChanged&QueryParameter.Properties.IsNullable)!=0)
+      if ((changedProperties&QueryParameter.Properties.IsNullable)!=0)
         result.IsNullable=value.IsNullable;
-      if ((isChanged&QueryParameter.Properties.DbType)!=0) {
+      if ((changedProperties&QueryParameter.Properties.DbType)!=0) {
         // This is the same widening as GetDbType, so the declared type fits the value that
         // ConvertToStorageValue produces below.
         switch (value.DbType) {
@@ -222,13 +222,13 @@ namespace DataObjects.NET.Database.Drivers.MSSQL
         }
         
       }
-      if ((isChanged&QueryParameter.Properties.Precision)!=0)
+      if ((changedProperties&QueryParameter.Properties.Precision)!=0)
         result.Precision=value.Precision;
-      if ((isChanged&QueryParameter.Properties.Scale)!=0)
+      if ((changedProperties&QueryParameter.Properties.Scale)!=0)
         result.Scale=value.Scale;
-      if ((isChanged&QueryParameter.Properties.Size)!=0)
+      if ((changedProperties&QueryParameter.Properties.Size)!=0)
         result.Size=value.Size;
-      if ((isChanged&QueryParameter.Properties.Value)!=0)
+      if ((changedProperties&QueryParameter.Properties.Value)!=0)
         result.Value=ConvertToStorageValue(value.Value);
       return result;
     }
@@ -288,20 +288,16 @@ namespace DataObjects.NET.Database.Drivers.MSSQL
         // Each branch returns early, so the base TimeSpan conversion is only reached for the other
         // types. UInt64 goes to decimal because its maximum exceeds long.
         if (type==typeof (SByte)) {
-          value = Convert.ToInt16(value);
-          return value;
+          return Convert.ToInt16(value);
         }
         if (type==typeof (UInt16)) {
-         value = Convert.ToInt32(value);
-         return value;
+          return Convert.ToInt32(value);
         }
         if (type == typeof(UInt32)) {
-          value = Convert.ToInt64(value);
-          return value;
+          return Convert.ToInt64(value);
         }
         if (type==typeof (UInt64)) {
-          value = Convert.ToDecimal(value);
-         return value;
+          return Convert.ToDecimal(value);
         }
         value = base.ConvertToStorageValue(value);
       }
