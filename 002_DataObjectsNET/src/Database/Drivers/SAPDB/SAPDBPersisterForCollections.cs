@@ -203,8 +203,8 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			sbCmd.Append("Select ");
 			// The same quoted pair serves as both the leading select columns and the sort key, so
 			// rows come grouped by owner and then ordered by item.
-			string ownerIdColumnQuoted = "\"" + ownerIdColumn + "\", \"" + itemIdColumn + "\"";
-			sbCmd.Append(ownerIdColumnQuoted);
+			string ownerAndItemIdColumnsQuoted = "\"" + ownerIdColumn + "\", \"" + itemIdColumn + "\"";
+			sbCmd.Append(ownerAndItemIdColumnsQuoted);
 
 			int count = columns != null ? columns.Count : 0;
 			for (int i = 0; i < count; i++)
@@ -227,7 +227,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 					sbCmd.Append(", ");
 				sbCmd.Append(ownerIDs[i].ToString());
 			}
-			sbCmd.Append(") order by " + ownerIdColumnQuoted);
+			sbCmd.Append(") order by " + ownerAndItemIdColumnsQuoted);
 
 			EnsureCommandValid(cmd);
 			cmd.Parameters.Clear();
@@ -526,14 +526,14 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 
 			sbCmd.Append(" where \"" + ownerIdColumn + "\"=? and \"" +itemIdColumn+ "\"=?");
 
-			OdbcParameter param1 = new OdbcParameter();
-			param1.OdbcType = OdbcType.BigInt;
-			param1.Value = ownerId;
-			cmd.Parameters.Add(param1);
-			param1 = new OdbcParameter();
-			param1.OdbcType = OdbcType.BigInt;
-			param1.Value = itemId;
-			cmd.Parameters.Add(param1);
+			OdbcParameter keyParam = new OdbcParameter();
+			keyParam.OdbcType = OdbcType.BigInt;
+			keyParam.Value = ownerId;
+			cmd.Parameters.Add(keyParam);
+			keyParam = new OdbcParameter();
+			keyParam.OdbcType = OdbcType.BigInt;
+			keyParam.Value = itemId;
+			cmd.Parameters.Add(keyParam);
 		
 			cmd.CommandText = sbCmd.ToString();
 			// Zero affected rows means the item row no longer exists.
@@ -596,7 +596,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 
 			string idColumnQuoted = tableReference + ".\"" + itemIdColumn + "\"";
 
-			string ownerIdColumnQuoted = tableReference + ".\"" + ownerIdColumn + "\", " + idColumnQuoted;
+			string ownerAndItemIdColumnsQuoted = tableReference + ".\"" + ownerIdColumn + "\", " + idColumnQuoted;
 			string selectClause;
 			if (count)
 			{
@@ -614,7 +614,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			}
 			else
 			{
-				selectClause = ownerIdColumnQuoted;
+				selectClause = ownerAndItemIdColumnsQuoted;
 				// Extra columns are selected only when neither distinct nor load-on-demand is in
 				// effect, since distinct over extra columns would change which rows are unique.
 				if (!isDistinct && !loadOnDemand && columns != null && columns.Count > 0) 

@@ -24,7 +24,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			// rowno limits the inner result to the first matching row, so a duplicate name still
 			// yields one value. The select puts "nn" first, so index 1 is the table's "Name" and
 			// index 2 its "Value".
-			cmd.CommandText = "Select * from  (Select rowno \"nn\", * from " + bracket(Driver.Domain.DatabaseModel.SysInfoTable.Name) + 
+			cmd.CommandText = "Select * from  (Select rowno \"nn\", * from " + QuoteName(Driver.Domain.DatabaseModel.SysInfoTable.Name) + 
 								" where \"Name\" = ?) where \"nn\" <= 1";
 
 			OdbcParameter parameter = new OdbcParameter();
@@ -71,7 +71,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			{
 				// The insert lists no columns, so it relies on the table's column order being name
 				// then value.
-				cmd.CommandText = "Insert into " + bracket(Driver.Domain.DatabaseModel.SysInfoTable.Name) + " values (?,?)";
+				cmd.CommandText = "Insert into " + QuoteName(Driver.Domain.DatabaseModel.SysInfoTable.Name) + " values (?,?)";
 				OdbcParameter parameter = new OdbcParameter();
 				parameter.Value = name;
 				parameter.OdbcType = OdbcType.NVarChar;
@@ -87,7 +87,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			}
 			else
 			{
-				cmd.CommandText = "Update " + bracket(Driver.Domain.DatabaseModel.SysInfoTable.Name) + " set Value = ? where \"Name\" = ?";
+				cmd.CommandText = "Update " + QuoteName(Driver.Domain.DatabaseModel.SysInfoTable.Name) + " set Value = ? where \"Name\" = ?";
 				OdbcParameter parameter = new OdbcParameter();
 				parameter.Value = value;
 				parameter.OdbcType = OdbcType.NVarChar;
@@ -119,7 +119,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 			IDataReader reader = null;
 			Hashtable result = new Hashtable();
 			OdbcCommand cmd = (OdbcCommand)this.CreateCommand();
-			cmd.CommandText = "Select * from " + bracket(Driver.Domain.DatabaseModel.SysInfoTable.Name);
+			cmd.CommandText = "Select * from " + QuoteName(Driver.Domain.DatabaseModel.SysInfoTable.Name);
 
 			try 
 			{
@@ -146,7 +146,7 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 		/// <summary>
 		/// Wraps a name in double quotes for a quoted identifier; embedded quotes are not escaped.
 		/// </summary>
-		private static string bracket(string s) 
+		private static string QuoteName(string s) 
 		{
 			return "\"" +s+ "\"";
 		}

@@ -41,33 +41,33 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
       // against the rows of the DataObject table whose TypeID is this type or a descendant.
       if (table.RelatedType != null && !table.RelatedType.IsInterface && table.RelatedType.SourceType != typeof(DataObject))
       {
-        Table t = table.RelatedType.Model.Types[typeof(DataObject)].RelatedTable;
+        Table dataObjectTable = table.RelatedType.Model.Types[typeof(DataObject)].RelatedTable;
         // Builds "TypeID in (id, descendant ids...)", e.g. "in (5, 8, 9)" for type 5 with
         // descendants 8 and 9.
-        string sc = QuoteDoubleIdentifier(t.Name, "TypeID") + " in (" + table.RelatedType.ID;
+        string typeCondition = QuoteDoubleIdentifier(dataObjectTable.Name, "TypeID") + " in (" + table.RelatedType.ID;
         foreach (Type childType in table.RelatedType.Model.Types)
         {
           if (table.RelatedType != childType && table.RelatedType.IsAncestorOf(childType))
-            sc += ", " + childType.ID;
+            typeCondition += ", " + childType.ID;
         }
-        sc += ")";
+        typeCondition += ")";
 
         // Removes rows with no matching object of this type family; the ID 0 null row is kept.
         commands.Add(
           "Delete from " + QuoteIdentifier(table.Name) + "\n" +
           "  where " + QuoteDoubleIdentifier(table.Name, "ID") + "<>0 and " +
           QuoteDoubleIdentifier(table.Name, "ID")+" not in (\n  Select " +
-            QuoteDoubleIdentifier(t.Name, "ID") + " from " + QuoteIdentifier(t.Name) +
-            "\n    where " + sc + ")");
+            QuoteDoubleIdentifier(dataObjectTable.Name, "ID") + " from " + QuoteIdentifier(dataObjectTable.Name) +
+            "\n    where " + typeCondition + ")");
 
         // Adds an ID-only row for every object of the family that has none in this table yet; the
         // left join with "is null" finds the missing ones.
         commands.Add(
           "Insert into " + QuoteIdentifier(table.Name) + " (" + QuoteIdentifier("ID") + ")\n" +
-          "Select " + QuoteDoubleIdentifier(t.Name, "ID") + " from " + QuoteIdentifier(t.Name) +
-          "\n  left join " + QuoteIdentifier(table.Name) + " on " + QuoteDoubleIdentifier(t.Name, "ID") + "=" +
+          "Select " + QuoteDoubleIdentifier(dataObjectTable.Name, "ID") + " from " + QuoteIdentifier(dataObjectTable.Name) +
+          "\n  left join " + QuoteIdentifier(table.Name) + " on " + QuoteDoubleIdentifier(dataObjectTable.Name, "ID") + "=" +
             QuoteDoubleIdentifier(table.Name, "ID") +
-          "\n  where (" + QuoteDoubleIdentifier(table.Name, "ID") + " is null) and (" + sc + ")");
+          "\n  where (" + QuoteDoubleIdentifier(table.Name, "ID") + " is null) and (" + typeCondition + ")");
       }
       return (string[])commands.ToArray(typeof(string));
     }
@@ -106,10 +106,10 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
       ArrayList commands = new ArrayList();
       // The new layout is built under a temporary name, rows are copied from the old table, the
       // old table is dropped and the temporary one renamed to the new table's name.
-      string oldName = action.NewTable.Name;
+      string newName = action.NewTable.Name;
       // Example: a table "Person" is rebuilt as "__tmp_Person"; a leftover table of that name from
       // an earlier failed run makes the create fail.
-      string tempName = "__tmp_" + oldName;
+      string tempName = "__tmp_" + newName;
 
       // Sequences are not created here because the old table's sequences still exist and are
       // dropped, recreated or kept after the rename.
@@ -161,10 +161,10 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
       commands.AddRange(DatabaseDeleteTableSqlText(action.OldTable, false));
 
       // Rename temp table
-      commands.Add("Rename table " + QuoteIdentifier(tempName) + " to " + QuoteIdentifier(oldName));
+      commands.Add("Rename table " + QuoteIdentifier(tempName) + " to " + QuoteIdentifier(newName));
 
       // Recreate sequences
-      SAPDBNamingManager m = Driver.NamingManager as SAPDBNamingManager;
+      SAPDBNamingManager namingManager = Driver.NamingManager as SAPDBNamingManager;
       // Sequences are named from table and column, so any rename means the old sequence is dropped
       // and a new one started after the last generated value; unchanged names keep their sequence
       // as is.
@@ -175,13 +175,13 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
           // The column was not preserved, so its sequence has no owner left.
           if (cnew == null)
           {
-            string seqName = m.GetSequenceName(action.OldTable.Name, cold.Name);
+            string seqName = namingManager.GetSequenceName(action.OldTable.Name, cold.Name);
             commands.Add(string.Format(DropSequenceTemplate, QuoteIdentifier(seqName)));
           }
           else if (action.OldTable.Name != action.NewTable.Name || cold.Name != cnew.Name)
           {
-            string oldSeqName = m.GetSequenceName(action.OldTable.Name, cold.Name);
-            string newSeqName = m.GetSequenceName(action.NewTable.Name, cnew.Name);
+            string oldSeqName = namingManager.GetSequenceName(action.OldTable.Name, cold.Name);
+            string newSeqName = namingManager.GetSequenceName(action.NewTable.Name, cnew.Name);
             commands.Add(string.Format(DropSequenceTemplate, QuoteIdentifier(oldSeqName)));
             commands.Add(string.Format(CreateSequenceTemplate, QuoteIdentifier(newSeqName), Convert.ToInt64(cold.LastGeneratedValue) + 1));
           }
@@ -407,19 +407,19 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     {
       IndexColumnCollection icc = action.Index.Columns;
       int l = icc.Count;
-      string[] s = new string[l];
+      string[] columnNames = new string[l];
 
       for (int i = 0; i < l; i++)
-        s[i] = QuoteIdentifier(icc[i].Name);
+        columnNames[i] = QuoteIdentifier(icc[i].Name);
 
       string command = "";
       // A primary index changes the table's primary key rather than creating a named index.
       if (action.Index.Primary)
-        command = string.Format("Alter table {0} alter primary key ( {1} )", QuoteIdentifier(action.Table.Name), string.Join(" , ", s));
+        command = string.Format("Alter table {0} alter primary key ( {1} )", QuoteIdentifier(action.Table.Name), string.Join(" , ", columnNames));
       else if (action.Index.Unique)
-        command = string.Format("Create unique index {0} on {1} ( {2} )", QuoteIdentifier(action.Index.Name), QuoteIdentifier(action.Table.Name), string.Join(" , ", s));
+        command = string.Format("Create unique index {0} on {1} ( {2} )", QuoteIdentifier(action.Index.Name), QuoteIdentifier(action.Table.Name), string.Join(" , ", columnNames));
       else
-        command = string.Format("Create index {0} on {1} ( {2} )", QuoteIdentifier(action.Index.Name), QuoteIdentifier(action.Table.Name), string.Join(" , ", s));
+        command = string.Format("Create index {0} on {1} ( {2} )", QuoteIdentifier(action.Index.Name), QuoteIdentifier(action.Table.Name), string.Join(" , ", columnNames));
 
       return new string[]{command};
     }
@@ -476,18 +476,18 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     {
       Table sysTypesTable = Driver.Domain.DatabaseModel.SysTypesTable;
 
-      string tn = QuoteIdentifier(sysTypesTable.Name);
+      string tableName = QuoteIdentifier(sysTypesTable.Name);
       // Assumes the first column of the types table holds the type ID and the second the type
       // name.
-      string n1 = QuoteIdentifier(sysTypesTable.Columns[0].Name);
-      string n2 = QuoteIdentifier(sysTypesTable.Columns[1].Name);
+      string idColumnName = QuoteIdentifier(sysTypesTable.Columns[0].Name);
+      string nameColumnName = QuoteIdentifier(sysTypesTable.Columns[1].Name);
       Hashtable types = action.TypeIDByName;
 
       string[] result = new string[types.Count];
       int i = 0;
       foreach (string type in types.Keys)
         result[i++] = string.Format("Insert into {0} ({1}, {2}) values ({3}, '{4}')", 
-          tn, n1, n2, types[type].ToString(), type.Replace("'", "''"));
+          tableName, idColumnName, nameColumnName, types[type].ToString(), type.Replace("'", "''"));
 
       return result;
     }
@@ -502,17 +502,17 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 
       // cheking if there are any typeids marked for deletion left in database
 
-      string tab1 = QuoteIdentifier("__temp_SysInfo");
+      string tempTableName = QuoteIdentifier("__temp_SysInfo");
       // The IDs of all objects of the removed types are kept in a temporary table so each table
       // can be cleaned before the DataObject rows, which hold their TypeID, are deleted.
-      result.Add(string.Format("Create table {0} ({1} integer)", tab1, cID));
+      result.Add(string.Format("Create table {0} ({1} integer)", tempTableName, cID));
       string[] tids = new string[action.TypeIDByName.Count];
       int j = 0;
       foreach (int typeid in action.TypeIDByName.Values)
-        tids[j++] = ((int)typeid).ToString();
+        tids[j++] = typeid.ToString();
       string tidsList = string.Join(", ", tids);
       result.Add(string.Format("Insert into {0} Select distinct {1}.{2} as ID from {1} where {1}.{3} in ({4})",
-        tab1, tDataObject, cID, cTypeId, tidsList));
+        tempTableName, tDataObject, cID, cTypeId, tidsList));
 
       // cleaning tables
       foreach (Table t in Driver.Domain.DatabaseModel.Tables)
@@ -520,12 +520,12 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
           foreach (Column c in t.Columns)
             if (c.ContentDescription == ColumnContentDescription.InstanceID || c.ContentDescription == ColumnContentDescription.CollectedInstanceID)
               result.Add(string.Format("Delete from {0} where {1} = Any(Select {2} from {3})",
-                QuoteIdentifier(t.Name), QuoteIdentifier(c.Name), cID, tab1));
+                QuoteIdentifier(t.Name), QuoteIdentifier(c.Name), cID, tempTableName));
 
       // The types are unregistered only after their objects' rows are gone; the temporary table is
       // dropped last.
       result.Add(string.Format("Delete from {0} where {1} in ({2})", tSysTypes, cSysTypeID, tidsList));
-      result.Add(string.Format("Drop table {0}", tab1));
+      result.Add(string.Format("Drop table {0}", tempTableName));
 
       return (string[])result.ToArray(typeof(string));
     }
@@ -649,11 +649,11 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
 
         // Enum columns default to the enum's zero value: its name for string columns, its number
         // otherwise.
-        Enum e = ef.ZeroValue;
+        Enum zeroValue = ef.ZeroValue;
         if(IsStringType(c.SqlType))
-          return this.Driver.Utils.QuoteString(e.ToString());
+          return this.Driver.Utils.QuoteString(zeroValue.ToString());
         else
-          return Enum.Format(e.GetType(), e, "d");
+          return Enum.Format(zeroValue.GetType(), zeroValue, "d");
       }
       return d;
     }
@@ -678,19 +678,19 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     public override void Init()
     {
       // define table name quoting functions
-      Type obj = this.Driver.Domain.ObjectModel.Types[typeof(DataObject)];
+      Type dataObjectType = this.Driver.Domain.ObjectModel.Types[typeof(DataObject)];
 
-      tDataObject = QuoteIdentifier(obj.RelatedTable.Name);
+      tDataObject = QuoteIdentifier(dataObjectType.RelatedTable.Name);
       // Assumes DataObject has ID, TypeID and FastLoadData fields, each mapped to at least one
       // column; the first column is used.
-      cID = QuoteIdentifier(obj.Fields["ID"].RelatedColumns[0].Name);
-      cTypeId = QuoteIdentifier(obj.Fields["TypeID"].RelatedColumns[0].Name);
-      cFastLoadData = QuoteIdentifier(obj.Fields["FastLoadData"].RelatedColumns[0].Name);
+      cID = QuoteIdentifier(dataObjectType.Fields["ID"].RelatedColumns[0].Name);
+      cTypeId = QuoteIdentifier(dataObjectType.Fields["TypeID"].RelatedColumns[0].Name);
+      cFastLoadData = QuoteIdentifier(dataObjectType.Fields["FastLoadData"].RelatedColumns[0].Name);
 
-      Table t = this.Driver.Domain.DatabaseModel.SysTypesTable;
+      Table sysTypesTable = this.Driver.Domain.DatabaseModel.SysTypesTable;
 
-      tSysTypes = QuoteIdentifier(t.Name);
-      cSysTypeID = QuoteIdentifier(t.Columns[0].Name);
+      tSysTypes = QuoteIdentifier(sysTypesTable.Name);
+      cSysTypeID = QuoteIdentifier(sysTypesTable.Columns[0].Name);
     }
 
     public SAPDBUpdateActionTranslator(Driver driver): base(driver)

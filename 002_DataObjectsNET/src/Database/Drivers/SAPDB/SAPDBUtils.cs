@@ -114,25 +114,25 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     /// <inheritdoc/>
     public override IDbDataParameter ConvertParameter(QueryParameter value)
     {
-      var operation = new OdbcParameter();
+      var result = new OdbcParameter();
       // Copies only the properties the caller changed, so unchanged ones keep the OdbcParameter
       // defaults instead of being overwritten.
       var changedParams = value.ChangedProperties;
 
       if ((changedParams & QueryParameter.Properties.IsNullable) != 0)
-        operation.IsNullable = value.IsNullable;
+        result.IsNullable = value.IsNullable;
       if ((changedParams & QueryParameter.Properties.Value) != 0)
-        operation.Value = value.Value;
+        result.Value = value.Value;
       if ((changedParams & QueryParameter.Properties.DbType) != 0)
-        operation.DbType = value.DbType;
+        result.DbType = value.DbType;
       if ((changedParams & QueryParameter.Properties.Precision) != 0)
-        operation.Precision = value.Precision;
+        result.Precision = value.Precision;
       if ((changedParams & QueryParameter.Properties.Scale) != 0)
-        operation.Scale = value.Scale;
+        result.Scale = value.Scale;
       if ((changedParams & QueryParameter.Properties.Size) != 0)
-        operation.Size = value.Size;
+        result.Size = value.Size;
 
-      return operation;
+      return result;
     }
 
     /// <inheritdoc/>
@@ -151,13 +151,13 @@ namespace DataObjects.NET.Database.Drivers.SAPDB
     /// <inheritdoc/>
     public override Exception SubstituteException(Exception e)
     {
-      var oe = 
+      var odbcException = 
         e as OdbcException;
-      if (oe == null)
+      if (odbcException == null)
         return e;
       // Only the first ODBC error is inspected; if it is a wait or lock timeout, it is reported as
       // a deadlock so callers handle both the same way.
-      switch (oe.Errors[0].NativeError) {
+      switch (odbcException.Errors[0].NativeError) {
     case 600 :  // TimedOut(Wait) aborted
         case 500 :  // TimedOut(Lock) aborted
           return new DeadlockException(e);
