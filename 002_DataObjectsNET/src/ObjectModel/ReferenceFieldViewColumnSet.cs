@@ -96,12 +96,12 @@ namespace DataObjects.NET.ObjectModel
     {
         var another = obj as ReferenceFieldViewColumnSet;
         if (another != null) {
-            var col1 = IdColumn;
-            var col2 = another.IdColumn;
-            var name1 = col1 == null ? null : col1.Name;
-            var name2 = col2 == null ? null : col2.Name;
-            if (name1 != null || name2 != null)
-                return string.Equals(name1, name2);
+            var idColumn = IdColumn;
+            var anotherIdColumn = another.IdColumn;
+            var idName = idColumn == null ? null : idColumn.Name;
+            var anotherIdName = anotherIdColumn == null ? null : anotherIdColumn.Name;
+            if (idName != null || anotherIdName != null)
+                return string.Equals(idName, anotherIdName);
             return base.Equals(obj);
         }
 
