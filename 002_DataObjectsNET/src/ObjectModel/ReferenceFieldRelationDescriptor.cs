@@ -128,32 +128,32 @@ namespace DataObjects.NET.ObjectModel
 			}
 
 			bool needColumns = (isLocalRootField || type.IsInterface || field.IsIndependentField);
-			ReferenceFieldColumnSet referencedTypeColumnSet = null;
+			ReferenceFieldColumnSet baseColumnSet = null;
 			if (needColumns) {
 				// The ID column is Int64. A TypeID column, Int32, exists only with
 				// StoreReferenceTypes. When this field is the non-null owner of a value type
 				// collection, the columns are marked as collected instance IDs.
-				DataObjects.NET.DatabaseModel.Column referencedTypeIdColumn = new DataObjects.NET.DatabaseModel.Column();
-				referencedTypeIdColumn.SqlType = SqlType.Int64;
-				referencedTypeIdColumn.ContentDescription = ColumnContentDescription.ReferencedInstanceID;
+				DataObjects.NET.DatabaseModel.Column idColumn = new DataObjects.NET.DatabaseModel.Column();
+				idColumn.SqlType = SqlType.Int64;
+				idColumn.ContentDescription = ColumnContentDescription.ReferencedInstanceID;
 				ValueTypeCollectionField valueTypeCollectionField = field.RootField as ValueTypeCollectionField;
 				if (valueTypeCollectionField != null && valueTypeCollectionField.OwnerField == field && !valueTypeCollectionField.AllowNullOwner) {
-					referencedTypeIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceID;
+					idColumn.ContentDescription = ColumnContentDescription.CollectedInstanceID;
 				}
-				referencedTypeIdColumn.Nullable = field.Nullable;
+				idColumn.Nullable = field.Nullable;
 
-				DataObjects.NET.DatabaseModel.Column referencedTypeTypeIdColumn = null;
+				DataObjects.NET.DatabaseModel.Column typeIdColumn = null;
 				if ((domain.Configuration.DatabaseOptions & DomainDatabaseOptions.StoreReferenceTypes) != 0) {
-					referencedTypeTypeIdColumn = new DataObjects.NET.DatabaseModel.Column();
-					referencedTypeTypeIdColumn.ContentDescription = ColumnContentDescription.ReferencedInstanceTypeID;
-					referencedTypeTypeIdColumn.SqlType = SqlType.Int32;
+					typeIdColumn = new DataObjects.NET.DatabaseModel.Column();
+					typeIdColumn.ContentDescription = ColumnContentDescription.ReferencedInstanceTypeID;
+					typeIdColumn.SqlType = SqlType.Int32;
 					if (valueTypeCollectionField != null && valueTypeCollectionField.OwnerField == field && !valueTypeCollectionField.AllowNullOwner) {
-						referencedTypeTypeIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceTypeID;
+						typeIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceTypeID;
 					}
-					referencedTypeTypeIdColumn.Nullable = field.Nullable;
+					typeIdColumn.Nullable = field.Nullable;
 				}
 
-				referencedTypeColumnSet = new ReferenceFieldColumnSet(referencedTypeIdColumn, referencedTypeTypeIdColumn);
+				baseColumnSet = new ReferenceFieldColumnSet(idColumn, typeIdColumn);
 				m_columnSets = new ReferenceFieldColumnSetCollection(this);
 			}
 			else {
@@ -172,25 +172,25 @@ namespace DataObjects.NET.ObjectModel
 						table = ((ExternalField) rootField).DatabaseRelationDescriptor.Tables[translatable ? culture : null];
 						view = ((ExternalField) rootField).DatabaseRelationDescriptor.Views[translatable ? culture : null];
 					}
-					ReferenceFieldColumnSet referencedTypeCultureColumnSet;
+					ReferenceFieldColumnSet columnSet;
 					if (needColumns) {
-						referencedTypeCultureColumnSet = (ReferenceFieldColumnSet) referencedTypeColumnSet.Clone();
-						referencedTypeCultureColumnSet.Culture = translatable ? culture : null;
-						referencedTypeCultureColumnSet.RelationDescriptor = this;
-						referencedTypeCultureColumnSet.GenerateColumnNames(manager);
-						referencedTypeCultureColumnSet.IdColumn.Table = table;
-						if (referencedTypeCultureColumnSet.TypeIdColumn != null)
-							referencedTypeCultureColumnSet.TypeIdColumn.Table = table;
+						columnSet = (ReferenceFieldColumnSet) baseColumnSet.Clone();
+						columnSet.Culture = translatable ? culture : null;
+						columnSet.RelationDescriptor = this;
+						columnSet.GenerateColumnNames(manager);
+						columnSet.IdColumn.Table = table;
+						if (columnSet.TypeIdColumn != null)
+							columnSet.TypeIdColumn.Table = table;
 					}
 					else {
 						// Borrowed sets are indexed by culture.Index, or 0 for a non-translatable
 						// field, so the source collection must hold one set per culture in culture
 						// order, or a single set.
-						referencedTypeCultureColumnSet = ColumnSets[translatable ? culture.Index : 0];
+						columnSet = ColumnSets[translatable ? culture.Index : 0];
 					}
 					// View columns are created for every culture, including with borrowed column
 					// sets, since the view belongs to this type.
-					referencedTypeCultureColumnSet.CreateViewColumns(manager, this, view);
+					columnSet.CreateViewColumns(manager, this, view);
 
 					// Interface
 					if (type.IsInterface) {
