@@ -191,10 +191,10 @@ namespace DataObjects.NET.ObjectModel
 			{
 				Length = lengthAttribute.Length;
 			}
-			CollatableAttribute singleCollationAttribute = (CollatableAttribute)GetAttribute(typeof(CollatableAttribute));
-			if (singleCollationAttribute != null)
+			CollatableAttribute collatableAttribute = (CollatableAttribute)GetAttribute(typeof(CollatableAttribute));
+			if (collatableAttribute != null)
 			{
-				Collatable = singleCollationAttribute.Collatable;
+				Collatable = collatableAttribute.Collatable;
 			}
 			// Collatable and Translatable exclude each other. The check follows the Collatable
 			// attribute so it sees the final value.
