@@ -211,14 +211,14 @@ namespace DataObjects.NET.ObjectModel
 
                 // Example: item id set, both owner slots null, contained set with 4 columns gives
                 // 3 - 2 + 4 = 5.
-                int c = columns.Length;
+                int result = columns.Length;
                 foreach (Column column in columns)
                     if (column == null)
-                        c--;
-                c += containedColumns == null ? 0 : containedColumns.Count;
+                        result--;
+                result += containedColumns == null ? 0 : containedColumns.Count;
                 if (IsLocked)
-                    count = c;
-                return c;
+                    count = result;
+                return result;
             }
         }
 

@@ -197,14 +197,14 @@ namespace DataObjects.NET.ObjectModel
 
                 // Example: item id and owner id set, owner type id null, 2 contained columns gives
                 // 3 - 1 + 2 = 4.
-                int c = columns.Length;
+                int result = columns.Length;
                 foreach (ViewColumn column in columns)
                     if (column == null)
-                        c--;
-                c += containedColumns == null ? 0 : containedColumns.Count;
+                        result--;
+                result += containedColumns == null ? 0 : containedColumns.Count;
                 if (IsLocked)
-                    count = c;
-                return c;
+                    count = result;
+                return result;
             }
         }
 
