@@ -61,8 +61,7 @@ namespace DataObjects.NET.ObjectModel
 		/// <returns>An array contains a single <see cref="Type"/> <see cref="System.Single"/>.</returns>
 		public override System.Type[] GetAssociatedTypes()
 		{
-			System.Type[] types = new System.Type[1] {typeof(Single)};
-			return types;
+			return new System.Type[1] {typeof(Single)};
 		} // method GetAssociatedTypes
 
 		/// <summary>
