@@ -36,46 +36,46 @@ namespace DataObjects.NET.ObjectModel
     /// <inheritdoc/>
     public override void Build(DatabaseModelBuilder builder)
     {
-      ValueTypeCollectionField f = (ValueTypeCollectionField) Field;
-      Type type = f.Type;
+      ValueTypeCollectionField field = (ValueTypeCollectionField) Field;
+      Type type = field.Type;
       Domain domain = builder.Domain;
       NamingManager nameManager = domain.InternalDriver.NamingManager;
       Schema schema = type.DatabaseRelationDescriptor.Table.Schema;
 
       // An inherited field shares its ancestor's storage.
-      if (f.AncestorField != null) {
-        if (f.AncestorField.IsDatabaseModelBuilt)
-          CopyRelatedObjects(f.AncestorField.DatabaseRelationDescriptor);
+      if (field.AncestorField != null) {
+        if (field.AncestorField.IsDatabaseModelBuilt)
+          CopyRelatedObjects(field.AncestorField.DatabaseRelationDescriptor);
         else
-          builder.RegisterDatabaseModelNodeDependency(f.AncestorField, f);
+          builder.RegisterDatabaseModelNodeDependency(field.AncestorField, field);
         return;
       }
 
       m_columnSets = new ValueTypeCollectionFieldColumnSetCollection(this);
       m_viewColumnSets = new ValueTypeCollectionFieldViewColumnSetCollection(this);
-      IList cultures = f.Translatable ? domain.Configuration.Cultures : NullCultureList;
+      IList cultures = field.Translatable ? domain.Configuration.Cultures : NullCultureList;
 
-      foreach (Culture cu in cultures) {
+      foreach (Culture culture in cultures) {
         Table table = new Table();
-        table.RelatedField = f;
-        table.Culture = cu;
+        table.RelatedField = field;
+        table.Culture = culture;
         table.Name = nameManager.GetTableName(table);
         table.Schema = schema;
         Tables.Add(table);
 
         View view = new View();
-        view.RelatedField = f;
-        view.Culture = cu;
+        view.RelatedField = field;
+        view.Culture = culture;
         view.Name = nameManager.GetViewName(view);
         view.Schema = schema;
         Views.Add(view);
 
-        ValueTypeCollectionFieldColumnSet columnSet = new ValueTypeCollectionFieldColumnSet(cu);
+        ValueTypeCollectionFieldColumnSet columnSet = new ValueTypeCollectionFieldColumnSet(culture);
         ColumnSets.Add(columnSet);
-        columnSet.ContainedColumns = new StructFieldColumnSet(cu);
-        ValueTypeCollectionFieldViewColumnSet viewColumnSet = new ValueTypeCollectionFieldViewColumnSet(cu);
+        columnSet.ContainedColumns = new StructFieldColumnSet(culture);
+        ValueTypeCollectionFieldViewColumnSet viewColumnSet = new ValueTypeCollectionFieldViewColumnSet(culture);
         ViewColumnSets.Add(viewColumnSet);
-        viewColumnSet.ContainedColumns = new StructFieldViewColumnSet(cu);
+        viewColumnSet.ContainedColumns = new StructFieldViewColumnSet(culture);
 
         // Item id: the row's own id, taken from the column's generator.
         Column itemIdColumn = new Column(nameManager.ShortenIdentifier("ID"), table);
@@ -112,13 +112,13 @@ namespace DataObjects.NET.ObjectModel
       }
 
       // The contained fields place their columns in the tables and views made above.
-      foreach (Field contained in f.ContainedFields) {
+      foreach (Field contained in field.ContainedFields) {
         contained.BuildDatabaseModel(builder);
-        foreach (Culture cu in cultures) {
-          ColumnSets[cu].ContainedColumns.ContainedColumnSets.Add(
-            contained.DatabaseRelationDescriptor.ColumnSets[cu]);
-          ViewColumnSets[cu].ContainedColumns.ContainedColumns.Add(
-            contained.DatabaseRelationDescriptor.ViewColumnSets[cu]);
+        foreach (Culture culture in cultures) {
+          ColumnSets[culture].ContainedColumns.ContainedColumnSets.Add(
+            contained.DatabaseRelationDescriptor.ColumnSets[culture]);
+          ViewColumnSets[culture].ContainedColumns.ContainedColumns.Add(
+            contained.DatabaseRelationDescriptor.ViewColumnSets[culture]);
         }
       }
     }
