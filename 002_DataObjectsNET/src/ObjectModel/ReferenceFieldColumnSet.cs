@@ -134,7 +134,7 @@ namespace DataObjects.NET.ObjectModel
       if (idColumn!=null)
         idColumn.Name = namingManager.GetColumnName(idColumn);
       if (typeIdColumn!=null)
-        typeIdColumn.Name = namingManager.GetColumnName(typeIdColumn, "$TypeId");
+        typeIdColumn.Name = namingManager.GetColumnName(typeIdColumn, NamingManager.TypeIdSuffix);
     }
 
 	  internal void CreateViewColumns(NamingManager namingManager, ReferenceFieldRelationDescriptor rd, View view)
@@ -155,7 +155,7 @@ namespace DataObjects.NET.ObjectModel
 				var viewColumn = new ViewColumn();
 				viewColumn.Column = typeIdColumn;
 			  result.TypeIdColumn = viewColumn;
-				viewColumn.Name = namingManager.GetViewColumnName(viewColumn, "$TypeId");
+				viewColumn.Name = namingManager.GetViewColumnName(viewColumn, NamingManager.TypeIdSuffix);
 				viewColumn.View = view;
 			}
 		}
@@ -176,7 +176,7 @@ namespace DataObjects.NET.ObjectModel
 				var viewLayerColumn = new ViewLayerColumn();
 				viewLayerColumn.Column = typeIdColumn;
 				viewLayerColumn.RelatedField = typeIdColumn.RelatedField;
-				viewLayerColumn.Name = namingManager.GetViewLayerColumnName(viewLayerColumn, "$TypeId");
+				viewLayerColumn.Name = namingManager.GetViewLayerColumnName(viewLayerColumn, NamingManager.TypeIdSuffix);
 				viewLayerColumn.Layer = viewLayer;
 			}
 		}

@@ -142,7 +142,7 @@ namespace DataObjects.NET.ObjectModel
       if (idColumn!=null)
         idColumn.Name = namingManager.GetViewColumnName(idColumn);
       if (typeIdColumn!=null)
-        typeIdColumn.Name = namingManager.GetViewColumnName(typeIdColumn, "$TypeId");
+        typeIdColumn.Name = namingManager.GetViewColumnName(typeIdColumn, NamingManager.TypeIdSuffix);
     }
 
     /// <inheritdoc/>

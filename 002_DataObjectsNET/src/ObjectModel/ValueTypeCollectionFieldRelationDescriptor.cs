@@ -100,7 +100,7 @@ namespace DataObjects.NET.ObjectModel
         viewOwnerIdColumn.Column = ownerIdColumn;
         viewColumnSet.OwnerIdColumn = viewOwnerIdColumn;
         if ((domain.Configuration.DatabaseOptions & DomainDatabaseOptions.StoreReferenceTypes)!=0) {
-          Column ownerTypeIdColumn = new Column(nameManager.ShortenIdentifier("ID-1$TypeId", "$TypeId".Length), table);
+          Column ownerTypeIdColumn = new Column(nameManager.ShortenIdentifier("ID-1$TypeId", NamingManager.TypeIdSuffix.Length), table);
           ownerTypeIdColumn.ContentDescription = ColumnContentDescription.CollectedInstanceTypeID;
           ownerTypeIdColumn.SqlType = SqlType.Int32;
           ownerTypeIdColumn.Nullable = false;
