@@ -203,8 +203,8 @@ namespace DataObjects.NET.ObjectModel
 		{
 			// A lockable Tag is locked with the same recursive flag.
 			properties |= Properties.IsLocked;
-			ILockable l = tag as ILockable;
-			if (l != null) l.Lock(recursive);
+			ILockable lockableTag = tag as ILockable;
+			if (lockableTag != null) lockableTag.Lock(recursive);
 		}
 
 		#endregion
