@@ -97,12 +97,12 @@ namespace DataObjects.NET.ObjectModel
     {
         var another = obj as ReferenceFieldColumnSet;
         if (another != null) {
-            var col1 = IdColumn;
-            var col2 = another.IdColumn;
-            var name1 = col1 == null ? null : col1.Name;
-            var name2 = col2 == null ? null : col2.Name;
-            if (name1 != null || name2 != null)
-                return string.Equals(name1, name2);
+            var idColumn = IdColumn;
+            var anotherIdColumn = another.IdColumn;
+            var idName = idColumn == null ? null : idColumn.Name;
+            var anotherIdName = anotherIdColumn == null ? null : anotherIdColumn.Name;
+            if (idName != null || anotherIdName != null)
+                return string.Equals(idName, anotherIdName);
             return base.Equals(obj);
         }
 
@@ -134,7 +134,7 @@ namespace DataObjects.NET.ObjectModel
       if (idColumn!=null)
         idColumn.Name = namingManager.GetColumnName(idColumn);
       if (typeIdColumn!=null)
-        typeIdColumn.Name = namingManager.GetColumnName(typeIdColumn, "$TypeId");
+        typeIdColumn.Name = namingManager.GetColumnName(typeIdColumn, NamingManager.TypeIdSuffix);
     }
 
 	  internal void CreateViewColumns(NamingManager namingManager, ReferenceFieldRelationDescriptor rd, View view)
@@ -155,7 +155,7 @@ namespace DataObjects.NET.ObjectModel
 				var viewColumn = new ViewColumn();
 				viewColumn.Column = typeIdColumn;
 			  result.TypeIdColumn = viewColumn;
-				viewColumn.Name = namingManager.GetViewColumnName(viewColumn, "$TypeId");
+				viewColumn.Name = namingManager.GetViewColumnName(viewColumn, NamingManager.TypeIdSuffix);
 				viewColumn.View = view;
 			}
 		}
@@ -176,7 +176,7 @@ namespace DataObjects.NET.ObjectModel
 				var viewLayerColumn = new ViewLayerColumn();
 				viewLayerColumn.Column = typeIdColumn;
 				viewLayerColumn.RelatedField = typeIdColumn.RelatedField;
-				viewLayerColumn.Name = namingManager.GetViewLayerColumnName(viewLayerColumn, "$TypeId");
+				viewLayerColumn.Name = namingManager.GetViewLayerColumnName(viewLayerColumn, NamingManager.TypeIdSuffix);
 				viewLayerColumn.Layer = viewLayer;
 			}
 		}
