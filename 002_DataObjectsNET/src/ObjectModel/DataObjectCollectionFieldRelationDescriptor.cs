@@ -185,7 +185,7 @@ namespace DataObjects.NET.ObjectModel
         // columns and layers below leave them out.
         if ((domain.Configuration.DatabaseOptions & DomainDatabaseOptions.StoreReferenceTypes)!=0)
         {
-          int additionalChars = "$TypeId".Length;
+          int additionalChars = NamingManager.TypeIdSuffix.Length;
           tableOwnerTypeRelatedColumn = new Column(nameManager.ShortenIdentifier("ID-1$TypeId", additionalChars), table);
           tableOwnerTypeRelatedColumn.ContentDescription = ColumnContentDescription.CollectedInstanceTypeID;
           tableOwnerTypeRelatedColumn.SqlType = SqlType.Int32;
